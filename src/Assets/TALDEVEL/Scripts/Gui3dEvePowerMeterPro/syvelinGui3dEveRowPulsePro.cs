@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class syvelinGui3dEveRowPulsePro : MonoBehaviour
+{
+    private syvelinGui3dEveRowPulseProController _controller = new syvelinGui3dEveRowPulseProController();
+
+
+    public syvelinIGui3dEveRowPulseProController syvelinController { get { return (_controller); } }
+
+    private void Awake()
+    {
+        useGUILayout = false;
+        _controller.onAwake(this);
+    }
+
+    private void OnDestroy()
+    {
+        _controller.onDestroy();
+    }
+}

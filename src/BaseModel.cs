@@ -1,0 +1,6 @@
+public class BaseModel
+{
+    public BaseModel()
+    {
+    }
+}
