@@ -1,0 +1,9 @@
+namespace syvelin {
+    public enum EError {
+        None,
+        Success,
+        Failed,
+        InvalidPointer,
+        NotImplemented
+    }
+}

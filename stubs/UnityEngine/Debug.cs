@@ -1,0 +1,21 @@
+// Stand-in for Unity's UnityEngine.Debug: writes to standard output.
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            System.Console.WriteLine(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            System.Console.WriteLine(message);
+        }
+
+        public static void LogError(object message)
+        {
+            System.Console.WriteLine(message);
+        }
+    }
+}
