@@ -1,0 +1,33 @@
+namespace syvelin.Eden
+{
+    public enum EProtocolDataFrameScope
+    {
+        Unknown,
+        Physical,
+        Request,
+        Response
+    }
+
+    public enum EValue
+    {
+        Unknown,
+        UChar,
+        Int,
+        Float,
+        CharString
+    }
+
+    /// <summary>
+    /// A parameter value frame received from the server.
+    /// </summary>
+    public interface IFrame
+    {
+        uint parameterID { get; }
+        EProtocolDataFrameScope scope { get; }
+        EValue typeValue { get; }
+
+        byte GetAsUChar();
+        float GetAsFloat();
+        string GetAsString();
+    }
+}
