@@ -537,7 +537,7 @@ namespace syvelin.Eden {
                     return;
                 }
 
-                if (iDonwload.error == EError.None) {
+                if (iDonwload.error == TcpClient.EState.Success) {
                     string _strFileDb           = db_path(".eden");
                     string _strFileTmp          = db_path(".tmp");
 

@@ -14,7 +14,8 @@ namespace syvelin.Eden
         UChar,
         Int,
         Float,
-        CharString
+        CharString,
+        Array
     }
 
     /// <summary>
@@ -27,7 +28,11 @@ namespace syvelin.Eden
         EValue typeValue { get; }
 
         byte GetAsUChar();
+        int GetAsInt();
+        uint GetAsUInt();
         float GetAsFloat();
         string GetAsString();
+        byte[] GetAsArray();
+        string Dump(int maxBytes);
     }
 }
