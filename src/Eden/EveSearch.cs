@@ -12,6 +12,11 @@ namespace syvelin.Eden
     {
         public delegate void PrtOnFoundCallback(EveSearch sender, IPAddress address, string type, string licenseID);
 
+        // settings: where the question goes and where the servers' answers come (runs and tests: 127.0.0.1)
+        public static string multicastGroup = "226.0.0.1";
+        public static int port = 17000;
+        public static int answerPort = 17000;
+
         PrtOnFoundCallback m_onFoundCallback = null;
 
         Queue<IEveEvent> m_queueEvents = null;
@@ -123,19 +128,19 @@ namespace syvelin.Eden
                 m_server.ExclusiveAddressUse = false;
                 m_server.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 m_server.ExclusiveAddressUse = false;
-                m_localep = new IPEndPoint(IPAddress.Any, 17000);
+                m_localep = new IPEndPoint(IPAddress.Any, answerPort);
                 m_server.Client.Bind(m_localep);
-                m_multicastaddressserver = IPAddress.Parse("226.0.0.1");
-                m_server.JoinMulticastGroup(m_multicastaddressserver);
+                m_multicastaddressserver = IPAddress.Parse(multicastGroup);
+                if (is_multicast(m_multicastaddressserver)) m_server.JoinMulticastGroup(m_multicastaddressserver);
                 m_threadReceive = new Thread(new ThreadStart(thread_receive));
                 m_exitReceive = new ManualResetEvent(false);
 
                 m_client = new UdpClient();
                 m_client.MulticastLoopback = false;
                 m_client.Ttl = 5;
-                m_multicastaddressclient = IPAddress.Parse("226.0.0.1");
-                m_client.JoinMulticastGroup(m_multicastaddressclient);
-                m_remoteep = new IPEndPoint(m_multicastaddressclient, 17000);
+                m_multicastaddressclient = IPAddress.Parse(multicastGroup);
+                if (is_multicast(m_multicastaddressclient)) m_client.JoinMulticastGroup(m_multicastaddressclient);
+                m_remoteep = new IPEndPoint(m_multicastaddressclient, port);
                 m_threadSend = new Thread(new ThreadStart(thread_send));
 
                 m_threadReceive = new Thread(new ThreadStart(thread_receive));
@@ -218,6 +223,12 @@ namespace syvelin.Eden
                 Console.WriteLine(ex);
                 return;
             }
+        }
+
+        private static bool is_multicast(IPAddress address)
+        {
+            byte[] bytes = address.GetAddressBytes();
+            return address.IsIPv6Multicast || (bytes.Length == 4 && bytes[0] >= 224 && bytes[0] <= 239);
         }
 
         private void thread_send()
