@@ -94,6 +94,7 @@ public class ForceTimerModel
                                 DateTime.TryParse(json_item["endDate"].ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out endDate))
                             {
                                 value = json_item["value"].ToString();
+                                compontentID = json_item.ContainsKey("componentID") ? json_item["componentID"].ToString() : string.Empty;
                                 result.Add(new ForceTimerModel(startDate, endDate, value, compontentID));
                             }
                         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using syvelin.Helper;
 using syvelin.Logic.Parser.Eden;
 
 namespace syvelin.Eden

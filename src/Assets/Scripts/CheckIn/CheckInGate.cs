@@ -58,12 +58,12 @@ public class CheckInGate
 
                 if (listParsed != null)
                 {
+                    foreach (Dictionary<string, object> list_item in listParsed)
+                    {
                     string id = string.Empty;
                     string eve_id = string.Empty;
                     string name = string.Empty;
 
-                    foreach (Dictionary<string, object> list_item in listParsed)
-                    {
                         if (list_item.ContainsKey("id"))
                         {
                             id = list_item["id"].ToString();

@@ -83,6 +83,8 @@ public class CheckInPermission
 
                 if (listParsed != null)
                 {
+                    foreach (Dictionary<string, object> list_item in listParsed)
+                    {
                     string id = string.Empty;
                     CheckInUser user = null;
                     DateTime start = DateTime.MinValue;
@@ -91,8 +93,6 @@ public class CheckInPermission
                     bool daily = false;
                     List<CheckInGate> gates = null;
 
-                    foreach (Dictionary<string, object> list_item in listParsed)
-                    {
                         if (list_item.ContainsKey("id"))
                         {
                             id = list_item["id"].ToString();

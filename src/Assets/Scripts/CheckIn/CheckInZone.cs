@@ -61,13 +61,13 @@ public class CheckInZone
 
                 if (listParsed != null)
                 {
+                    foreach (Dictionary<string, object> list_item in listParsed)
+                    {
                     string id = string.Empty;
                     string eve_id = string.Empty;
                     string name = string.Empty;
                     List<CheckInGate> gates = null;
 
-                    foreach (Dictionary<string, object> list_item in listParsed)
-                    {
                         if (list_item.ContainsKey("id"))
                         {
                             id = list_item["id"].ToString();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using syvelin.Storage;
-using syvelin.Eden.GPolylineEncoder;
 
 namespace syvelin.Eden
 {
@@ -133,7 +132,7 @@ namespace syvelin.Eden
 				}
 				
 				//fix for colors... Can not use preset 100,101,102,103,104,105,106,107,108,109,110,111
-				bool isOneFourMinus = (m_serverV0 < 3) ? false : ( (m_serverV1 < 2 ) ? false :true );
+				bool isOneFourMinus = (m_serverV0 < 3) ? false : ( (m_serverV0 == 3 && m_serverV1 < 2 ) ? false :true );
 				
 				this.Destroy( );
 				
@@ -656,7 +655,7 @@ namespace syvelin.Eden
 							}
 						}
 					}
-					break;
+					_dWK.Clear( );
 				}
 				
 				

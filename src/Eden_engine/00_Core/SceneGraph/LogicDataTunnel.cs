@@ -1,4 +1,3 @@
-using syvelin.Helper;
 using syvelin.Logic.Parser.Eden;
 using System.Collections.Generic;
 namespace syvelin.Eden {

@@ -1,4 +1,3 @@
-using syvelin.Helper;
 using syvelin.Logic.Parser.Eden;
 namespace syvelin.Eden {
 	/// <summary>

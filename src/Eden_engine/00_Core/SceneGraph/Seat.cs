@@ -1,6 +1,5 @@
 using UnityEngine;
 using syvelin.Logic.Parser.Eden;
-using syvelin.Helper;
 
 namespace syvelin.Eden {
 	/// <summary>

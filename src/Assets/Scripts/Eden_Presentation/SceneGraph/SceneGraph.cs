@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using UnityEngine;
-using UnityEngine.UI;
 
 using syvelin.Storage;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using syvelin.Logic.Parser.Eden;
 
 namespace syvelin.Eden
 {
@@ -752,7 +753,7 @@ namespace syvelin.Eden
 
             private void compute_gui_behaviour(SceneGraph.Base sender, bool bDispatchEvent = true)
             {
-                if (string.IsNullOrEmpty(hideIcon))
+                if (string.IsNullOrEmpty(hideIcon) && string.IsNullOrEmpty(disableIcon))
                     return;
 
                 // check conditions on parents hide folder hide nested icon etc etc...

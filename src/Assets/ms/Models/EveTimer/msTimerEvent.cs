@@ -1,0 +1,4 @@
+namespace Assets.ms.Models.EveTimer
+{
+    public delegate void msTimerEvent();
+}
