@@ -11,9 +11,9 @@ namespace syvelin.Eden
 
 	public enum ESceneRecorderPlayMode
 	{
-		Normal,
 		Sunrise,
 		Sunset,
+		Normal,
 		Unknown
 	}
 
