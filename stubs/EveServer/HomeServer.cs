@@ -57,12 +57,13 @@ namespace EveServer
         private int m_maxClients = 8;
         private Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
         private Dictionary<uint, Frame> m_values = new Dictionary<uint, Frame>();
-        private Dictionary<uint, string> m_timers = new Dictionary<uint, string>();
+        private Dictionary<uint, Dictionary<string, string>> m_timers = new Dictionary<uint, Dictionary<string, string>>();
         private Dictionary<uint, int> m_scenarioValues = new Dictionary<uint, int>();
         private Dictionary<uint, string> m_scenarioRecords = new Dictionary<uint, string>();
         private byte[] m_eden = null;
         private string m_edenMd5 = string.Empty;
         private int m_lastMid = 0;
+        private int m_downloads = 0;
 
         private TcpListener m_listener = null;
         private UdpClient m_search = null;
@@ -80,6 +81,7 @@ namespace EveServer
         public int port { get { return m_port; } }
         public string serial { get { return m_serial; } }
         public string edenMd5 { get { return m_edenMd5; } }
+        public int downloads { get { return m_downloads; } }
         public int searchPort { get { return m_searchPort; } }
         public int searchAnswerPort { get { return m_searchAnswerPort; } }
 
@@ -151,9 +153,14 @@ namespace EveServer
                 m_values[uint.Parse(item.Key)] = to_frame(uint.Parse(item.Key), (EValue)Enum.Parse(typeof(EValue), value.Substring(0, colon)), value.Substring(colon + 1));
             }
 
+            // "tid": [ the week timer as it applies to each parameter: {"pid","enable","events"} ]
             foreach (KeyValuePair<string, object> item in syvelinJson.GetNode(house["timers"]))
             {
-                m_timers[uint.Parse(item.Key)] = fastJSON.JSON.ToJSON(item.Value);
+                m_timers[uint.Parse(item.Key)] = new Dictionary<string, string>();
+                foreach (object timer in syvelinJson.GetArray(item.Value))
+                {
+                    m_timers[uint.Parse(item.Key)][syvelinJson.GetValueAsString(syvelinJson.GetNode(timer)["pid"])] = fastJSON.JSON.ToJSON(timer);
+                }
             }
 
             foreach (KeyValuePair<string, object> item in syvelinJson.GetNode(house["remoteScenarios"]))
@@ -363,6 +370,7 @@ namespace EveServer
 
         private void download(Client client)
         {
+            Interlocked.Increment(ref m_downloads);
             Dictionary<string, object> header = new Dictionary<string, object>();
             header["size"] = m_eden.Length;
             header["md5"] = m_edenMd5;
@@ -377,46 +385,64 @@ namespace EveServer
         }
 
         //////////////////////////////////////////////////
-        // logic messages
+        // logic messages: each answer goes to the asker (as the ack when it wants a return);
+        // the answers to a set go to every client
         private void logic(Client client, EdenLogicFrame message)
         {
             uint pid = message.parameterID;
             string args = fastJSON.JSON.ToJSON(message.args);
+            List<string[]> answers = new List<string[]>();
+            bool toAll = false;
+            int value = 0;
 
             switch (message.command)
             {
                 case "timer_get":
                 case "timer_getall":
-                    logic_send(client, pid, "timer_get", timer_of(pid));
+                    // a week timer as it applies to each parameter ("pid"), or to the one asked for
+                    lock (m_timers)
+                    {
+                        if (m_timers.ContainsKey(pid))
+                        {
+                            foreach (KeyValuePair<string, string> timer in m_timers[pid])
+                            {
+                                if (!message.args.ContainsKey("pid") || syvelinJson.GetValueAsString(message.args["pid"]) == timer.Key)
+                                    answers.Add(new string[] { "timer_get", timer.Value });
+                            }
+                        }
+                    }
                     break;
 
                 case "timer_set":
-                    lock (m_timers) m_timers[pid] = args;
-                    logic_send(null, pid, "timer_get", args);
+                    lock (m_timers)
+                    {
+                        if (!m_timers.ContainsKey(pid)) m_timers[pid] = new Dictionary<string, string>();
+                        m_timers[pid][message.args.ContainsKey("pid") ? syvelinJson.GetValueAsString(message.args["pid"]) : string.Empty] = args;
+                    }
+                    answers.Add(new string[] { "timer_get", args });
+                    toAll = true;
                     break;
 
                 case "remotescenario_get":
-                    logic_send(client, pid, "remotescenario_get", "{\"scenario\":" + records_of(pid) + "}");
+                    answers.Add(new string[] { "remotescenario_get", "{\"scenario\":" + records_of(pid) + "}" });
                     break;
 
                 case "remotescenario_value_get":
-                    logic_send(client, pid, "remotescenario_value_get", "{\"value\":" + scenario_value_of(pid) + "}");
+                    answers.Add(new string[] { "remotescenario_value_get", "{\"value\":" + scenario_value_of(pid) + "}" });
                     break;
 
                 case "remotescenario_value_set":
-                    int value = message.args.ContainsKey("value") ? int.Parse(syvelinJson.GetValueAsString(message.args["value"])) : 0;
+                    value = message.args.ContainsKey("value") ? int.Parse(syvelinJson.GetValueAsString(message.args["value"])) : 0;
                     lock (m_scenarioValues) m_scenarioValues[pid] = value;
-                    logic_send(null, pid, "remotescenario_value_set", "{\"value\":" + value + "}");
-                    if (value != 0)
-                    {
-                        play(pid);
-                    }
+                    answers.Add(new string[] { "remotescenario_value_set", "{\"value\":" + value + "}" });
+                    toAll = true;
                     break;
 
                 case "remotescenario_set":
                     string records = message.args.ContainsKey("records") ? fastJSON.JSON.ToJSON(message.args["records"]) : "[]";
                     lock (m_scenarioRecords) m_scenarioRecords[pid] = records;
-                    logic_send(null, pid, "remotescenario_set", "{}");
+                    answers.Add(new string[] { "remotescenario_set", "{}" });
+                    toAll = true;
                     break;
 
                 default:
@@ -424,9 +450,24 @@ namespace EveServer
                     break;
             }
 
-            if (message.wantsReturn)
+            if (message.wantsReturn && answers.Count == 0)
             {
-                send(client, Frame.FromString(pid, EProtocolDataFrameScope.Response, EdenLogicProtocol.ToAck(m_serial, message.mid, message.command, "{}")));
+                answers.Add(new string[] { message.command, "{}" });
+            }
+
+            for (int i = 0; i < answers.Count; i++)
+            {
+                bool isAck = message.wantsReturn && i == 0;
+                if (isAck)
+                {
+                    send(client, Frame.FromString(pid, EProtocolDataFrameScope.Response, EdenLogicProtocol.ToAck(m_serial, message.mid, answers[i][0], answers[i][1])));
+                }
+                logic_send(toAll ? null : client, isAck ? client : null, pid, answers[i][0], answers[i][1]);
+            }
+
+            if (value != 0)
+            {
+                play(pid);
             }
         }
 
@@ -446,27 +487,29 @@ namespace EveServer
                 set_value(to_frame(target, type, syvelinJson.GetValueAsString(record["value"])));
             }
             lock (m_scenarioValues) m_scenarioValues[pid] = 0;
-            logic_send(null, pid, "remotescenario_value_set", "{\"value\":0}");
+            logic_send(null, null, pid, "remotescenario_value_set", "{\"value\":0}");
         }
 
-        // to one client, or to every client when client is null
-        private void logic_send(Client client, uint pid, string command, string args)
+        // to one client, or to every client but the one already answered
+        private void logic_send(Client client, Client except, uint pid, string command, string args)
         {
             int mid = Interlocked.Increment(ref m_lastMid);
             string text = EdenLogicProtocol.ToCommand(m_serial, mid, command, args, false);
             if (client != null)
             {
-                send(client, Frame.FromString(pid, EProtocolDataFrameScope.Response, text));
+                if (client != except) send(client, Frame.FromString(pid, EProtocolDataFrameScope.Response, text));
+                return;
             }
-            else
-            {
-                broadcast(Frame.FromString(pid, EProtocolDataFrameScope.Physical, text));
-            }
-        }
 
-        private string timer_of(uint pid)
-        {
-            lock (m_timers) return m_timers.ContainsKey(pid) ? m_timers[pid] : "{\"enable\":0,\"events\":[]}";
+            List<Client> clients;
+            lock (m_clients)
+            {
+                clients = new List<Client>(m_clients);
+            }
+            foreach (Client other in clients)
+            {
+                if (other != except) send(other, Frame.FromString(pid, EProtocolDataFrameScope.Physical, text));
+            }
         }
 
         private string records_of(uint pid)

@@ -510,7 +510,6 @@ namespace syvelin.Eden
             {
                 m_logic.ClearAllMessages();
                 m_logic.ClearAllParameters();
-                m_logic = null;
             }
         }
 
@@ -766,6 +765,7 @@ namespace syvelin.Eden
                 {
                     Console.WriteLine("onLogicAckCallback:" + source);
                 }
+                _onLogicMessage(sender, source, string.Empty, parameterID, fid, source.command, source.args);
             }
             catch(syvelinException e)
             {
@@ -788,6 +788,7 @@ namespace syvelin.Eden
                 {
                     Console.WriteLine("onLogicCommandCallback:" + source);
                 }
+                _onLogicMessage(sender, source, senderCommand, parameterID, mid, strCommandType, jsonArgs);
             }
             catch (syvelinException e)
             {
@@ -802,6 +803,37 @@ namespace syvelin.Eden
             }
         }
 
+
+        // the nodes a logic message answers: the logic components and week timers on its channel,
+        // the shell, and the component the arguments name ("pid": a week timer as it applies to it)
+        private void _onLogicMessage(IEdenLogicParser sender, IEdenLogicFrame source, string senderCommand, UInt32 parameterID, int mid, string strCommandType, Dictionary<string, object> jsonArgs)
+        {
+            SceneGraph.Scene scene = m_sceneGraph.scene;
+            string skey = parameterID.ToString();
+            List<SceneGraph.Base> nodes = new List<SceneGraph.Base>();
+
+            if (scene.logicComponents.ContainsKey(skey))
+            {
+                nodes.AddRange(scene.logicComponents[skey]);
+            }
+            if (scene.weekTimers.ContainsKey(skey))
+            {
+                nodes.Add(scene.weekTimers[skey]);
+            }
+            if (scene.shell.reference == skey)
+            {
+                nodes.Add(scene.shell);
+            }
+            if (jsonArgs.ContainsKey("pid") && scene.components.ContainsKey(syvelinJson.GetValueAsString(jsonArgs["pid"])))
+            {
+                nodes.AddRange(scene.components[syvelinJson.GetValueAsString(jsonArgs["pid"])]);
+            }
+
+            for (int i = 0; i < nodes.Count; i++)
+            {
+                nodes[i].SetValue(sender, source, senderCommand, parameterID, mid, strCommandType, jsonArgs);
+            }
+        }
 
         ////////////////////////////////////////////////////////////////////////
         private void _onPause(bool bPause)
@@ -1025,11 +1057,7 @@ namespace syvelin.Eden
         {
             try
             {
-                m_sceneGraph.ParseFromDb(localDb, userName, serverVersion);
-                if (m_onSceneReadyCallback != null)
-                {
-                    m_onSceneReadyCallback(this);
-                }
+                _onSceneReady();
             }
             catch (Exception e)
             {
