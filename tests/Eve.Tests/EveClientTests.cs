@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -20,6 +21,7 @@ namespace Eve.Tests
             m_data = Path.Combine(Path.GetTempPath(), "eve-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_data);
             Environment.SetEnvironmentVariable("EVE_DATA", m_data);
+            SynchronizationContext.SetSynchronizationContext(null); // callbacks run on the reading thread, in order
             m_server = new HomeServer(Path.Combine(AppContext.BaseDirectory, "house.json"), 0, free_udp_port(), free_udp_port());
             m_server.Start();
         }
@@ -46,6 +48,104 @@ namespace Eve.Tests
                 Assert.True(DateTime.Now < limit, "timed out waiting for " + what);
                 Thread.Sleep(20);
             }
+        }
+
+        private EveClient connect(string user, string password, List<string> errors = null)
+        {
+            EveClient client = new EveClient();
+            bool ready = false;
+            client.onSceneReadyCallback = sender => ready = true;
+            client.onErrorCallback = (sender, eState, strInfo) => { if (errors != null) lock (errors) errors.Add(eState + " " + strInfo); };
+            client.Start("127.0.0.1", (ushort)m_server.port, user, password);
+            wait_for(() => ready, "the scene of " + user);
+            return client;
+        }
+
+        [Fact]
+        public void EveClientDownloadsTheHouseAndReportsTheSceneReady()
+        {
+            EveClient client = connect("map", "map");
+
+            Assert.Equal(m_server.serial, client.serverSerial);
+            Assert.Equal(m_server.edenMd5, client.clientDbMd5);
+            Assert.Equal(EPriorityLevel.Level_Admin, client.clientPriority);
+            Assert.True(client.scene.isGuiMapStyle);
+            Assert.IsType<SceneGraph.Switch>(client.scene.GetComponentByReference("100"));
+            Assert.IsType<SceneGraph.Clima>(client.scene.GetComponentByReference("132"));
+            Assert.True(client.scene.logicComponents.ContainsKey("139"));
+            client.Stop();
+
+            EveClient listClient = connect("list", "list");
+            Assert.False(listClient.scene.isGuiMapStyle);
+            listClient.Stop();
+        }
+
+        [Fact]
+        public void ASwitchSetByTheClientComesBackAsAnEveChange()
+        {
+            EveClient client = connect("map", "map");
+            SceneGraph.Switch lamp = (SceneGraph.Switch)client.scene.GetComponentByReference("100");
+            List<SceneGraph.EChanger> changes = new List<SceneGraph.EChanger>();
+            lamp.onValueChangeCallback += (sender, eChanger) => { lock (changes) changes.Add(eChanger); };
+
+            lamp.SetValue(1);
+            client.DispatchNodeValue(lamp);
+
+            wait_for(() => { lock (changes) return changes.Contains(SceneGraph.EChanger.Eve); }, "the switch's value from the server");
+            Assert.Equal(1, (int)lamp.value);
+            Assert.False(lamp.isWaitingResponse);
+            client.Stop();
+        }
+
+        [Fact]
+        public void AWrongPasswordIsReported()
+        {
+            EveClient client = new EveClient();
+            List<syvelin.Eden.TcpClient.EState> states = new List<syvelin.Eden.TcpClient.EState>();
+            client.onErrorCallback = (sender, eState, strInfo) => { lock (states) states.Add(eState); };
+            client.Start("127.0.0.1", (ushort)m_server.port, "map", "wrong");
+
+            wait_for(() => { lock (states) return states.Count > 0; }, "the error");
+            Assert.Equal(syvelin.Eden.TcpClient.EState.AuthenticationFailed, states[0]);
+            Assert.False(client.isReady);
+            client.Stop();
+        }
+
+        [Fact]
+        public void AnUnchangedConfigurationIsNotDownloadedAgain()
+        {
+            connect("map", "map").Stop();
+            Assert.Equal(1, m_server.downloads);
+
+            EveClient client = connect("map", "map");
+            Assert.Equal(1, m_server.downloads);
+            Assert.NotNull(client.scene.GetComponentByReference("100"));
+            client.Stop();
+        }
+
+        [Fact]
+        public void AWeekTimerSetThroughTheLogicChannelIsReadBack()
+        {
+            EveClient client = connect("map", "map");
+            SceneGraph.Base lamp = client.scene.GetComponentByReference("100");
+            client.QueryAllParametersValue();
+            wait_for(() => lamp.GetTimers().GetTimerWeekByID(180).EventsCount == 1, "the house's week timer");
+
+            SceneWeekTimer timer = new SceneWeekTimer(lamp.GetTimers().GetTimerWeekByID(180));
+            timer.AddEvent(22, 0, 0, 0x7F, "0");
+            client.DispatchTimer(timer);
+            wait_for(() => lamp.GetTimers().GetTimerWeekByID(180).EventsCount == 2, "the server's echo of the timer");
+            client.Stop();
+
+            EveClient other = connect("list", "list");
+            SceneGraph.Base otherLamp = other.scene.GetComponentByReference("100");
+            SceneGraph.RemoteScenario recorder = (SceneGraph.RemoteScenario)other.scene.GetComponentByReference("139");
+            other.QueryAllParametersValue();
+            wait_for(() => otherLamp.GetTimers().GetTimerWeekByID(180).EventsCount == 2, "the timer read back");
+            Assert.Equal("0", otherLamp.GetTimers().GetTimerWeekByID(180).GetEventsByDaysMask(0x01)[1].value);
+            wait_for(() => recorder.isListReady && recorder.components != null, "the remote scenario's list");
+            Assert.Equal(2, recorder.components.Count);
+            other.Stop();
         }
 
         [Fact]
