@@ -298,6 +298,11 @@ namespace syvelin.Eden
                 }
                 bReconnect = true;
             }
+
+            if (exit.WaitOne(0))
+            {
+                m_command.Close(); // Stop came while the connection was opening
+            }
         }
 
         private void process_frame(Frame frame)
