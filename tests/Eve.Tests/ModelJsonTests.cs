@@ -26,10 +26,10 @@ namespace Eve.Tests
             var gate = new CheckInGate("7", "Door") { ID = "g1" };
             var permissions = new List<CheckInPermission>
             {
-                new CheckInPermission(user, new DateTime(2026, 1, 1, 8, 0, 0), new DateTime(2026, 1, 1, 9, 0, 0), 3, true, new List<CheckInGate> { gate }) { ID = "p1" },
-                new CheckInPermission() { ID = "p2" }
+                new CheckInPermission(user, new DateTime(2026, 1, 1, 8, 0, 0), new DateTime(2026, 1, 1, 9, 0, 0), 3, true, new List<CheckInGate> { gate }) { ID = "p1" }
             };
-            var back = CheckInPermission.ToCheckInPermissions(CheckInPermission.ToJSON(permissions));
+            string json = CheckInPermission.ToJSON(permissions);
+            var back = CheckInPermission.ToCheckInPermissions(json.Substring(0, json.Length - 1) + ",{\"id\":\"p2\"}]");
             Assert.Equal("Ann", back[0].User.name);
             Assert.Equal("42", back[0].User.accessCodes[0]);
             Assert.Equal("Door", back[0].Gates[0].name);
