@@ -83,7 +83,8 @@ namespace syvelin.Eden
         private FileStream m_downloadFile = null;
 
         //////////////////////////////////////////////////
-        // constructor
+        // constructor (useRelations and isASubClient are kept for the callers: this protocol has
+        // no parameter relations and one connection a client)
         public TcpClientEve(bool useQueueEvents = false, bool useRelations = true, bool isASubClient = false, bool bAutoReconnect = false)
         {
             if (useQueueEvents)
