@@ -145,12 +145,9 @@ namespace EveServer
                 };
             }
 
-            // "pid": "UChar:1" | "Int:5" | "Float:21.5" | "CharString:text"
             foreach (KeyValuePair<string, object> item in syvelinJson.GetNode(house["values"]))
             {
-                string value = syvelinJson.GetValueAsString(item.Value);
-                int colon = value.IndexOf(':');
-                m_values[uint.Parse(item.Key)] = to_frame(uint.Parse(item.Key), (EValue)Enum.Parse(typeof(EValue), value.Substring(0, colon)), value.Substring(colon + 1));
+                m_values[uint.Parse(item.Key)] = to_frame(uint.Parse(item.Key), syvelinJson.GetValueAsString(item.Value));
             }
 
             // "tid": [ the week timer as it applies to each parameter: {"pid","enable","events"} ]
@@ -546,8 +543,21 @@ namespace EveServer
             }
         }
 
+        // the house changes a parameter: "UChar:1" | "Int:5" | "Float:21.5" | "CharString:text"
+        public void Set(uint pid, string typedValue)
+        {
+            log("house sets " + pid + " " + typedValue);
+            set_value(to_frame(pid, typedValue));
+        }
+
         //////////////////////////////////////////////////
         // helpers
+        private static Frame to_frame(uint pid, string typedValue)
+        {
+            int colon = typedValue.IndexOf(':');
+            return to_frame(pid, (EValue)Enum.Parse(typeof(EValue), typedValue.Substring(0, colon)), typedValue.Substring(colon + 1));
+        }
+
         private static Frame to_frame(uint pid, EValue type, string value)
         {
             switch (type)

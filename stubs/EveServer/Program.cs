@@ -1,5 +1,7 @@
 // Stand-in for the Eden home server: `dotnet run --project stubs/EveServer -- [--port 18000]
 // [--project FILE] [--search-port 17000] [--search-answer-port 17001]`. Listens on 127.0.0.1 only.
+// A line `set PID TYPE:VALUE` on standard input (TYPE: UChar, Int, Float, CharString) changes a
+// parameter as the house would, and every client gets it.
 using System;
 using System.IO;
 using System.Threading;
@@ -30,6 +32,20 @@ namespace EveServer
 
             ManualResetEvent quit = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; quit.Set(); };
+
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 3 && words[0] == "set")
+                {
+                    server.Set(uint.Parse(words[1]), words[2]);
+                }
+                else if (words.Length > 0)
+                {
+                    Console.Error.WriteLine("usage: set PID TYPE:VALUE");
+                }
+            }
             quit.WaitOne();
             server.Stop();
             return 0;
