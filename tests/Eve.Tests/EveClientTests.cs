@@ -21,7 +21,6 @@ namespace Eve.Tests
             m_data = Path.Combine(Path.GetTempPath(), "eve-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_data);
             Environment.SetEnvironmentVariable("EVE_DATA", m_data);
-            SynchronizationContext.SetSynchronizationContext(null); // callbacks run on the reading thread, in order
             m_server = new HomeServer(Path.Combine(AppContext.BaseDirectory, "house.json"), 0, free_udp_port(), free_udp_port());
             m_server.Start();
         }
@@ -40,6 +39,12 @@ namespace Eve.Tests
             }
         }
 
+        // no SynchronizationContext where the client starts: its callbacks run on the reading thread, in order
+        private static void no_context()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+        }
+
         private static void wait_for(Func<bool> condition, string what)
         {
             DateTime limit = DateTime.Now.AddSeconds(30);
@@ -50,12 +55,12 @@ namespace Eve.Tests
             }
         }
 
-        private EveClient connect(string user, string password, List<string> errors = null)
+        private EveClient connect(string user, string password)
         {
             EveClient client = new EveClient();
             bool ready = false;
             client.onSceneReadyCallback = sender => ready = true;
-            client.onErrorCallback = (sender, eState, strInfo) => { if (errors != null) lock (errors) errors.Add(eState + " " + strInfo); };
+            no_context();
             client.Start("127.0.0.1", (ushort)m_server.port, user, password);
             wait_for(() => ready, "the scene of " + user);
             return client;
@@ -103,6 +108,7 @@ namespace Eve.Tests
             EveClient client = new EveClient();
             List<syvelin.Eden.TcpClient.EState> states = new List<syvelin.Eden.TcpClient.EState>();
             client.onErrorCallback = (sender, eState, strInfo) => { lock (states) states.Add(eState); };
+            no_context();
             client.Start("127.0.0.1", (ushort)m_server.port, "map", "wrong");
 
             wait_for(() => { lock (states) return states.Count > 0; }, "the error");
@@ -154,6 +160,7 @@ namespace Eve.Tests
             DriverEve driver = new DriverEve(true);
             string dbFile = null, dbUser = null;
             driver.onDbReadyCallback = (sender, strDbFile, strUser) => { dbFile = strDbFile; dbUser = strUser; };
+            no_context();
             driver.Start("127.0.0.1", (ushort)m_server.port, "map", "map");
 
             wait_for(() => { driver.UpdateQueueEvents(); return dbFile != null; }, "onDbReady");
