@@ -326,6 +326,7 @@ namespace EveServer
                 case ProtocolParameterID.EVE_SERVER_TIMESTAMP: answer(client, pid, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)); return;
                 case ProtocolParameterID.EVE_CLIENT_KEY: send(client, Frame.FromUChar(pid, EProtocolDataFrameScope.Response, client.level)); return;
                 case ProtocolParameterID.EVE_DB_DOWNLOAD: download(client); return;
+                case ProtocolParameterID.EVE_LOGIN: return; // once, at the connection's start
                 default: break;
             }
 
