@@ -55,6 +55,27 @@ namespace Eve.Tests
             }
         }
 
+        // the main thread's context, as the engine has one: posted callbacks wait for Pump
+        private class MainThreadContext : SynchronizationContext
+        {
+            private readonly Queue<Action> m_posted = new Queue<Action>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (m_posted) m_posted.Enqueue(() => d(state));
+            }
+
+            public void Pump()
+            {
+                while (true)
+                {
+                    Action action;
+                    lock (m_posted) { if (m_posted.Count == 0) return; action = m_posted.Dequeue(); }
+                    action();
+                }
+            }
+        }
+
         private EveClient connect(string user, string password)
         {
             EveClient client = new EveClient();
@@ -69,7 +90,16 @@ namespace Eve.Tests
         [Fact]
         public void EveClientDownloadsTheHouseAndReportsTheSceneReady()
         {
-            EveClient client = connect("map", "map");
+            MainThreadContext context = new MainThreadContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            EveClient client = new EveClient();
+            int readyThread = 0;
+            client.onSceneReadyCallback = sender => readyThread = Environment.CurrentManagedThreadId;
+            client.Start("127.0.0.1", (ushort)m_server.port, "map", "map");
+            wait_for(() => { context.Pump(); return readyThread != 0; }, "the scene");
+            no_context();
+
+            Assert.Equal(Environment.CurrentManagedThreadId, readyThread);
 
             Assert.Equal(m_server.serial, client.serverSerial);
             Assert.Equal(m_server.edenMd5, client.clientDbMd5);
