@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using fastJSON;
+using syvelin.Logic.Parser.Eden;
 
 namespace syvelin.Eden {
     public class EdenLogicCommands {

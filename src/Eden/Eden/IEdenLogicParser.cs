@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-// EveClient and EdenLogicCommands (namespace syvelin.Eden, no using of syvelin.Logic.Parser.Eden)
-// name these two, so they live in syvelin.Eden; the parser's frame class is in syvelin.Logic.Parser.Eden.
-namespace syvelin.Eden
+using syvelin.Eden;
+
+namespace syvelin.Logic.Parser.Eden
 {
     /// <summary>
     /// Parses the logic messages that travel inside value frames.

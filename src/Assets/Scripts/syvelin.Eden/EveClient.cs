@@ -1,5 +1,6 @@
 using syvelin;
 using syvelin.Storage.Data;
+using syvelin.Logic.Parser.Eden;
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
