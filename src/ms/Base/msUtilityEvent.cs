@@ -1,0 +1,2 @@
+// raised when the edit mode changes
+public delegate void msUtilityEvent(EEditMode mode);

@@ -1,0 +1,6 @@
+// The direction a bar graph fills in.
+public enum EBarGraphOrientation
+{
+	Horizontal,
+	Vertical
+}

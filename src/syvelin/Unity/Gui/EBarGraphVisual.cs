@@ -1,0 +1,8 @@
+// The shape of a bar graph's bars.
+public enum EBarGraphVisual
+{
+	Square,
+	SquareIncrease,
+	SquareDecrease,
+	Circle
+}

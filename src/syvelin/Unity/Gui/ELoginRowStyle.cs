@@ -1,0 +1,6 @@
+// Size of the login rows a skin asks for.
+public enum ELoginRowStyle
+{
+	Normal,
+	Small
+}

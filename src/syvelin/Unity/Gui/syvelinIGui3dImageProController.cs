@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public interface syvelinIGui3dImageProController : syvelinIGui3dButtonProController
+{
+	Texture image { get; set; }
+	Color imageColor { get; set; }
+	Vector2 imageTextureSize { get; set; }
+	Vector2 imageTextureOffset { get; set; }
+	bool letterBox { get; set; }
+	Color backgroundColor { get; set; }
+}
