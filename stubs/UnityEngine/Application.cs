@@ -1,10 +1,16 @@
-// Stand-in for Unity's UnityEngine.Application: the data folder comes from EVE_DATA
-// (default: eve-data under the working folder).
+// Stand-in for Unity's UnityEngine.Application and RuntimePlatform: the data folder comes from
+// EVE_DATA (default: eve-data under the working folder); the platform is a Linux player.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
+    public enum RuntimePlatform
+    {
+        OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13,
+        MetroPlayerX86 = 18, MetroPlayerX64 = 19, MetroPlayerARM = 20
+    }
+
     public static class Application
     {
         public static string persistentDataPath
@@ -18,9 +24,23 @@ namespace UnityEngine
                 return path;
             }
         }
-    }
-}
 
-namespace UnityEngine.UI
-{
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return PlayerLoop.running; } }
+        public static bool runInBackground = true;
+
+        public static int targetFrameRate
+        {
+            get { return PlayerLoop.frameRate; }
+            set { if (value > 0) PlayerLoop.frameRate = value; }
+        }
+
+        // nothing opens here: the address is written out
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+
+        // the player ends after the frame
+        public static void Quit() { PlayerLoop.quitRequested = true; }
+    }
 }

@@ -17,5 +17,10 @@ namespace UnityEngine
         {
             System.Console.WriteLine(message);
         }
+
+        public static void LogException(System.Exception exception)
+        {
+            System.Console.WriteLine(exception);
+        }
     }
 }

@@ -1,0 +1,181 @@
+// Stand-in for Unity's UnityEngine.GameObject: components, active state, and the registry of
+// root objects that Find and the player's dump walk.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        static readonly List<GameObject> _roots = new List<GameObject>();
+        internal readonly List<Component> components = new List<Component>();
+        bool _activeSelf = true;
+        internal bool dying;
+
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Transform t = new Transform();
+            t.Attach(this);
+            components_add(t);
+            _roots.Add(this);
+            foreach (Type c in components) AddComponent(c);
+        }
+
+        void components_add(Component c) { components.Add(c); }
+
+        public Transform transform { get { return (Transform)components[0]; } }
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeSelf { get { return _activeSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed || !_activeSelf) return false;
+                Transform p = transform.parent;
+                return p == null || p.gameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            bool was = activeInHierarchy;
+            _activeSelf = value;
+            if (was != activeInHierarchy) PlayerLoop.ActiveChanged(this, !was);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.Attach(this);
+            components.Add(c);
+            if (c is MonoBehaviour mb) PlayerLoop.Added(mb);
+            return c;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> list = new List<T>();
+            foreach (Component c in components)
+                if (c is T t && !c.destroyed) list.Add(t);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<T> list = new List<T>();
+            collect(this, includeInactive, list);
+            return list.ToArray();
+        }
+
+        static void collect<T>(GameObject go, bool includeInactive, List<T> list)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            list.AddRange(go.GetComponents<T>());
+            foreach (Transform child in go.transform.Children())
+                collect(child.gameObject, includeInactive, list);
+        }
+
+        // Find: a name, or a path from a root ("root/child/leaf"), among active objects
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            string[] parts = name.TrimStart('/').Split('/');
+            foreach (GameObject root in Roots())
+            {
+                if (!root.activeInHierarchy) continue;
+                if (parts.Length > 1)
+                {
+                    if (root.name != parts[0]) continue;
+                    Transform t = root.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                else
+                {
+                    GameObject found = find_named(root, name);
+                    if (found != null) return found;
+                }
+            }
+            return null;
+        }
+
+        static GameObject find_named(GameObject go, string name)
+        {
+            if (!go.activeInHierarchy) return null;
+            if (go.name == name) return go;
+            foreach (Transform child in go.transform.Children())
+            {
+                GameObject found = find_named(child.gameObject, name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        // the root objects, in creation order
+        public static List<GameObject> Roots()
+        {
+            _roots.RemoveAll(g => g.destroyed || g.transform.parent != null);
+            return new List<GameObject>(_roots);
+        }
+
+        internal static void RootChanged(GameObject go, bool isRoot)
+        {
+            if (isRoot) { if (!_roots.Contains(go)) _roots.Add(go); }
+            else _roots.Remove(go);
+        }
+
+        // every live object, roots first, then depth first
+        internal static List<GameObject> All()
+        {
+            List<GameObject> all = new List<GameObject>();
+            foreach (GameObject root in Roots()) add_tree(root, all);
+            return all;
+        }
+
+        static void add_tree(GameObject go, List<GameObject> all)
+        {
+            all.Add(go);
+            foreach (Transform child in go.transform.Children()) add_tree(child.gameObject, all);
+        }
+
+        internal override void DestroyNow()
+        {
+            if (destroyed || dying) return;
+            dying = true;
+            foreach (Transform child in transform.Children()) child.gameObject.DestroyNow();
+            foreach (Component c in components.ToArray()) c.DestroyNow();
+            destroyed = true;
+            transform.Detach();
+            _roots.Remove(this);
+        }
+    }
+}

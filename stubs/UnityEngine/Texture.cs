@@ -1,0 +1,105 @@
+// Stand-in for Unity's UnityEngine.Texture, Texture2D and RenderTexture: nothing is drawn; a
+// texture keeps its size, its pixels and the image bytes it was loaded from.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
+        public int anisoLevel = 1;
+    }
+
+    public class Texture2D : Texture
+    {
+        byte[] _bytes;
+        Color32[] _pixels;
+
+        public TextureFormat format { get; private set; }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        {
+            this.width = width;
+            this.height = height;
+            this.format = format;
+            _pixels = new Color32[width * height];
+        }
+
+        // keeps the bytes and reads the size from a PNG or JPEG header
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24) return false;
+            int w = 0, h = 0;
+            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                w = be32(data, 16);
+                h = be32(data, 20);
+            }
+            else if (data[0] == 0xFF && data[1] == 0xD8)
+            {
+                for (int i = 2; i + 9 < data.Length;)
+                {
+                    if (data[i] != 0xFF) break;
+                    byte marker = data[i + 1];
+                    int len = (data[i + 2] << 8) | data[i + 3];
+                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                    {
+                        h = (data[i + 5] << 8) | data[i + 6];
+                        w = (data[i + 7] << 8) | data[i + 8];
+                        break;
+                    }
+                    i += 2 + len;
+                }
+            }
+            if (w <= 0 || h <= 0) return false;
+            _bytes = data;
+            width = w;
+            height = h;
+            _pixels = new Color32[w * h];
+            return true;
+        }
+
+        static int be32(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
+
+        public byte[] GetRawBytes() { return _bytes; }
+
+        public Color GetPixel(int x, int y) { return _pixels[y * width + x]; }
+        public void SetPixel(int x, int y, Color c) { _pixels[y * width + x] = c; _bytes = null; }
+        public Color32[] GetPixels32() { return (Color32[])_pixels.Clone(); }
+        public void SetPixels32(Color32[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); _bytes = null; }
+        public void Apply() { }
+
+        public bool Resize(int w, int h)
+        {
+            width = w;
+            height = h;
+            _pixels = new Color32[w * h];
+            _bytes = null;
+            return true;
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public int depth;
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+        }
+
+        public bool Create() { return true; }
+        public void Release() { }
+    }
+}
