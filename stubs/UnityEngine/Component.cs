@@ -27,7 +27,7 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (destroyed) return;
-            if (this is Transform && !_gameObject.dying) { _gameObject.DestroyNow(); return; }
+            if (this is Transform) { _gameObject.DestroyNow(); return; }
             if (this is MonoBehaviour mb) PlayerLoop.Destroying(mb);
             destroyed = true;
             _gameObject.components.Remove(this);

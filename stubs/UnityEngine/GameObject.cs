@@ -171,10 +171,12 @@ namespace UnityEngine
         {
             if (destroyed || dying) return;
             dying = true;
-            foreach (Transform child in transform.Children()) child.gameObject.DestroyNow();
-            foreach (Component c in components.ToArray()) c.DestroyNow();
+            Transform t = transform;
+            foreach (Transform child in t.Children()) child.gameObject.DestroyNow();
+            foreach (Component c in components.ToArray()) if (c != t) c.DestroyNow();
+            t.destroyed = true;
             destroyed = true;
-            transform.Detach();
+            t.Detach();
             _roots.Remove(this);
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Physics, Ray and RaycastHit: a ray from any camera hits the
-// object the player is touching (see Input.cs), and nothing otherwise.
+// collider of the object the player is touching (see Input.cs), and nothing otherwise.
 namespace UnityEngine
 {
     public struct Ray
@@ -38,8 +38,9 @@ namespace UnityEngine
                 foreach (Collider child in target.GetComponentsInChildren<Collider>())
                     if (child.enabled) { c = child; break; }
             }
+            if (c == null) return false;
             hit.collider = c;
-            hit.transform = c != null ? c.transform : target.transform;
+            hit.transform = c.transform;
             hit.point = c != null ? c.bounds.center : hit.transform.position; // the middle of what is touched
             hit.distance = Vector3.Distance(ray.origin, hit.point);
             return true;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's native player loop (the engine side of stubs/UnityPlayer): the messages
-// Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause/Quit,
+// Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit,
 // coroutines, Invoke, deferred Destroy, and a SynchronizationContext drained every frame.
 // The player (or a test) calls Install() once on its main thread, then Frame() per frame.
 using System;
@@ -103,11 +103,6 @@ namespace UnityEngine
             running = false;
         }
 
-        public static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour mb in _live.ToArray()) send(mb, "OnApplicationPause", paused);
-        }
-
         static bool started(MonoBehaviour mb)
         {
             return !mb.destroyed && mb.isActiveAndEnabled && _states.TryGetValue(mb, out State s) && s.started;
@@ -144,11 +139,11 @@ namespace UnityEngine
             return found;
         }
 
-        static object send(MonoBehaviour mb, string name, params object[] args)
+        static object send(MonoBehaviour mb, string name)
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
-            if (m == null) return null;
-            try { return m.Invoke(mb, m.GetParameters().Length == 0 ? null : args); }
+            if (m == null || m.GetParameters().Length != 0) return null;
+            try { return m.Invoke(mb, null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return null;
         }
