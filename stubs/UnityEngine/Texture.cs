@@ -1,6 +1,9 @@
 // Stand-in for Unity's UnityEngine.Texture, Texture2D and RenderTexture: nothing is drawn; a
 // texture keeps its size, its pixels and the image bytes it was loaded from.
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -71,6 +74,52 @@ namespace UnityEngine
         static int be32(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
 
         public byte[] GetRawBytes() { return _bytes; }
+
+        // the PNG bytes it was loaded from, or its pixels written as an RGBA PNG
+        public byte[] EncodeToPNG()
+        {
+            if (_bytes != null && _bytes[0] == 0x89) return _bytes;
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+            byte[] header = new byte[13];
+            put32(header, 0, width);
+            put32(header, 4, height);
+            header[8] = 8;
+            header[9] = 6;
+            chunk(png, "IHDR", header);
+            MemoryStream raw = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+                for (int y = height - 1; y >= 0; y--)
+                {
+                    z.WriteByte(0);
+                    for (int x = 0; x < width; x++)
+                    {
+                        Color32 c = _pixels[y * width + x];
+                        z.Write(new byte[] { c.r, c.g, c.b, c.a });
+                    }
+                }
+            chunk(png, "IDAT", raw.ToArray());
+            chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void put32(byte[] d, int i, int v) { d[i] = (byte)(v >> 24); d[i + 1] = (byte)(v >> 16); d[i + 2] = (byte)(v >> 8); d[i + 3] = (byte)v; }
+
+        static void chunk(Stream png, string type, byte[] data)
+        {
+            byte[] buf = new byte[12 + data.Length];
+            put32(buf, 0, data.Length);
+            Encoding.ASCII.GetBytes(type, 0, 4, buf, 4);
+            data.CopyTo(buf, 8);
+            uint crc = 0xFFFFFFFF;
+            for (int i = 4; i < 8 + data.Length; i++)
+            {
+                crc ^= buf[i];
+                for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1));
+            }
+            put32(buf, 8 + data.Length, (int)~crc);
+            png.Write(buf);
+        }
 
         public Color GetPixel(int x, int y) { return _pixels[y * width + x]; }
         public void SetPixel(int x, int y, Color c) { _pixels[y * width + x] = c; _bytes = null; }
