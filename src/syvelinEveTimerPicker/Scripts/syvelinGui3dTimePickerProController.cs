@@ -466,7 +466,7 @@ public class syvelinGui3dTimePickerProController : syvelinIGui3dTimePickerProCon
 		
 					if (_minutes > 59)
 					{
-						_hours = 59;
+						_minutes = 59;
 					}
 					
 					update_gfx_time(4);
@@ -486,7 +486,7 @@ public class syvelinGui3dTimePickerProController : syvelinIGui3dTimePickerProCon
 	
 				if (_minutes > 59)
 				{
-					_hours = 59;
+					_minutes = 59;
 				}
 				
 				update_gfx_time(1);

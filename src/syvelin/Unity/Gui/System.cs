@@ -90,6 +90,21 @@ namespace syvelin.Unity.Gui
 		public static syvelinIGui3dTextProController CreateText() { return Create<syvelinGui3dTextProController>("text"); }
 		public static syvelinIGui3dImageProController CreateImage() { return Create<syvelinGui3dImageProController>("image"); }
 		public static syvelinIGui3dListProController CreateList() { return Create<syvelinGui3dListProController>("list"); }
+		public static syvelinIGui3dLoaderProController CreateLoader() { return Create<syvelinGui3dLoaderProController>("loader"); }
+		public static syvelinIGui3dBarGraphProController CreateBarGraph() { return Create<syvelinGui3dBarGraphProController>("barGraph"); }
+		public static syvelinIGui3dDropDownProController CreateDropDown() { return Create<syvelinGui3dDropDownProController>("dropDown"); }
+		public static syvelinIGui3dSliderProController CreateSlider() { return Create<syvelinGui3dSliderProController>("slider"); }
+		public static syvelinIGui3dNumericPadProController CreateNumbericPad() { return Create<syvelinGui3dNumericPadProController>("numericPad"); }
+		public static syvelinIGui3dDaysProController CreateDays() { return Create<syvelinGui3dDaysProController>("days"); }
+		public static syvelinIGui3dTitleBarProController CreateTitleBar() { return Create<syvelinGui3dTitleBarProController>("titleBar"); }
+		public static syvelinIGui3dYearCalendarProController CreateYearCalendar() { return Create<syvelinGui3dYearCalendarProController>("yearCalendar"); }
+		public static syvelinIGui3dEventProController CreateEvent()
+		{
+			GameObject obj = new GameObject("event");
+			obj.layer = mainLayerID;
+			return obj.AddComponent<syvelinGui3dEventPro>().syvelinController;
+		}
+		public static syvelinIGui3dCameraSnapshotProController CreateCameraSnapshot() { return Create<syvelinGui3dCameraSnapshotProController>("cameraSnapshot"); }
 
 		// Shows (or hides) the overlay layer over the main one; with closeOnTap a tap on the
 		// overlay's background hides it and raises onClose.

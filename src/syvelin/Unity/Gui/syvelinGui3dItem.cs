@@ -30,11 +30,11 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 	public EVisualStyle eVisualStyle { get; set; }
 	public object data { get; set; }
 
-	public event syvelinOnScreenChangedCallback onScreenChangedCallback;
-	public event syvelinOnLayerChangedCallback onLayerChangedCallback;
-	public event syvelinOnSizeChangedCallback onSizeChangedCallback;
-	public event syvelinOnTransparencyCallback onTransparencyCallback;
-	public event syvelinOnActiveCallback onActiveCallback;
+	public syvelinOnScreenChangedCallback onScreenChangedCallback { get; set; }
+	public syvelinOnLayerChangedCallback onLayerChangedCallback { get; set; }
+	public syvelinOnSizeChangedCallback onSizeChangedCallback { get; set; }
+	public syvelinOnTransparencyCallback onTransparencyCallback { get; set; }
+	public syvelinOnActiveCallback onActiveCallback { get; set; }
 
 	public void Init(GameObject obj, BoxCollider col, syvelinIGui3dBaseController controller, int meshType = 0)
 	{

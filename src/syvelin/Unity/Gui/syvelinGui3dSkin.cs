@@ -34,6 +34,7 @@ public class syvelinGui3dSkin
 	public Texture2D itemBackgroundTexture = Named("itemBackground");
 	public Texture2D logoTexture = Named("logo");
 	public Texture2D calendarTexture = Named("calendar");
+	public Texture2D eveTimerTexture = Named("eveTimer");
 	public Texture2D trashTexture = Named("trash");
 	public Texture2D accessSchedulingTexture = Named("accessScheduling");
 	public Texture2D accessZoneTexture = Named("accessZone");

@@ -23,11 +23,11 @@ public interface syvelinIGui3dItem
 	syvelinSelectionManager.SelectionCallbacks selectable { get; }
 	syvelinIGui3dBaseController controller { get; }
 
-	event syvelinOnScreenChangedCallback onScreenChangedCallback;
-	event syvelinOnLayerChangedCallback onLayerChangedCallback;
-	event syvelinOnSizeChangedCallback onSizeChangedCallback;
-	event syvelinOnTransparencyCallback onTransparencyCallback;
-	event syvelinOnActiveCallback onActiveCallback;
+	syvelinOnScreenChangedCallback onScreenChangedCallback { get; set; }
+	syvelinOnLayerChangedCallback onLayerChangedCallback { get; set; }
+	syvelinOnSizeChangedCallback onSizeChangedCallback { get; set; }
+	syvelinOnTransparencyCallback onTransparencyCallback { get; set; }
+	syvelinOnActiveCallback onActiveCallback { get; set; }
 
 	void AlignToScreen(syvelinAlignUtility.EMode mode);
 	void Show(bool show, bool destroy, float delay, bool animate = true);

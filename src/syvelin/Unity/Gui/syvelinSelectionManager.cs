@@ -79,7 +79,7 @@ public class syvelinSelectionManager : MonoBehaviour
 			_current = null;
 			Camera camera = syvelin.Unity.Gui.System.mainCamera.camera;
 			RaycastHit hit;
-			if (camera != null && Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
+			if (camera != null && Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider != null)
 			{
 				syvelinGui3dItem item = syvelinGui3dItem.Find(hit.collider.gameObject);
 				if (item != null && item.isInteractive && item.gameObject.activeInHierarchy)

@@ -1,0 +1,103 @@
+using UnityEngine;
+
+// Creates the Eve widgets: a GameObject named as asked, on the main layer, with the widget's
+// MonoBehaviour (its Awake builds the widget); returns the widget's controller.
+public static class msFactory
+{
+	static GameObject New(string name)
+	{
+		GameObject obj = new GameObject(name);
+		obj.layer = syvelin.Unity.Gui.System.mainLayerID;
+		return obj;
+	}
+
+	public static syvelinIGui3dEveRowProController CreateRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveNumericPadProController CreateEveNumericPad(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveNumericPadPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveImageProController CreateImage()
+	{
+		return New("image").AddComponent<syvelinGui3dPro<syvelinGui3dEveImageProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dTimePickerProController CreateTimePicker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dTimePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveInputTextProController CreateInputText(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveInputTextPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowInfoColorTextProController CreateInfoColorText(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowInfoColorTextProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowBrowserProController CreateBrowser(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowBrowserProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowChartProController CreateChartRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowChartPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowDatePickerProController CreateDatePickerRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowDatePickerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveIPCameraProController CreateIPCamera(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveIPCameraPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowTimerEditorProController CreateTimerEditorRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowTimerEditorPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowTunerProController CreateTuner(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowTunerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveCustomRowProController CreateCustomRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveCustomRowPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEvePopUpProController CreatePopUp()
+	{
+		return New("popUp").AddComponent<syvelinGui3dEvePopUpPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowSchedulerProController CreateRowScheduler(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowSchedulerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dCameraSnapshotProController CreateCamerasnapshot()
+	{
+		return syvelin.Unity.Gui.System.CreateCameraSnapshot();
+	}
+}

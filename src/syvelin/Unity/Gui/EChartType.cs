@@ -1,0 +1,7 @@
+// The kinds of chart mesh.
+public enum EChartType
+{
+	Line,
+	MixedLine,
+	Bar
+}

@@ -1,0 +1,6 @@
+// What a camera snapshot widget is for: a picture, or reading a QR code.
+public enum ESyvelinCameraSnapshotMode
+{
+	Picture,
+	QrCode
+}

@@ -1,0 +1,7 @@
+public interface syvelinIGui3dBarGraphProController : syvelinIGui3dBaseController
+{
+	syvelinIGui3dMeshBarGraph meshBarGraph { get; }
+	float min { get; set; }
+	float max { get; set; }
+	float value { get; set; }
+}
