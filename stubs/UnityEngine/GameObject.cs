@@ -22,12 +22,10 @@ namespace UnityEngine
             this.name = name;
             Transform t = new Transform();
             t.Attach(this);
-            components_add(t);
+            this.components.Add(t);
             _roots.Add(this);
             foreach (Type c in components) AddComponent(c);
         }
-
-        void components_add(Component c) { components.Add(c); }
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }

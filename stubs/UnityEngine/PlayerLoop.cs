@@ -99,8 +99,8 @@ namespace UnityEngine
         public static void Quit()
         {
             foreach (MonoBehaviour mb in _live.ToArray()) send(mb, "OnApplicationQuit");
-            foreach (GameObject root in GameObject.Roots()) root.DestroyNow();
             running = false;
+            foreach (GameObject root in GameObject.Roots()) root.DestroyNow();
         }
 
         static bool started(MonoBehaviour mb)

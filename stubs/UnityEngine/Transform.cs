@@ -10,6 +10,8 @@ namespace UnityEngine
         Transform _parent;
         readonly List<Transform> _children = new List<Transform>();
 
+        internal Transform() { }
+
         public Vector3 localPosition = Vector3.zero;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
@@ -129,5 +131,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 v) { localPosition += localRotation * v; }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
     }
 }
