@@ -59,6 +59,10 @@ namespace syvelin.Unity.Gui
 			skin = new syvelinGui3dSkin(eSkin);
 			_popUps.Clear();
 			_overlay = null;
+			if (_selection != null)
+				Object.Destroy(_selection);
+			if (keyboard != null)
+				Object.Destroy(keyboard);
 			_selection = behaviour.gameObject.AddComponent<syvelinSelectionManager>();
 			keyboard = behaviour.gameObject.AddComponent<syvelinKeyboardManagerController>();
 			_screenWidth = Screen.width;
