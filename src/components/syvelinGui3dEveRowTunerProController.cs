@@ -1,4 +1,3 @@
-using ralranex.Unity;
 using syvelin.Unity.Gui;
 using System;
 using System.Collections.Generic;
@@ -526,7 +525,7 @@ public class syvelinGui3dEveRowTunerProController : syvelinIGui3dEveRowTunerProC
                         }
                     }
 
-                    _textValue.item.gameObject.transform.localPosition = new Vector3((_baseItem.item.size.x - _buttonRight.item.size.x) - _textValue.item.size.x, -oSize.y / 2 + _textValue.item.size.y / 2, _buttonRight.item.gameObject.transform.localPosition.z);
+                    _textValue.item.gameObject.transform.localPosition = new Vector3((_baseItem.item.size.x - _buttonRight.item.size.x) - _textValue.item.size.x, -_baseItem.item.size.y / 2 + _textValue.item.size.y / 2, _buttonRight.item.gameObject.transform.localPosition.z);
                     _textValue.text.Update();
                 }
 

@@ -581,7 +581,7 @@ public class syvelinGui3dEventProController : syvelinIGui3dEventProController
                 newminutes += _minutes.ToString("D2").Substring(1, 1);
                 _minutes = byte.Parse(newminutes);
                 if (_minutes > 59) {
-                    _hours = 59;
+                    _minutes = 59;
                 }
                 update_gfx_time(4);
             }
@@ -594,7 +594,7 @@ public class syvelinGui3dEventProController : syvelinIGui3dEventProController
             newminutes2 += sender.lastNumber.ToString();
             _minutes = byte.Parse(newminutes2);
             if (_minutes > 59) {
-                _hours = 59;
+                _minutes = 59;
             }
             update_gfx_time(1);
             break;

@@ -39,7 +39,14 @@ public class syvelinGui3dListProController : syvelinGui3dBaseProController, syve
 		_children.Add(child);
 	}
 
-	public void RemoveAllItems(bool destroy)
+	// takes the child out of the list and destroys it
+	public void RemoveItem(syvelinIGui3dBaseController child)
+	{
+		if (_children.Remove(child))
+			Object.Destroy(child.item.gameObject);
+	}
+
+	public void RemoveAllItems(bool destroy = true)
 	{
 		foreach (syvelinIGui3dBaseController child in _children)
 		{
@@ -51,7 +58,7 @@ public class syvelinGui3dListProController : syvelinGui3dBaseProController, syve
 		_children.Clear();
 	}
 
-	public void Reorder(bool keepPosition)
+	public void Reorder(bool keepPosition = false)
 	{
 		float position = 0;
 		foreach (syvelinIGui3dBaseController child in _children)

@@ -9,7 +9,8 @@ public interface syvelinIGui3dListProController : syvelinIGui3dBaseController
 	bool scrollable { get; set; }
 	syvelinIGui3dButtonProController scrollBar { get; }
 	void AddItem(syvelinIGui3dBaseController child, object data = null);
-	void RemoveAllItems(bool destroy);
-	void Reorder(bool keepPosition);
+	void RemoveItem(syvelinIGui3dBaseController child);
+	void RemoveAllItems(bool destroy = true);
+	void Reorder(bool keepPosition = false);
 	void ReorderFromContentSize();
 }
