@@ -1,6 +1,5 @@
 using UnityEngine;
 using syvelin.Unity.Gui;
-using syvelin.Unity;
 using EGfxState = syvelin.Unity.Gui.syvelinGui3dButtonProController.EGfxState;
 using Event = syvelin.Unity.Gui.syvelinGui3dButtonProGfxEvent;
 

@@ -110,7 +110,7 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 		{
 			int previous = _gameObject.layer;
 			_gameObject.layer = value;
-			if (onLayerChangedCallback != null)
+			if (previous != value && onLayerChangedCallback != null)
 				onLayerChangedCallback(_gameObject, previous);
 		}
 	}
@@ -120,9 +120,10 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 		get { return _transparency; }
 		set
 		{
+			float previous = _transparency;
 			_transparency = value;
 			_mesh.transparency = value;
-			if (onTransparencyCallback != null)
+			if (previous != value && onTransparencyCallback != null)
 				onTransparencyCallback(value);
 		}
 	}
