@@ -29,6 +29,7 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, _parent)) return;
+            if (p != null && p.IsChildOf(this)) return; // as Unity: an object cannot be its own parent or below itself
             bool wasActive = gameObject.activeInHierarchy;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
