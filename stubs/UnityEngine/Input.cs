@@ -35,7 +35,9 @@ namespace UnityEngine
             _held = true;
             _downFrame = Time.frameCount + 1;
             _upFrame = -1;
-            mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            Camera camera = Camera.main;
+            mousePosition = camera != null ? camera.WorldToScreenPoint(target.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            mousePosition = new Vector3(mousePosition.x, mousePosition.y, 0f);
         }
 
         // the touch ends on the next frame

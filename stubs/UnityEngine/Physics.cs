@@ -41,7 +41,7 @@ namespace UnityEngine
             if (c == null) return false;
             hit.collider = c;
             hit.transform = c.transform;
-            hit.point = c != null ? c.bounds.center : hit.transform.position; // the middle of what is touched
+            hit.point = c.bounds.center; // the middle of what is touched
             hit.distance = Vector3.Distance(ray.origin, hit.point);
             return true;
         }
