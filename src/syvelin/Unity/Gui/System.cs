@@ -56,6 +56,7 @@ namespace syvelin.Unity.Gui
 			System.frameRate = frameRate;
 			System.forceInput = forceInput;
 			System.fx = fx;
+			Application.targetFrameRate = frameRate;
 			skin = new syvelinGui3dSkin(eSkin);
 			_popUps.Clear();
 			_overlay = null;
