@@ -96,6 +96,16 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowSchedulerPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEvePowerMeterProController CreatePowerMeter(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEvePowerMeterProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowWidgetDimmerProController CreateRowWidgetDimmer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowWidgetDimmerProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dCameraSnapshotProController CreateCamerasnapshot()
 	{
 		return syvelin.Unity.Gui.System.CreateCameraSnapshot();
