@@ -1,13 +1,15 @@
 using UnityEngine;
 
-// Creates the Eve widgets: a GameObject named as asked, on the main layer, with the widget's
-// MonoBehaviour (its Awake builds the widget); returns the widget's controller.
+// Creates the Eve widgets: a GameObject named as asked, on the main layer, with a BoxCollider
+// (a tap hits it) and the widget's MonoBehaviour (its Awake builds the widget); returns the
+// widget's controller.
 public static class msFactory
 {
 	static GameObject New(string name)
 	{
 		GameObject obj = new GameObject(name);
 		obj.layer = syvelin.Unity.Gui.System.mainLayerID;
+		obj.AddComponent<BoxCollider>();
 		return obj;
 	}
 
