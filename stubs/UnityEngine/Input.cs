@@ -7,6 +7,7 @@
 // the touched object's collider (its own, or the first active one below it), transform and point.
 // While held, GetMouseButton(0) stays true (phase Stationary). On the frame after the release
 // GetMouseButtonUp(0) is true (phase Ended) and GetMouseButton(0) false; then Raycast misses.
+// A test does the same: Input.Press(obj); PlayerLoop.Frame(); Input.Release(); PlayerLoop.Frame();
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
