@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 namespace Eve.Tests
 {
-    // The Eve rows through the framework's selection path: the person's taps on their buttons.
+    // The Eve rows and panels through the framework's selection path: the person's taps and typing.
     [Collection("Gui")]
     public class GuiRowTests
     {
@@ -47,6 +48,45 @@ namespace Eve.Tests
             Assert.Equal(5, raised);
 
             Object.Destroy(tuner.item.gameObject);
+        }
+
+        // the person taps the field, types into the open keyboard and is done
+        static void Type(Transform panel, string row, string value)
+        {
+            GuiPlayer.Tap(panel, "List/" + row + "/_inputText");
+            Assert.NotNull(TouchScreenKeyboard.current);
+            TouchScreenKeyboard.current.Type(value);
+            for (int i = 0; i < 100 && syvelin.Unity.Gui.System.keyboard.isOpen; i++)
+                PlayerLoop.Frame();
+            Assert.False(syvelin.Unity.Gui.System.keyboard.isOpen);
+        }
+
+        [Fact]
+        public void CheckInNewUserIsRaisedWithTheFieldsTyped()
+        {
+            syvelinIGui3dEveCheckInProController panel = msFactory.CreateCheckIn();
+            panel.item.size = new Vector3(3f, 5f, 0);
+            panel.SetUsers(new List<CheckInUser>());
+            CheckInUser added = null;
+            panel.onAddNewUser += (syvelinIGui3dEveCheckInProController sender, CheckInUser user) => { added = user; };
+
+            GuiPlayer.TapText(panel.item.transform, "Users");
+            Assert.Equal(ECheckInState.UsersPage, panel.state);
+            panel.AddNewUser();
+            Assert.Equal(ECheckInState.UserSettingsPage, panel.state);
+
+            Type(panel.item.transform, "_userName", "Ada");
+            Type(panel.item.transform, "_userSurname", "Lovelace");
+            Type(panel.item.transform, "_userEmail", "ada@example.org");
+            panel.Back();
+
+            Assert.NotNull(added);
+            Assert.Equal("Ada", added.name);
+            Assert.Equal("Lovelace", added.surname);
+            Assert.Equal("ada@example.org", added.email);
+            Assert.Equal(ECheckInState.FirstPage, panel.state);
+
+            Object.Destroy(panel.item.gameObject);
         }
     }
 }

@@ -108,6 +108,16 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowWidgetDimmerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveCheckInProController CreateCheckIn()
+	{
+		return New("checkIn").AddComponent<syvelinGui3dEveCheckInPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dRowGardenProController CreateRowGarden(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dRowGardenPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dCameraSnapshotProController CreateCamerasnapshot()
 	{
 		return syvelin.Unity.Gui.System.CreateCameraSnapshot();

@@ -19,6 +19,10 @@ public class syvelinGui3dEveButtonPresetProController : syvelinGui3dBaseProContr
     public Vector2 imageScale { get; set; } = Vector2.one;
     public Vector2 imageTextureSize { get; set; } = Vector2.one;
     public Vector2 imageTextureOffset { get; set; }
+    public Texture imageSelected { get; set; }
+    public Color imageSelectedColor { get; set; } = Color.white;
+    public Vector2 imageSelectedTextureSize { get; set; } = Vector2.one;
+    public Vector2 imageSelectedTextureOffset { get; set; }
     //
     // ENDOF "PUBLIC MEMBERS"
 

@@ -8,6 +8,12 @@ public interface syvelinIGui3dEveImageProController : syvelinIGui3dBaseControlle
     Texture image { get; set; }
     Color imageColor { get; set; }
     Vector2 imageScale { get; set; }
+    Vector2 imageTextureSize { get; set; }
+    Vector2 imageTextureOffset { get; set; }
+    Texture imageSelected { get; set; }
+    Color imageSelectedColor { get; set; }
+    Vector2 imageSelectedTextureSize { get; set; }
+    Vector2 imageSelectedTextureOffset { get; set; }
     bool letterBox { get; set; }
     bool IsHide { get; set; }
     bool IsDisable { get; set; }

@@ -35,6 +35,8 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 	public syvelinOnSizeChangedCallback onSizeChangedCallback { get; set; }
 	public syvelinOnTransparencyCallback onTransparencyCallback { get; set; }
 	public syvelinOnActiveCallback onActiveCallback { get; set; }
+	public syvelinGestureCallbacks.GestureEvent onGestureCallback { get; set; }
+	public bool isGesturable { get; set; }
 
 	public void Init(GameObject obj, BoxCollider col, syvelinIGui3dBaseController controller, int meshType = 0)
 	{

@@ -17,6 +17,7 @@ public interface syvelinIGui3dItem
 	float transparency { get; set; }
 	bool isActive { get; set; }
 	bool isInteractive { get; set; }
+	bool isGesturable { get; set; }
 	syvelinGui3dItem.EVisualStyle eVisualStyle { get; set; }
 	syvelinIGui3dMesh mesh { get; }
 	syvelinSelectionManager.SelectionCallbacks selectionCallbacks { get; }
@@ -28,6 +29,7 @@ public interface syvelinIGui3dItem
 	syvelinOnSizeChangedCallback onSizeChangedCallback { get; set; }
 	syvelinOnTransparencyCallback onTransparencyCallback { get; set; }
 	syvelinOnActiveCallback onActiveCallback { get; set; }
+	syvelinGestureCallbacks.GestureEvent onGestureCallback { get; set; }
 
 	void AlignToScreen(syvelinAlignUtility.EMode mode);
 	void Show(bool show, bool destroy, float delay, bool animate = true);

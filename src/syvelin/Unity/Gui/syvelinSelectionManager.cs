@@ -104,10 +104,24 @@ public class syvelinSelectionManager : MonoBehaviour
 		if (_current != null && (Input.GetMouseButtonUp(0) || !Input.GetMouseButton(0)))
 		{
 			Send(EPhase.Up);
-			if (!_longDownDone)
+			if (!_longDownDone && !Gesture())
 				Send(EPhase.Clicked);
 			_current = null;
 		}
+	}
+
+	// on a gesturable item a touch that moved sideways far enough is a swipe, not a click
+	bool Gesture()
+	{
+		syvelinGui3dItem item = _current.item;
+		if (!item.isGesturable)
+			return false;
+		float dx = Input.mousePosition.x - _current.screenPosition.x;
+		if (Mathf.Abs(dx) < syvelinGestureCallbacks.gestureDistance * Screen.width)
+			return false;
+		if (item.onGestureCallback != null)
+			item.onGestureCallback(item, dx < 0 ? syvelinGestureCallbacks.EGesture.Left : syvelinGestureCallbacks.EGesture.Right);
+		return true;
 	}
 
 	void Send(EPhase phase)
