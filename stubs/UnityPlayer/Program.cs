@@ -43,12 +43,14 @@ static class Program
         PlayerLoop.Install();
         new GameObject(type.Name).AddComponent(type);
         Stopwatch clock = Stopwatch.StartNew();
-        for (long frame = 1; ; frame++)
+        double next = 0;
+        while (true)
         {
             PlayerLoop.Frame();
             if (PlayerLoop.quitRequested || !next_command()) break;
-            long due = frame * 1000 / PlayerLoop.frameRate - clock.ElapsedMilliseconds;
-            if (due > 0) Thread.Sleep((int)due);
+            next = Math.Max(next + 1000.0 / PlayerLoop.frameRate, clock.Elapsed.TotalMilliseconds - 1000);
+            double due = next - clock.Elapsed.TotalMilliseconds;
+            if (due > 0) Thread.Sleep(TimeSpan.FromMilliseconds(due));
         }
         PlayerLoop.Quit();
         return 0;
