@@ -242,7 +242,7 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
         _flag.item.mesh.texture = syvelinGui3dSystem.skin.icons.texture;
         _flag.onGfxStateCallback += (syvelinIGui3dButtonProController sender, EGfxState eState) =>
         {
-            Vector4 rt = syvelinGui3dSystem.skin.icons.Get(sender.selected ? "check_on" : "check_off");
+            Vector4 rt = syvelinGui3dSystem.skin.icons.Get(sender.selected ? "switch_on" : "switch_off");
             sender.item.mesh.textureSize = new Vector2(rt.x, rt.y);
             sender.item.mesh.textureOffset = new Vector2(rt.z, rt.w);
             sender.item.mesh.color = sender.selected ? syvelinGui3dSystem.skin.eveSelectionColor : syvelinGui3dSystem.skin.eveDefaultIconColor;
