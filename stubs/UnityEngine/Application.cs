@@ -27,9 +27,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return PlayerLoop.running; } }
-        public static bool runInBackground = true;
 
         public static int targetFrameRate
         {

@@ -9,16 +9,7 @@ namespace UnityEngine
     {
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
         public float aspect = (float)Screen.width / Screen.height;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture;
-        public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
         public static Camera main
         {
@@ -44,9 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward); }
 
         // orthographic projection around the camera's position
@@ -64,6 +52,5 @@ namespace UnityEngine
             return new Vector3((local.x / w + 0.5f) * Screen.width, (local.y / h + 0.5f) * Screen.height, local.z);
         }
 
-        public void Render() { }
     }
 }

@@ -5,9 +5,9 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        // the middle of the collider in the world
+        internal virtual Vector3 middle { get { return transform.position; } }
     }
 
     public class BoxCollider : Collider
@@ -15,9 +15,6 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
-        public override Bounds bounds
-        {
-            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); }
-        }
+        internal override Vector3 middle { get { return transform.TransformPoint(center); } }
     }
 }

@@ -8,16 +8,6 @@ namespace UnityEngine
             System.Console.WriteLine(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            System.Console.WriteLine(message);
-        }
-
-        public static void LogError(object message)
-        {
-            System.Console.WriteLine(message);
-        }
-
         public static void LogException(System.Exception exception)
         {
             System.Console.WriteLine(exception);

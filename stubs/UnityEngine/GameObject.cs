@@ -15,8 +15,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -28,7 +26,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return _activeSelf; } }
 
@@ -78,8 +75,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -104,39 +99,6 @@ namespace UnityEngine
         }
 
         // Find: a name, or a path from a root ("root/child/leaf"), among active objects
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            string[] parts = name.TrimStart('/').Split('/');
-            foreach (GameObject root in Roots())
-            {
-                if (!root.activeInHierarchy) continue;
-                if (parts.Length > 1)
-                {
-                    if (root.name != parts[0]) continue;
-                    Transform t = root.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                else
-                {
-                    GameObject found = find_named(root, name);
-                    if (found != null) return found;
-                }
-            }
-            return null;
-        }
-
-        static GameObject find_named(GameObject go, string name)
-        {
-            if (!go.activeInHierarchy) return null;
-            if (go.name == name) return go;
-            foreach (Transform child in go.transform.Children())
-            {
-                GameObject found = find_named(child.gameObject, name);
-                if (found != null) return found;
-            }
-            return null;
-        }
 
         // the root objects, in creation order
         public static List<GameObject> Roots()
@@ -149,20 +111,6 @@ namespace UnityEngine
         {
             if (isRoot) { if (!_roots.Contains(go)) _roots.Add(go); }
             else _roots.Remove(go);
-        }
-
-        // every live object, roots first, then depth first
-        internal static List<GameObject> All()
-        {
-            List<GameObject> all = new List<GameObject>();
-            foreach (GameObject root in Roots()) add_tree(root, all);
-            return all;
-        }
-
-        static void add_tree(GameObject go, List<GameObject> all)
-        {
-            all.Add(go);
-            foreach (Transform child in go.transform.Children()) add_tree(child.gameObject, all);
         }
 
         internal override void DestroyNow()

@@ -1,6 +1,5 @@
-// Stand-in for Unity's UnityEngine.Object: name, instance id, Destroy (at the end of the frame
-// while the player runs, at once otherwise) and Unity's "destroyed equals null" comparison.
-using System.Collections.Generic;
+// Stand-in for Unity's UnityEngine.Object: name, Destroy (at the end of the frame while the
+// player runs, at once otherwise) and Unity's "destroyed equals null" comparison.
 
 namespace UnityEngine
 {
@@ -20,34 +19,13 @@ namespace UnityEngine
         internal virtual string GetName() { return _name; }
         internal virtual void SetName(string value) { _name = value; }
 
-        public int GetInstanceID() { return _id; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (obj == null) return;
-            if (PlayerLoop.running) PlayerLoop.DestroyLater(obj, t);
+            if (PlayerLoop.running) PlayerLoop.DestroyLater(obj);
             else obj.DestroyNow();
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj != null) obj.DestroyNow();
-        }
-
-        public static void DontDestroyOnLoad(Object target) { }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in GameObject.All())
-            {
-                T c = go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return null;
         }
 
         // a GameObject takes its components and children with it
@@ -62,8 +40,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-
-        public static implicit operator bool(Object o) { return o != null; }
 
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 

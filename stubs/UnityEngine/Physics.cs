@@ -8,7 +8,6 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct RaycastHit
@@ -24,7 +23,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
 
         public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
@@ -41,14 +39,10 @@ namespace UnityEngine
             if (c == null) return false;
             hit.collider = c;
             hit.transform = c.transform;
-            hit.point = c.bounds.center; // the middle of what is touched
+            hit.point = c.middle; // the middle of what is touched
             hit.distance = Vector3.Distance(ray.origin, hit.point);
             return true;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
-        {
-            return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
-        }
     }
 }

@@ -1,12 +1,11 @@
 // Stand-in for Unity's native player loop (the engine side of stubs/UnityPlayer): the messages
 // Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit,
-// coroutines, Invoke, deferred Destroy, and a SynchronizationContext drained every frame.
+// coroutines, deferred Destroy, and a SynchronizationContext drained every frame.
 // The player (or a test) calls Install() once on its main thread, then Frame() per frame.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 
@@ -15,8 +14,6 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         class State { public bool awoken, enabledSent, started; }
-
-        class Invocation { public MonoBehaviour owner; public string name; public float due, repeat; }
 
         class FrameContext : SynchronizationContext
         {
@@ -41,12 +38,10 @@ namespace UnityEngine
         static readonly Dictionary<MonoBehaviour, State> _states = new Dictionary<MonoBehaviour, State>();
         static readonly List<MonoBehaviour> _live = new List<MonoBehaviour>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<Invocation> _invokes = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> _destroys = new List<Object>();
         static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
         static FrameContext _context;
 
-        internal static readonly Stopwatch clock = Stopwatch.StartNew();
         internal static bool running;
 
         public static int frameRate = 30;
@@ -78,21 +73,12 @@ namespace UnityEngine
                 }
             }
             foreach (MonoBehaviour mb in snapshot()) if (started(mb)) send(mb, "Update");
-            foreach (Invocation i in _invokes.ToArray())
-            {
-                if (!_invokes.Contains(i) || Time.time < i.due) continue;
-                if (i.repeat > 0f) i.due += i.repeat; else _invokes.Remove(i);
-                send(i.owner, i.name);
-            }
             resume(false);
             foreach (MonoBehaviour mb in snapshot()) if (started(mb)) send(mb, "LateUpdate");
             resume(true);
-            foreach (KeyValuePair<Object, float> d in _destroys.ToArray())
-            {
-                if (Time.time < d.Value) continue;
-                _destroys.Remove(d);
-                d.Key.DestroyNow();
-            }
+            List<Object> destroys = new List<Object>(_destroys);
+            _destroys.Clear();
+            foreach (Object obj in destroys) obj.DestroyNow();
         }
 
         // OnApplicationQuit, then every object destroyed (OnDisable, OnDestroy)
@@ -197,31 +183,13 @@ namespace UnityEngine
             sleep(mb);
             if (s.awoken) send(mb, "OnDestroy");
             StopCoroutines(mb, c => true);
-            CancelInvoke(mb, null);
             _live.Remove(mb);
             _states.Remove(mb);
         }
 
-        internal static void DestroyLater(Object obj, float t)
+        internal static void DestroyLater(Object obj)
         {
-            _destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-        }
-
-        // -- Invoke -----------------------------------------------------------------------------
-
-        internal static void Invoke(MonoBehaviour mb, string name, float time, float repeat)
-        {
-            _invokes.Add(new Invocation { owner = mb, name = name, due = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
-        {
-            _invokes.RemoveAll(i => i.owner == mb && (name == null || i.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return _invokes.Exists(i => i.owner == mb && i.name == name);
+            _destroys.Add(obj);
         }
 
         // -- coroutines -------------------------------------------------------------------------

@@ -13,8 +13,5 @@ namespace UnityEngine
             get { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); }
         }
 
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return "UnityPlayer stand-in"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
 }

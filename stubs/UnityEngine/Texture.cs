@@ -7,17 +7,10 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public int anisoLevel = 1;
     }
 
     public class Texture2D : Texture
@@ -25,15 +18,10 @@ namespace UnityEngine
         byte[] _bytes;
         Color32[] _pixels;
 
-        public TextureFormat format { get; private set; }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
             _pixels = new Color32[width * height];
         }
 
@@ -72,8 +60,6 @@ namespace UnityEngine
         }
 
         static int be32(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
-
-        public byte[] GetRawBytes() { return _bytes; }
 
         // the PNG bytes it was loaded from, or its pixels written as an RGBA PNG
         public byte[] EncodeToPNG()
@@ -121,20 +107,9 @@ namespace UnityEngine
             png.Write(buf);
         }
 
-        public Color GetPixel(int x, int y) { return _pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { _pixels[y * width + x] = c; _bytes = null; }
-        public Color32[] GetPixels32() { return (Color32[])_pixels.Clone(); }
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); _bytes = null; }
         public void Apply() { }
 
-        public bool Resize(int w, int h)
-        {
-            width = w;
-            height = h;
-            _pixels = new Color32[w * h];
-            _bytes = null;
-            return true;
-        }
     }
 
     public class RenderTexture : Texture
@@ -148,7 +123,5 @@ namespace UnityEngine
             this.depth = depth;
         }
 
-        public bool Create() { return true; }
-        public void Release() { }
     }
 }

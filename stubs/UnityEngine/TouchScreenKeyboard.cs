@@ -8,12 +8,8 @@ namespace UnityEngine
     {
         public enum Status { Visible, Done, Canceled, LostFocus }
 
-        public static bool hideInput;
-        public static bool isSupported { get { return true; } }
-
         // the keyboard open now, or null
         public static TouchScreenKeyboard current { get; private set; }
-        public static bool visible { get { return current != null; } }
 
         public string text;
         public Status status { get; private set; }

@@ -4,11 +4,7 @@ namespace UnityEngine
 {
     public sealed class WebCamTexture : Texture
     {
-        public string deviceName = string.Empty;
-        public float requestedFPS;
         public bool isPlaying { get; private set; }
-
-        public WebCamTexture() { }
 
         public WebCamTexture(int requestedWidth, int requestedHeight)
         {
