@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
         public bool orthographic;
@@ -51,6 +49,5 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             return new Vector3((local.x / w + 0.5f) * Screen.width, (local.y / h + 0.5f) * Screen.height, local.z);
         }
-
     }
 }

@@ -12,6 +12,5 @@ namespace UnityEngine
         {
             get { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); }
         }
-
     }
 }
