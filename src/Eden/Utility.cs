@@ -5,8 +5,7 @@ using System.Text;
 namespace syvelin {
     public static partial class Utility {
         public static string GetMD5String(string text) {
-            byte[] hash = MD5.HashData(Globals.encoding.GetBytes(text));
-            return System.Convert.ToHexString(hash).ToLowerInvariant();
+            return System.Convert.ToHexStringLower(MD5.HashData(Globals.encoding.GetBytes(text)));
         }
 
         public static bool FileExists(string strPath) {

@@ -20,20 +20,13 @@ namespace syvelin.Eden
         public delegate void PtrOnAckCallback(IEdenLogicParser sender, IEdenLogicFrame source, UInt32 parameterID, int fid);
         public delegate void PtrOnCommandCallback(IEdenLogicParser sender, IEdenLogicFrame source, string senderCommand, UInt32 parameterID, int mid, string strCommandType, Dictionary<string, object> jsonArgs);
 
-        private class PendingMessage
-        {
-            public uint parameterID;
-            public string command;
-            public string tag;
-            public DateTime expiry;
-        }
-
         public PtrOnAckCallback onAckCallback = null;
         public PtrOnCommandCallback onCommandCallback = null;
 
         private IEveCommands m_eve = null;
         private HashSet<uint> m_references = new HashSet<uint>();
-        private Dictionary<int, PendingMessage> m_pending = new Dictionary<int, PendingMessage>();
+        // the messages sent that wait for their ack, with the time each stops waiting
+        private Dictionary<int, DateTime> m_pending = new Dictionary<int, DateTime>();
         private int m_lastMid = 0;
 
         //////////////////////////////////////////////////
@@ -54,9 +47,9 @@ namespace syvelin.Eden
                 lock (m_pending)
                 {
                     List<int> expired = new List<int>();
-                    foreach (KeyValuePair<int, PendingMessage> item in m_pending)
+                    foreach (KeyValuePair<int, DateTime> item in m_pending)
                     {
-                        if (item.Value.expiry < DateTime.Now) expired.Add(item.Key);
+                        if (item.Value < DateTime.Now) expired.Add(item.Key);
                     }
                     expired.ForEach(mid => m_pending.Remove(mid));
                     return m_pending.Count;
@@ -98,10 +91,7 @@ namespace syvelin.Eden
                 mid = ++m_lastMid;
                 if (bWantsReturn)
                 {
-                    m_pending[mid] = new PendingMessage() {
-                        parameterID = parameterID, command = strCommand, tag = tag,
-                        expiry = msExpiringFrameTime > 0 ? DateTime.Now.AddMilliseconds(msExpiringFrameTime) : DateTime.MaxValue
-                    };
+                    m_pending[mid] = msExpiringFrameTime > 0 ? DateTime.Now.AddMilliseconds(msExpiringFrameTime) : DateTime.MaxValue;
                 }
             }
             m_eve.SendParameterValueAsString(parameterID, EdenLogicProtocol.ToCommand(EdenLogicProtocol.name, mid, strCommand, jsonArgs, bWantsReturn));

@@ -64,8 +64,6 @@ namespace syvelin.Eden
 
         private TcpClient m_command = new TcpClient(TcpClient.EType.Command);
         private Queue<IEveEvent> m_queueEvents = null;
-        private bool m_useRelations = true;
-        private bool m_isASubClient = false;
         private bool m_autoReconnect = false;
         private bool m_paused = false;
 
@@ -91,8 +89,6 @@ namespace syvelin.Eden
             {
                 m_queueEvents = new Queue<IEveEvent>();
             }
-            m_useRelations = useRelations;
-            m_isASubClient = isASubClient;
             m_autoReconnect = bAutoReconnect;
         }
 

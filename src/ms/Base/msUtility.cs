@@ -192,22 +192,12 @@ public static class msUtility
 
 	public static string CalculateMD5Hash(string input)
 	{
-		using (MD5 md5 = MD5.Create())
-			return Hex(md5.ComputeHash(Encoding.UTF8.GetBytes(input ?? string.Empty)));
+		return syvelin.Utility.GetMD5String(input ?? string.Empty);
 	}
 
 	public static string SHA1HashStringForUTF8String(string input)
 	{
-		using (SHA1 sha1 = SHA1.Create())
-			return Hex(sha1.ComputeHash(Encoding.UTF8.GetBytes(input ?? string.Empty)));
-	}
-
-	static string Hex(byte[] bytes)
-	{
-		StringBuilder sb = new StringBuilder();
-		foreach (byte b in bytes)
-			sb.Append(b.ToString("x2"));
-		return sb.ToString();
+		return Convert.ToHexStringLower(SHA1.HashData(Encoding.UTF8.GetBytes(input ?? string.Empty)));
 	}
 
 	// Shows a message on the popup layer with a button for each text of buttons (the first is
