@@ -18,6 +18,63 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowSwitchProController CreateSwitch(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowSwitchPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowPulseProController CreatePulse(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowPulsePro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowLockProController CreateLock(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowLockProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowShutterProController CreateShutter(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowShutterProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowScenarioProController CreateScenario(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowScenarioProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowSeekerProController CreateSeeker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowSeekerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowInfoProController CreateInfo(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowInfoProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveIconProController CreateIcon(string name, Texture2D icon, Vector2 iconSize, Vector2 iconOffset, Color32 iconColor, Texture2D iconSelected, Vector2 iconSelectedSize, Vector2 iconSelectedOffset, Color32 iconSelectedColor, int id)
+	{
+		IconModel model = new IconModel();
+		model.Init(icon, iconSize, iconOffset, iconColor, iconSelected, iconSelectedSize, iconSelectedOffset, iconSelectedColor);
+		syvelinGui3dEveIconProController controller = New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveIconProController>>().syvelinController;
+		controller.Init(model, id);
+		return controller;
+	}
+
+	public static syvelinIGui3dEveLabelProController CreateLabel(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveLabelProController>>().syvelinController;
+	}
+
+	// the row shown where a row failed to build
+	public static syvelinIGui3dEveRowProController CreateErrorRow()
+	{
+		syvelinIGui3dEveRowProController row = New("error").AddComponent<syvelinGui3dEveRowPro>().syvelinController;
+		row.label = "Error";
+		return row;
+	}
+
 	public static syvelinIGui3dEveNumericPadProController CreateEveNumericPad(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveNumericPadPro>().syvelinController;

@@ -1,0 +1,4 @@
+public interface syvelinIGui3dEveLabelProController : syvelinIGui3dBaseController
+{
+    float textScaleFactor { get; set; }
+}
