@@ -1,5 +1,4 @@
 using syvelin;
-using UIWidgets;
 using UnityEngine;
 
 public class LoginDataModel {

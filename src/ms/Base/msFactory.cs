@@ -43,6 +43,31 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveLoginRowProController CreateLoginItem(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveLoginRowProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveEditLoginProController CreateEditLogin()
+	{
+		return New("editLogin").AddComponent<syvelinGui3dEveEditLoginPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEvePinButtonMatrixProController CreatePin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEvePinButtonMatrixProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveScreenOrientationSelectorProController CreateScreenOrientationSelector()
+	{
+		return New("screenOrientationSelector").AddComponent<syvelinGui3dPro<syvelinGui3dEveScreenOrientationSelectorProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dNotificationViewerProController CreateNotificationViewer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dNotificationViewerProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveInputTextProController CreateInputText(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveInputTextPro>().syvelinController;

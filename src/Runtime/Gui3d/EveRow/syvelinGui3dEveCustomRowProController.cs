@@ -12,6 +12,7 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
     private syvelinIGui3dTextProController _inputText;
     private syvelinIGui3dButtonProController _componentIcon;
     private syvelinIGui3dButtonProController _flag;
+    private syvelinIGui3dDropDownProController _dropDown;
 
     private IconModel _icon;
     private float _iconScale = 0.65f;
@@ -23,6 +24,8 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
     private bool _isRequiredField = false;
     private bool _withoutIcon = false;
     private bool _isFlag = false;
+    private bool _isDropDown = false;
+    private bool _isAutoSearchRow = false;
 
     private float _zHeight;
 
@@ -110,6 +113,24 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
     {
         get { return _isFlag; }
         set { _isFlag = value; update_presentation(); }
+    }
+
+    // the value is a drop-down (the edit-login page's servers found)
+    public bool isDropDown
+    {
+        get { return _isDropDown; }
+        set { _isDropDown = value; update_presentation(); }
+    }
+
+    public bool isAutoSearchRow
+    {
+        get { return _isAutoSearchRow; }
+        set { _isAutoSearchRow = value; }
+    }
+
+    public syvelinIGui3dDropDownProController dropDown
+    {
+        get { return _dropDown; }
     }
 
     public syvelinGui3dEveCustomRowProEvent onClickedRow
@@ -257,6 +278,10 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
         //
         // ENDOF "FLAG"
 
+        _dropDown = syvelinGui3dSystem.CreateDropDown();
+        _dropDown.item.name = "_dropDown";
+        _dropDown.item.transform.parent = _baseItem.item.transform;
+
         _zHeight = offset.z;
     }
 
@@ -306,7 +331,7 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
 
     private void onLayerChanged(GameObject oObj, int previousLayer)
     {
-        _inputText.item.layer = _componentIcon.item.layer = _flag.item.layer = oObj.layer;
+        _inputText.item.layer = _componentIcon.item.layer = _flag.item.layer = _dropDown.item.layer = oObj.layer;
     }
 
     private void onSizeChanged(syvelinIGui3dItem oObj, Vector3 newSize, Vector3 previousSize)
@@ -316,12 +341,12 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
 
     private void onTransparencyChanged(float transparency)
     {
-        _inputText.item.transparency = _componentIcon.item.transparency = _flag.item.transparency = transparency;
+        _inputText.item.transparency = _componentIcon.item.transparency = _flag.item.transparency = _dropDown.item.transparency = transparency;
     }
 
     private void update_presentation()
     {
-        if (_flag == null)
+        if (_dropDown == null)
             return;
 
         Vector3 size = _baseItem.item.size;
@@ -357,6 +382,12 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
         _inputText.text.fontSize = msUtility.CalculateFontSize(_inputText.item.size, msUtility.EFontSize.medium);
         _inputText.placeholderColor = (_isRequiredField && string.IsNullOrEmpty(_value)) ? syvelinGui3dSystem.skin.alertColor : syvelinGui3dSystem.skin.textDisabledColor;
         _inputText.Update();
+
+        _inputText.item.isActive = !_isDropDown;
+        _dropDown.item.isActive = _isDropDown;
+        _dropDown.item.size = _inputText.item.size;
+        _dropDown.item.transform.localPosition = _inputText.item.transform.localPosition;
+        _dropDown.Update();
     }
     //
     // ENDOF "PRIVATE FUNCTIONS"

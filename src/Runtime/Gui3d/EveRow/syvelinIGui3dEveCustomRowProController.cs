@@ -18,6 +18,9 @@ public interface syvelinIGui3dEveCustomRowProController : syvelinIGui3dBaseContr
     bool isArrowSubMenuVisible { get; set; }
     bool withoutIcon { get; set; }
     bool flag { get; set; }
+    bool isDropDown { get; set; }
+    bool isAutoSearchRow { get; set; }
+    syvelinIGui3dDropDownProController dropDown { get; }
 
     syvelinGui3dEveCustomRowProEvent onClickedRow { get; set; }
     syvelinGui3dEveCustomRowProEvent onClickedComponent { get; set; }

@@ -19,6 +19,7 @@ public class syvelinGui3dSkin
 	public Color eveBackgroundColorC = new Color(0.35f, 0.35f, 0.35f, 1f);
 	public Color eveDefaultIconColor = Color.white;
 	public Color eveDropDownColor = new Color(0.3f, 0.3f, 0.3f, 1f);
+	public Color eveListBackgroundColor = new Color(0.1f, 0.1f, 0.1f, 1f);
 	public Color eveLineColor = Color.gray;
 	public Color backgroundSceneColor = Color.black;
 	public Color backgroundColor = Color.black;

@@ -1,0 +1,6 @@
+public delegate void syvelinGui3dEveScreenOrientationSelectorProEvent(syvelinIGui3dEveScreenOrientationSelectorProController sender, EMsScreenOrientation eOrientation);
+
+public interface syvelinIGui3dEveScreenOrientationSelectorProController : syvelinIGui3dBaseController
+{
+    syvelinGui3dEveScreenOrientationSelectorProEvent onChangeRotation { get; set; }
+}
