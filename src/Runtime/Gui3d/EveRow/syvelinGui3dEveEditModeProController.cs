@@ -63,6 +63,7 @@ public class syvelinGui3dEveEditModeProController : syvelinIGui3dEveEditModeProC
             };
         }
         msUtility.onChangeEditMode += onChangeEditMode;
+        update_presentation();
     }
 
     public void onDestroy()

@@ -66,6 +66,7 @@ public class syvelinGui3dEveScreenOrientationSelectorProController : syvelinIGui
                     _onChangeRotation(this, orientation);
             };
         }
+        update_presentation();
     }
 
     public void onDestroy()
