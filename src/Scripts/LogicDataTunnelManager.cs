@@ -177,7 +177,7 @@ public class LogicDataTunnelManager
 								{
 									string itemObj = LogicDataTunnelProtocol.DecodeBase64(logicDTProtocol.parameters["services"]);
 
-									List<serviceModel> servicesModel = msServiceModel.GetServiceModel(itemObj);
+									List<msServiceModel> servicesModel = msServiceModel.GetServiceModel(itemObj);
 
 									_onUPnPServicesResponse(servicesModel);
 								}
@@ -189,7 +189,7 @@ public class LogicDataTunnelManager
 								{
 									string itemObj = LogicDataTunnelProtocol.DecodeBase64(logicDTProtocol.parameters["radios"]);
 
-									List<RadioModel> radiosModel = msRadioModel.GetRadioModel(itemObj);
+									List<msRadioModel> radiosModel = msRadioModel.GetRadioModel(itemObj);
 
 									_onUPnPRadiosResponse(radiosModel);
 								}

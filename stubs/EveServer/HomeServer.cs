@@ -2,7 +2,8 @@
 // login against its house file, answers the server queries (serial, client level, time stamp,
 // configuration MD5, version, licence id), sends the house as a .eden (a zip of project.json and
 // images/) on download, keeps every parameter's value (a value set by a client goes back to every
-// client as Physical), answers the logic messages from its own state and answers EveSearch's
+// client as Physical), answers the logic messages and the logic data tunnel's requests
+// (HomeServer.Tunnel.cs) from its own state and answers EveSearch's
 // question with "x|type|licenceID". It logs every frame it gets and sends. Frames and logic
 // messages are the client's own classes (src/Eden/Eden/Frame.cs, EdenLogicProtocol.cs).
 using System;
@@ -21,7 +22,7 @@ using syvelin.Logic.Parser.Eden;
 
 namespace EveServer
 {
-    public class HomeServer
+    public partial class HomeServer
     {
         private class Client
         {
@@ -166,6 +167,7 @@ namespace EveServer
                 m_scenarioRecords[uint.Parse(item.Key)] = fastJSON.JSON.ToJSON(item.Value);
             }
 
+            load_tunnel(house);
             m_eden = build_eden(fastJSON.JSON.ToJSON(house["project"]));
             m_edenMd5 = Convert.ToHexStringLower(MD5.HashData(m_eden));
         }
@@ -340,7 +342,14 @@ namespace EveServer
                 if (value != null)
                 {
                     send(client, new Frame(pid, EProtocolDataFrameScope.Response, value.typeValue, value.GetAsArray()));
+                    energy_through_tunnel(client, pid);
                 }
+                return;
+            }
+
+            if (pid == m_tunnel && frame.typeValue == EValue.CharString)
+            {
+                tunnel(client, frame.GetAsString());
                 return;
             }
 
@@ -364,6 +373,7 @@ namespace EveServer
                 m_values[physical.parameterID] = physical;
             }
             broadcast(physical);
+            energy_through_tunnel(null, physical.parameterID);
         }
 
         private void download(Client client)

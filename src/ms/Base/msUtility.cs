@@ -44,6 +44,7 @@ public static class msUtility
 	static EEditMode _editMode = EEditMode.Normal;
 	static string _instanceID;
 	static syvelinIGui3dListProController _messageBox;
+	static LogicDataTunnelManager _logicDataTunnelManager;
 
 	public static bool useFX = false;
 	public static event msUtilityEvent onChangeEditMode;
@@ -188,6 +189,26 @@ public static class msUtility
 			}
 		}
 		return _instanceID;
+	}
+
+	// the app's one logic data tunnel manager: null until JoinLogicDataTunnel
+	public static LogicDataTunnelManager logicDataTunnelManager()
+	{
+		return _logicDataTunnelManager;
+	}
+
+	// creates the shared manager on the scene's tunnel node, and sends the node's Model changes
+	// (the messages the manager sets) to the server through the client, as each MVController
+	// dispatches its own node
+	public static LogicDataTunnelManager JoinLogicDataTunnel(syvelin.Eden.SceneGraph.LogicDataTunnel node, syvelin.Eden.IEveClientController eve)
+	{
+		_logicDataTunnelManager = new LogicDataTunnelManager(node, InstanceID());
+		node.onValueChangeCallback += (sender, eChanger) =>
+		{
+			if (eChanger == syvelin.Eden.SceneGraph.EChanger.Model)
+				eve.DispatchNodeValue(sender);
+		};
+		return _logicDataTunnelManager;
 	}
 
 	public static string CalculateMD5Hash(string input)
