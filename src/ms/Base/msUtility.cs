@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 
 // Helpers of the Eve widgets: sizes and fonts from the screen, the edit mode and its change
-// event, text formats, translations, the message box, ids and hashes.
+// event, text formats, translations, the message box, the web page manager, ids and hashes.
 public static class msUtility
 {
 	public enum EFontSize
@@ -44,6 +44,7 @@ public static class msUtility
 	static EEditMode _editMode = EEditMode.Normal;
 	static string _instanceID;
 	static syvelinIGui3dListProController _messageBox;
+	static WebPageManager _webPageManager;
 
 	public static bool useFX = false;
 	public static event msUtilityEvent onChangeEditMode;
@@ -249,5 +250,13 @@ public static class msUtility
 		syvelin.Unity.Gui.System.HideLayerPopUp();
 		syvelin.Unity.Gui.System.ShowOverlayCamera(false);
 		UnityEngine.Object.Destroy(box.item.gameObject);
+	}
+
+	// the app's web page manager, made on first use
+	public static WebPageManager WebPageManager()
+	{
+		if (_webPageManager == null)
+			_webPageManager = new GameObject("WebPageManager").AddComponent<WebPageManager>();
+		return _webPageManager;
 	}
 }

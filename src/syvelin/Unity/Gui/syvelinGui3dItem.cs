@@ -44,6 +44,9 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 		_collider = col;
 		_controller = controller;
 		_items[obj] = this;
+		// the renderer that would draw the mesh: its material keeps the textures it is given
+		if (obj.GetComponent<MeshRenderer>() == null)
+			obj.AddComponent<MeshRenderer>().material = new Material();
 		if (_collider != null)
 			_collider.size = _size;
 	}
