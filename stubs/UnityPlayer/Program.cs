@@ -41,7 +41,10 @@ static class Program
         reader.Start();
 
         PlayerLoop.Install();
-        new GameObject(type.Name).AddComponent(type);
+        MonoBehaviour started = (MonoBehaviour)new GameObject(type.Name).AddComponent(type);
+        // a widget started alone: the GUI framework (touch input, keyboard) starts as the app would start it
+        if (syvelin.Unity.Gui.System.keyboard == null)
+            syvelin.Unity.Gui.System.Init(started, PlayerLoop.frameRate, false, syvelinEGui3dSkinPro.Eve, 0);
         Stopwatch clock = Stopwatch.StartNew();
         double next = 0;
         while (true)

@@ -28,6 +28,31 @@ public static class msFactory
 		return New("image").AddComponent<syvelinGui3dPro<syvelinGui3dEveImageProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowClimaProController CreateRowClima(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowClimaProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveClimaProController CreateClima()
+	{
+		return New("clima").AddComponent<syvelinGui3dEveClimaPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowCheckInProController CreateRowCheckIn(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowCheckInProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowFormProController CreateFormRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowFormProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveIrrigationRowProController CreateIrrigationRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveIrrigationRowPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dTimePickerProController CreateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dTimePickerProController>>().syvelinController;
