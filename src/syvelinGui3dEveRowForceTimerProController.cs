@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using syvelin.Eden.Platform;
-using syvelin.Eden.SceneGraph;
-using syvelin.Eden.DataModel.DevelopPackage;
+using static syvelin.Eden.SceneGraph;
 
 public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForceTimerProController, syvelinIGui3dBaseController
 {
@@ -417,7 +415,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -462,7 +460,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -505,7 +503,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -528,7 +526,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -596,7 +594,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -640,7 +638,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -680,7 +678,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -732,7 +730,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -754,7 +752,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -800,7 +798,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
@@ -847,7 +845,7 @@ public class syvelinGui3dEveRowForceTimerProController : syvelinIGui3dEveRowForc
 		cmp.item.layer = _component.item.layer;
 		cmp.item.transparency = _component.item.transparency;
 		cmp.DisableAllInteraction(true);
-		cmp.item.onScreenChangedCallback = delegate (float w, float h)
+		cmp.item.onScreenChangedCallback += delegate (float w, float h)
 		{
 			cmp.DisableAllInteraction(true);
 		};
