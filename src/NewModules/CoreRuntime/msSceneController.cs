@@ -2327,7 +2327,7 @@ public partial class msSceneController
                     }
                     break;
                 case EType.ListView:
-                    syvelinIGui3dEveRowListViewProController dynamicListRow = null;
+                    syvelinIGui3dEveListViewProController dynamicListRow = null;
                     try
                     {
                         syvelin.Eden.SceneGraph.ListView item = node as syvelin.Eden.SceneGraph.ListView;

@@ -23,6 +23,56 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveNumericPadPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowDropDownProController CreateDropDown(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowDropDownPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRGBProController CreateRGBRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowRGBProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowHUEProController CreateHUERow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveHUERowPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowChronothermostatProController CreateChronotermostatRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowChronothermostatProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRemoteControlProController CreateRemoteControlRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowRemoteControlProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowBarGraphProController CreateBarGraphRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowBarGraphProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveListViewProController CreateRowListView(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveListViewPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowInfoColorProController CreateInfoColor(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowInfoColorProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowWeekTimerCalendarProController CreateWeekTimerCalendarRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowWeekTimerCalendarProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRGBProController CreateColor(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRGBPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveImageProController CreateImage()
 	{
 		return New("image").AddComponent<syvelinGui3dPro<syvelinGui3dEveImageProController>>().syvelinController;

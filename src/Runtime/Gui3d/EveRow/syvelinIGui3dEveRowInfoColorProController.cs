@@ -1,0 +1,13 @@
+public interface syvelinIGui3dEveRowInfoColorProController : syvelinIGui3dBaseController
+{
+    syvelinGui3dEveRowProController baseItemRow { get; }
+    bool isFeedbackBarVisible { get; set; }
+    bool isArrowSubMenuVisible { get; set; }
+    bool IsHide { get; set; }
+    bool IsDisable { get; set; }
+    bool isTimerMode { get; set; }
+    syvelinGui3dEveRowChildComponentProEvent onClickComponentCallback { get; set; }
+    void SetIcon(IconModel icon);
+    void SetValue(byte value);
+    byte GetValue();
+}

@@ -1,0 +1,9 @@
+public interface syvelinIGui3dEveRowWeekTimerCalendarProController : syvelinIGui3dBaseController
+{
+    syvelinGui3dEveRowProController baseItemRow { get; }
+    bool IsHide { get; set; }
+    bool IsDisable { get; set; }
+    bool isTimerMode { get; set; }
+    syvelinGui3dEveRowChildComponentProEvent onClickComponentCallback { get; set; }
+    void SetIcon(IconModel icon);
+}
