@@ -1,0 +1,10 @@
+namespace ILogicPlugin.libs.Charts
+{
+    public enum eChartType
+    {
+        Area,
+        Bar,
+        Line,
+        MixedLine
+    }
+}

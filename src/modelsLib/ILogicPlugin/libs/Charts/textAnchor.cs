@@ -1,0 +1,9 @@
+namespace ILogicPlugin.libs.Charts
+{
+    public enum textAnchor
+    {
+        MiddleLeft,
+        MiddleRight,
+        UpperCenter
+    }
+}

@@ -1,0 +1,8 @@
+namespace ILogicPlugin.libs.Charts
+{
+    public enum textStyle
+    {
+        Normal,
+        Bold
+    }
+}

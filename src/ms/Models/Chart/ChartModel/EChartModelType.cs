@@ -1,0 +1,10 @@
+namespace Assets.ms.Models.Chart.ChartModel
+{
+    public enum EChartModelType
+    {
+        Area,
+        Bar,
+        Axis,
+        Line
+    }
+}
