@@ -57,6 +57,7 @@ namespace EveServer
         private int m_maxClients = 8;
         private Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
         private Dictionary<uint, Frame> m_values = new Dictionary<uint, Frame>();
+        private HouseCharts m_charts;
         private Dictionary<uint, Dictionary<string, string>> m_timers = new Dictionary<uint, Dictionary<string, string>>();
         private Dictionary<uint, int> m_scenarioValues = new Dictionary<uint, int>();
         private Dictionary<uint, string> m_scenarioRecords = new Dictionary<uint, string>();
@@ -166,6 +167,8 @@ namespace EveServer
                 m_scenarioRecords[uint.Parse(item.Key)] = fastJSON.JSON.ToJSON(item.Value);
             }
 
+            m_charts = new HouseCharts(house["project"]);
+            foreach (uint chart in m_charts.charts) m_values[chart] = chart_frame(chart);
             m_eden = build_eden(fastJSON.JSON.ToJSON(house["project"]));
             m_edenMd5 = Convert.ToHexStringLower(MD5.HashData(m_eden));
         }
@@ -364,6 +367,16 @@ namespace EveServer
                 m_values[physical.parameterID] = physical;
             }
             broadcast(physical);
+            foreach (uint chart in m_charts.LinkedTo(physical.parameterID)) set_value(chart_frame(chart));
+        }
+
+        private Frame chart_frame(uint chart)
+        {
+            return Frame.FromString(chart, EProtocolDataFrameScope.Physical, m_charts.Draw(chart, delegate (uint pid) {
+                Frame value;
+                lock (m_values) { m_values.TryGetValue(pid, out value); }
+                return value == null ? null : value.GetAsString();
+            }));
         }
 
         private void download(Client client)
