@@ -1,7 +1,4 @@
-using syvelin.CrossPlatform;
-using syvelin.Eden.SceneGraph;
-using syvelin.Eden.SceneGraph.Helpers;
-using syvelin.Plugins.Exceptions;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Unity;
 using syvelin.Unity.Gui;
 using System;
@@ -57,7 +54,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             comboRow.isArrowSubMenuVisible = true;
-                            comboRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            comboRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -147,7 +144,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             infoColorRow.isArrowSubMenuVisible = true;
-                            infoColorRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            infoColorRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -216,7 +213,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             infoTextRow.isArrowSubMenuVisible = true;
-                            infoTextRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            infoTextRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -285,7 +282,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             infoRow.isArrowSubMenuVisible = true;
-                            infoRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            infoRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -373,7 +370,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             lockRow.isArrowSubMenuVisible = true;
-                            lockRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            lockRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -462,7 +459,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             pulseRow.isArrowSubMenuVisible = true;
-                            pulseRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            pulseRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -551,7 +548,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 scenarioRow.isArrowSubMenuVisible = true;
-                                scenarioRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                scenarioRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
@@ -737,7 +734,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             seekerRow.isArrowSubMenuVisible = true;
-                            seekerRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            seekerRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -916,7 +913,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             shutterRow.isArrowSubMenuVisible = true;
-                            shutterRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            shutterRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -985,7 +982,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             sliderRow.isArrowSubMenuVisible = true;
-                            sliderRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            sliderRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1077,7 +1074,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             switchRow.isArrowSubMenuVisible = true;
-                            switchRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            switchRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1159,7 +1156,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             remoteScenarioRow.isArrowSubMenuVisible = true;
-                            remoteScenarioRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            remoteScenarioRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1249,7 +1246,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             browserRow.isArrowSubMenuVisible = true;
-                            browserRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            browserRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1339,7 +1336,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             webRow.isArrowSubMenuVisible = true;
-                            webRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            webRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1450,7 +1447,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             thermostatRow.isArrowSubMenuVisible = true;
-                            thermostatRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            thermostatRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1559,7 +1556,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             tunerRow.isArrowSubMenuVisible = true;
-                            tunerRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            tunerRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1643,7 +1640,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             chronoRow.isArrowSubMenuVisible = true;
-                            chronoRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            chronoRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1727,7 +1724,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             rgbRow.isArrowSubMenuVisible = true;
-                            rgbRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            rgbRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1808,7 +1805,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             remoteControlRow.isArrowSubMenuVisible = true;
-                            remoteControlRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            remoteControlRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -1894,7 +1891,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 chartRow.baseItemRow.isArrowSubMenuVisible = true;
-                                chartRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                chartRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
@@ -2017,7 +2014,7 @@ public partial class msSceneController
                         }
                         if (node.children.Count > 0)
                         {
-                            weekCalendarRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            weekCalendarRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2375,7 +2372,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             dynamicListRow.isArrowSubMenuVisible = true;
-                            dynamicListRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            dynamicListRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2458,7 +2455,7 @@ public partial class msSceneController
                         }
                         if (node.children.Count > 0)
                         {
-                            datePickerRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            datePickerRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2540,7 +2537,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             climaRow.isArrowSubMenuVisible = true;
-                            climaRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            climaRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2626,7 +2623,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             checkInRow.isArrowSubMenuVisible = true;
-                            checkInRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            checkInRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2693,7 +2690,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             eveBarGraphRow.isArrowSubMenuVisible = true;
-                            eveBarGraphRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            eveBarGraphRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2782,7 +2779,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             inputRow.isArrowSubMenuVisible = true;
-                            inputRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            inputRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2852,7 +2849,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             eveDynamicRow.isArrowSubMenuVisible = true;
-                            eveDynamicRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            eveDynamicRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -2922,7 +2919,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             eveSeatRow.isArrowSubMenuVisible = true;
-                            eveSeatRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            eveSeatRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3010,7 +3007,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             mediaControllerRow.isArrowSubMenuVisible = true;
-                            mediaControllerRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            mediaControllerRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3098,7 +3095,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             formRow.baseItemRow.isArrowSubMenuVisible = true;
-                            formRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            formRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3186,7 +3183,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             timerEditorRow.baseItemRow.isArrowSubMenuVisible = true;
-                            timerEditorRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            timerEditorRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3287,7 +3284,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             dynamicWebPageRow.isArrowSubMenuVisible = true;
-                            dynamicWebPageRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            dynamicWebPageRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3381,7 +3378,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 widgetDimmerRow.isArrowSubMenuVisible = true;
-                                widgetDimmerRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                widgetDimmerRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
@@ -3426,7 +3423,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 rowItem.isArrowSubMenuVisible = true;
-                                rowItem.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                rowItem.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
@@ -3531,7 +3528,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 powerMeter.isArrowSubMenuVisible = true;
-                                powerMeter.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                powerMeter.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
@@ -3576,7 +3573,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 rowItem.isArrowSubMenuVisible = true;
-                                rowItem.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                rowItem.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
@@ -3658,7 +3655,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             eveFavoritesRow.isArrowSubMenuVisible = true;
-                            eveFavoritesRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            eveFavoritesRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3740,7 +3737,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             eveIrrigationRow.isArrowSubMenuVisible = true;
-                            eveIrrigationRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            eveIrrigationRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3823,7 +3820,7 @@ public partial class msSceneController
                         if (node.children.Count > 0)
                         {
                             hueRow.isArrowSubMenuVisible = true;
-                            hueRow.baseItemRow.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                            hueRow.baseItemRow.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                             {
                                 CYMEBEXScreenDelayTimer.Instance().Reset();
                                 popupHandler.ClearLastPopUp();
@@ -3893,7 +3890,7 @@ public partial class msSceneController
                             if (node.children.Count > 0)
                             {
                                 rowItem.isArrowSubMenuVisible = true;
-                                rowItem.onClickedCallback += (syvelinGui3dEveRowProEvent eventData) =>
+                                rowItem.onClickedCallback += (syvelinIGui3dEveRowProController eventData) =>
                                 {
                                     CYMEBEXScreenDelayTimer.Instance().Reset();
                                     popupHandler.ClearLastPopUp();
