@@ -3,8 +3,7 @@ using syvelinIGui3d;
 using syvelin.Unity;
 
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
-using Config;
+using static syvelin.Eden.SceneGraph;
 
 public class datePickerMVController : IBaseMVController
 {

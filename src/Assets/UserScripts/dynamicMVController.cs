@@ -1,9 +1,8 @@
 using UnityEngine;
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Unity;
 using System.Collections.Generic;
-using Config;
 
 public class dynamicMVController : IBaseMVController
 {

@@ -1,11 +1,10 @@
 using syvelinIGui3d;
 using syvelin.Eden;
 
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 
 using System.Collections;
 using System.Collections.Generic;
-using Config;
 
 using UnityEngine;
 using UnityEngine.UI;

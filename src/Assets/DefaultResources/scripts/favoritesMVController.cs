@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Eden.Gui.ThreeD.Extended;
-using Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Eden;
 using syvelin.Unity;
 using syvelin.Unity.Gui;

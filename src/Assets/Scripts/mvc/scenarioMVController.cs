@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using syvelin.Unity.Gui;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using System.Globalization;
 using syvelin.Eden;
 

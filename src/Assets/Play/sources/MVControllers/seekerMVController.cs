@@ -1,7 +1,7 @@
 using UnityEngine;
 using syvelin;
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -8,7 +8,7 @@ using syvelin.Unity.Gui;
 
 
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Net;
 using System.Collections.Generic;
-using ArabicSupport;
 public class syvelinGui3dEveLoginProController : syvelinIGui3dEveLoginProController, syvelinIGui3dBaseController
 {
 	//Variables

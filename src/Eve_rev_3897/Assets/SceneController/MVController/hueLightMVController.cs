@@ -1,14 +1,10 @@
 using System;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Eden;
 using syvelin.Unity;
 using syvelin.Unity.Gui;
-using syvelin.Eden.tcp;
-using syvelinSerializable;
-using syvelin.Unity.Gui.Lang;
 using System.Collections.Generic;
 using System.Linq;
-using syvelin.Unity.Extension;
 
 public class hueLightMVController : IBaseMVController
 {

@@ -1,11 +1,7 @@
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Eden;
 using syvelin.Unity;
 using syvelin.Unity.Gui;
-using syvelin.Eden.tcp;
-using syvelinSerializable;
-using syvelin.Unity.Gui.Lang;
-using syvelin.Unity.Extension;
 
 class imageMVController : IBaseMVController
 {

@@ -1,7 +1,6 @@
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Eden;
 using syvelin.Unity;
-using syvelin.ThemeProducts.Vivi;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Globalization;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using syvelin;
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Unity;
 
 public class mediaControllerMVController : IBaseMVController

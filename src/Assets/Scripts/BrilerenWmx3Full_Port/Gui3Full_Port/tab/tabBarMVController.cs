@@ -1,5 +1,5 @@
 using UnityEngine;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Eden;
 
 public class tabBarMVController:IBaseMVController

@@ -1,5 +1,4 @@
-using syvelin.Eden.SceneGraph;
-using syvelinGui3d;
+using static syvelin.Eden.SceneGraph;
 using UnityEngine;
 
 public class mainBarMVController : IBaseMVController

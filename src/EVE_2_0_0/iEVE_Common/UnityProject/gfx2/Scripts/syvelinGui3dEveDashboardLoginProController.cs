@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using MediaPlayer;
 using syvelin.Unity;
 using syvelin;
 using fastJSON;
-using GfxPro;
 
 public enum EEditLoginRow
 {

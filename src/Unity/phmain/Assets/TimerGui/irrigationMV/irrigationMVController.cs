@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 
 public class irrigationMVController : IBaseMVController
 {

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
-using syvelin.Graphics;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Unity;
 using syvelin.Unity.Gui;
 

@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Unity;
-using syvelin.Unity.Loader;
-using syvelin.Unity.Audio;
 using syvelin.Unity.Gui;
-using syvelin.Unity.Gui.Widget;
 using UnityEngine;
-using Newtonsoft.Json;
-using syvelin.Eden.Utils.TMP;
 
 public class checkInMVController : IBaseMVController
 {

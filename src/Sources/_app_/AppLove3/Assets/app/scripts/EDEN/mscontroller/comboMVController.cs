@@ -1,6 +1,6 @@
 using System;
 using syvelin.Eden;
-using syvelin.Eden.SceneGraph;
+using static syvelin.Eden.SceneGraph;
 using syvelin.Unity.Gui;
 using UnityEngine;
 using System.Collections.Generic;
