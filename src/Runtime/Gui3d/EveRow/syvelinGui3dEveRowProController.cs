@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // The row every Eve row widget stands on: background, label, feedback bar, sub-menu arrow,
-// map (icon) or list (row) style, hide and disable, and the row's click and long press.
+// map (icon) or list (row) style, hide and disable, the row's click and long press, its timer
+// marks and the option buttons (e.g. remove) that a tap raises when options are not ignored.
 public class syvelinGui3dEveRowProController : syvelinIGui3dEveRowProController, syvelinIGui3dBaseController
 {
     // PRIVATE MEMBERS
@@ -21,6 +23,8 @@ public class syvelinGui3dEveRowProController : syvelinIGui3dEveRowProController,
     private bool _isDisable = false;
     private Vector3 _overflowScale = Vector3.one;
     private float _percentualAreaRegion = 100f;
+    private bool _ignoreOptions = true;
+    private List<syvelinIGui3dButtonProController> _options = new List<syvelinIGui3dButtonProController>();
 
     private float _zHeight;
 
@@ -126,6 +130,45 @@ public class syvelinGui3dEveRowProController : syvelinIGui3dEveRowProController,
     {
         get { return _percentualAreaRegion; }
         set { _percentualAreaRegion = value; }
+    }
+
+    public bool isTimed { get; set; }
+    public bool isConfirmActionBarVisible { get; set; }
+    public bool withTimerBackground { get; set; }
+
+    public bool ignoreOptions
+    {
+        get { return _ignoreOptions; }
+        set { _ignoreOptions = value; update_presentation(); }
+    }
+
+    public event syvelinGui3dEveRowOptionProEvent onOptionElementClicked;
+
+    // one button a option, on the right side of the row
+    public void SetOptions(List<IconModel> options)
+    {
+        foreach (syvelinIGui3dButtonProController option in _options)
+            Object.Destroy(option.item.gameObject);
+        _options.Clear();
+        for (int i = 0; i < options.Count; i++)
+        {
+            syvelinIGui3dButtonProController option = syvelin.Unity.Gui.System.CreateButton();
+            option.item.name = "_option" + i;
+            option.item.transform.parent = item.transform;
+            option.text.text = string.Empty;
+            option.text.Update();
+            option.item.mesh.texture = options[i].Icon;
+            option.item.mesh.textureSize = options[i].IconTextureSize;
+            option.item.mesh.textureOffset = options[i].IconTextureOffset;
+            option.item.mesh.color = options[i].IconTextureColor;
+            option.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
+            {
+                if (onOptionElementClicked != null)
+                    onOptionElementClicked(this, msUtility.editMode);
+            };
+            _options.Add(option);
+        }
+        update_presentation();
     }
 
     public syvelinGui3dEveRowProEvent onClickedCallback
@@ -286,6 +329,14 @@ public class syvelinGui3dEveRowProController : syvelinIGui3dEveRowProController,
         _arrowSubMenu.item.transform.localPosition = new Vector3(item.size.x - _arrowSubMenu.item.size.x, 0, _zHeight);
         _arrowSubMenu.item.mesh.scale = msUtility.CalculateScale(_arrowSubMenu.item.size, 0.5f);
         _arrowSubMenu.item.mesh.Update();
+
+        // Options: squares from the right side of the row.
+        for (int i = 0; i < _options.Count; i++)
+        {
+            _options[i].item.isActive = !_ignoreOptions;
+            _options[i].item.size = new Vector3(item.size.y, item.size.y);
+            _options[i].item.transform.localPosition = new Vector3(item.size.x - (i + 1) * item.size.y, 0, _zHeight);
+        }
 
         // In the map (icon) style the widget shows itself, the label is not drawn.
         if (_isHide || item.eVisualStyle != syvelinGui3dItem.EVisualStyle.RowStyle)
