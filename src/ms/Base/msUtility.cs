@@ -140,6 +140,12 @@ public static class msUtility
 		return text + format.suffix;
 	}
 
+	// the text formats of a node as the widgets take them
+	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
+	{
+		return formats.ConvertAll(f => new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
+	}
+
 	// date and time as the app shows them: the locale's date and 24 hours time for eve
 	public static string ToStringWithCulture(DateTime value, string locale, EDateTimeCultureType eType)
 	{

@@ -215,7 +215,7 @@ public class chronothermostatMVController : IBaseMVController {
                         syvelin.Unity.Gui.System.HideLayerPopUp();
                     }
 
-
+                    _chronothermostatNode.onValueChangeCallback -= onPopUpValueChangeCallback;
                     _chronothermostatGfxPopUp = null;
                     _popupGfx = null;
                 };

@@ -119,7 +119,7 @@ public class hueLightMVController : IBaseMVController
                 {
                     if (isListViewCmp == false)
                     {
-                        Gui.System.HideLayerPopUp();
+                        syvelin.Unity.Gui.System.HideLayerPopUp();
                     }
 
                     foreach (ColorPreset presetColor in presets)

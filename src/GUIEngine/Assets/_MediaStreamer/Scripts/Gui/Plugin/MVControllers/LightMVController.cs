@@ -552,7 +552,7 @@ public class rgbLightMVController : IBaseMVController {
                 msUtility.logicDataTunnelManager().SendMessage(daysProtocol);
                 break;
             case EEditMode.Favorites:
-
+                if (_msSceneController == null) break;
                 _msSceneController.AddFavoriteToCurrentNode(_rgbLightNode);
                 _rgbLightGfx.baseItemRow.isConfirmActionBarVisible = true;
                 break;
@@ -805,7 +805,7 @@ public class rgbLightMVController : IBaseMVController {
 
     private void onCalendarDaysLogicDataMessage(syvelin.Eden.SceneGraph.Base sender_base, syvelin.Eden.SceneGraph.EChanger eChanger) {
         switch (eChanger) {
-            case EChanger.Model:
+            case EChanger.Eve:
                 LogicDataTunnelProtocol protocol = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
                 if (protocol != null) {
                     if (protocol.componentReference == _rgbLightNode.reference) {
@@ -840,7 +840,7 @@ public class rgbLightMVController : IBaseMVController {
              
                 break;
 
-            case EChanger.Eve:
+            case EChanger.Model:
 
                 break;
         }
@@ -848,7 +848,7 @@ public class rgbLightMVController : IBaseMVController {
     
     private void onForceTimerLogicDataMessage(syvelin.Eden.SceneGraph.Base sender_base, syvelin.Eden.SceneGraph.EChanger eChanger) {
         switch (eChanger) {
-            case EChanger.Model:
+            case EChanger.Eve:
                 LogicDataTunnelProtocol protocol = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
                 if (protocol != null) {
                     if (protocol.componentReference == _rgbLightNode.reference) {
@@ -884,7 +884,7 @@ public class rgbLightMVController : IBaseMVController {
                     }
                 }
                 break;
-            case EChanger.Eve:
+            case EChanger.Model:
 
                 break;
         }
@@ -893,7 +893,7 @@ public class rgbLightMVController : IBaseMVController {
     
     private void onTimerCalendarLogicDataMessage(syvelin.Eden.SceneGraph.Base sender_base, syvelin.Eden.SceneGraph.EChanger eChanger) {
         switch (eChanger) {
-            case EChanger.Model:
+            case EChanger.Eve:
                 LogicDataTunnelProtocol protocol = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
                 if (protocol != null) {
                     if (protocol.componentReference == _rgbLightNode.reference) {
@@ -929,7 +929,7 @@ public class rgbLightMVController : IBaseMVController {
                     }
                 }
                 break;
-            case EChanger.Eve:
+            case EChanger.Model:
 
                 break;
         }
