@@ -1,5 +1,4 @@
 using UnityEngine;
-using syvelinIGui3d;
 using syvelin.Unity;
 
 using syvelin.Eden;

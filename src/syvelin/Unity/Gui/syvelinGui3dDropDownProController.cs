@@ -13,12 +13,19 @@ public class syvelinGui3dDropDownProController : syvelinGui3dBaseProController, 
 		public Vector4 textureTransform;
 	}
 
+	// how the items of the open list show: Auto, each its icon when it has one, else its name
+	public enum EVisualItemsStyle
+	{
+		Auto
+	}
+
 	List<Item> _items = new List<Item>();
 	syvelinIGui3dListProController _list;
 	int _selectedItem = -1;
 
 	public bool keepText { get; set; } = true;
 	public bool keepIcon { get; set; } = true;
+	public EVisualItemsStyle eVisualItemsStyle { get; set; } = EVisualItemsStyle.Auto;
 	public int countItems { get { return _items.Count; } }
 	public syvelinGui3dDropDownProEvent onSelectionChangedCallback { get; set; }
 	public bool isOpen { get { return _list != null; } }

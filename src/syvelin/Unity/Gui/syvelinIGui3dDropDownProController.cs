@@ -8,6 +8,7 @@ public interface syvelinIGui3dDropDownProController : syvelinIGui3dBaseControlle
 	int countItems { get; }
 	bool keepText { get; set; }
 	bool keepIcon { get; set; }
+	syvelinGui3dDropDownProController.EVisualItemsStyle eVisualItemsStyle { get; set; }
 	syvelinGui3dDropDownProEvent onSelectionChangedCallback { get; set; }
 	void AddItem(string name, Color color = default(Color), Texture texture = null, Vector4 textureTransform = default(Vector4));
 	syvelinGui3dDropDownProController.Item GetItem(int index);

@@ -148,6 +148,7 @@ class powerMeterMVController : IBaseMVController
             if (_node.powerChart != null)
             {
                 _iconPowerPopUp = _node.powerChart.icons[0];
+                _node.powerChart.onValueChangeCallback += onPowerChartValueChangeCallback;
 
                 if (_node.powerChart.enableDataReceive != null)
                 {
@@ -331,6 +332,7 @@ new UnityEngine.Vector2(_node.powerChart.dateSelector.icons[0].textureTransform.
             if (_node.energyChart != null)
             {
                 _iconEnergyPopUp = _node.energyChart.icons[0];
+                _node.energyChart.onValueChangeCallback += onEnergyChartValueChangeCallback;
 
                 if (_node.energyChart.enableDataReceive != null)
                 {
