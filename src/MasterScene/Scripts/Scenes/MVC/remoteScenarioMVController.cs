@@ -95,15 +95,16 @@ public class remoteScenarioMVController : IBaseMVController {
                             {
                                 string value = ((syvelinIGui3dRemoteScenarioEventSummaryProController)components[i]).GetValue();
                                 TimeSpan offset = ((syvelinIGui3dRemoteScenarioEventSummaryProController)components[i]).getOffset();
+                                Base recorded = _remoteScenarioNode.scene.GetComponentByReference(((syvelinIGui3dRemoteScenarioEventSummaryProController)components[i]).id);
 
-                                switch (_remoteScenarioNode.components[i].component.eType)
+                                switch (recorded.eType)
                                 {
                                 case EType.Switch:
 
                                     byte switch_val = 0;
                                     if (byte.TryParse(value, out switch_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Switch)_remoteScenarioNode.components[i].component ).SetValue(switch_val);
+                                        ((syvelin.Eden.SceneGraph.Switch)recorded ).SetValue(switch_val);
                                     }
 
                                     break;
@@ -113,7 +114,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     byte pulse_val = 0;
                                     if (byte.TryParse(value, out pulse_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Pulse)_remoteScenarioNode.components[i].component).SetValue(pulse_val);
+                                        ((syvelin.Eden.SceneGraph.Pulse)recorded).SetValue(pulse_val);
                                     }
 
                                     break;
@@ -123,7 +124,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     byte lock_val = 0;
                                     if (byte.TryParse(value, out lock_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Lock)_remoteScenarioNode.components[i].component).SetValue(lock_val);
+                                        ((syvelin.Eden.SceneGraph.Lock)recorded).SetValue(lock_val);
                                     }
 
                                     break;
@@ -133,7 +134,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     byte shutter_val = 0;
                                     if (byte.TryParse(value, out shutter_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Shutter)_remoteScenarioNode.components[i].component).SetValue((EShutterValue)shutter_val);
+                                        ((syvelin.Eden.SceneGraph.Shutter)recorded).SetValue((EShutterValue)shutter_val);
                                     }
 
                                     break;
@@ -143,7 +144,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     byte combo_val = 0;
                                     if (byte.TryParse(value, out combo_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Combo)_remoteScenarioNode.components[i].component).SetValue(combo_val);
+                                        ((syvelin.Eden.SceneGraph.Combo)recorded).SetValue(combo_val);
                                     }
 
                                     break;
@@ -153,7 +154,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     float slider_val = 0.0f;
                                     if ( float.TryParse( value, out slider_val) )
                                     {
-                                        ((syvelin.Eden.SceneGraph.Slider)_remoteScenarioNode.components[i].component).SetValue(slider_val);
+                                        ((syvelin.Eden.SceneGraph.Slider)recorded).SetValue(slider_val);
                                     }
 
                                     break;
@@ -163,7 +164,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     float tuner_val = 0.0f;
                                     if ( float.TryParse( value, out tuner_val) )
                                     {
-                                        ((syvelin.Eden.SceneGraph.Tuner)_remoteScenarioNode.components[i].component).SetValue(tuner_val);
+                                        ((syvelin.Eden.SceneGraph.Tuner)recorded).SetValue(tuner_val);
                                     }
 
                                     break;
@@ -173,7 +174,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     float thermostat_val = 0.0f;
                                     if ( float.TryParse( value, out thermostat_val) )
                                     {
-                                        ((syvelin.Eden.SceneGraph.Thermostat)_remoteScenarioNode.components[i].component).SetValue(thermostat_val);
+                                        ((syvelin.Eden.SceneGraph.Thermostat)recorded).SetValue(thermostat_val);
                                     }
 
                                     break;
@@ -183,7 +184,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     byte chronothermostat_val = 0;
                                     if (byte.TryParse(value, out chronothermostat_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.TimedThermostat)_remoteScenarioNode.components[i].component).SetValue(chronothermostat_val);
+                                        ((syvelin.Eden.SceneGraph.TimedThermostat)recorded).SetValue(chronothermostat_val);
                                     }
 
                                     break;
@@ -193,7 +194,7 @@ public class remoteScenarioMVController : IBaseMVController {
                                     byte scenario_val = 0;
                                     if (byte.TryParse(value, out scenario_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Scenario)_remoteScenarioNode.components[i].component).SetValue(scenario_val);
+                                        ((syvelin.Eden.SceneGraph.Scenario)recorded).SetValue(scenario_val);
                                     }
                                     break;
 
@@ -203,7 +204,7 @@ public class remoteScenarioMVController : IBaseMVController {
 
                                     if (uint.TryParse(value, out typeNodeColor))
                                     {
-                                        ((RGBLight)(_remoteScenarioNode.components[i].component)).SetValue(typeNodeColor);
+                                        ((RGBLight)(recorded)).SetValue(typeNodeColor);
                                     }
 
                                     break;
@@ -214,7 +215,7 @@ public class remoteScenarioMVController : IBaseMVController {
 
                                     if(byte.TryParse(value, out seeker_val))
                                     {
-                                        ((syvelin.Eden.SceneGraph.Seeker)_remoteScenarioNode.components[i].component).SetValue((ESeekerValue)seeker_val);
+                                        ((syvelin.Eden.SceneGraph.Seeker)recorded).SetValue((ESeekerValue)seeker_val);
                                     }
 
                                     break;
@@ -222,7 +223,7 @@ public class remoteScenarioMVController : IBaseMVController {
 
                                 list.Add(new RemoteScenarioSummary
                                 {
-                                    component = _remoteScenarioNode.components[i].component,
+                                    component = recorded,
                                     duration  = (int)offset.TotalMilliseconds
                                 });
                             }
