@@ -63,7 +63,7 @@ public class MediaStreamManager : MonoBehaviour
 			}
 			else
 			{
-				videoStreaming = new VideoStreaming(eFormat : syvelin.Eden.SceneGraph.EIPCameraFormat.Jpeg, url : url, addressFamily: _addressFamily, msMedia : _singleton);
+				videoStreaming = new VideoStreaming(eFormat : syvelin.Eden.SceneGraph.EIPCameraFormat.Jpeg, url : url, addressFamily: _addressFamily, behaviour : _singleton);
 				streaming.Add(url, videoStreaming);
 				videoStreaming.addItem(item);
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the Eden home server: `dotnet run --project stubs/EveServer -- [--port 18000]
-// [--project FILE] [--search-port 17000] [--search-answer-port 17001]`. Listens on 127.0.0.1 only.
+// [--project FILE] [--search-port 17000] [--search-answer-port 17001] [--http-port 18080]`. Listens on 127.0.0.1 only.
 // A line `set PID TYPE:VALUE` on standard input (TYPE: UChar, Int, Float, CharString) changes a
 // parameter as the house would, and every client gets it.
 using System;
@@ -12,7 +12,7 @@ namespace EveServer
     {
         public static int Main(string[] args)
         {
-            int port = 18000, searchPort = 17000, searchAnswerPort = 17001;
+            int port = 18000, searchPort = 17000, searchAnswerPort = 17001, httpPort = 18080;
             string project = Path.Combine(AppContext.BaseDirectory, "house.json");
 
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -23,12 +23,15 @@ namespace EveServer
                     case "--project": project = args[i + 1]; break;
                     case "--search-port": searchPort = int.Parse(args[i + 1]); break;
                     case "--search-answer-port": searchAnswerPort = int.Parse(args[i + 1]); break;
+                    case "--http-port": httpPort = int.Parse(args[i + 1]); break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
 
             HomeServer server = new HomeServer(project, port, searchPort, searchAnswerPort);
             server.Start();
+            HttpServices http = new HttpServices(httpPort);
+            http.Start();
 
             ManualResetEvent quit = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; quit.Set(); };
@@ -48,6 +51,7 @@ namespace EveServer
             }
             quit.WaitOne();
             server.Stop();
+            http.Stop();
             return 0;
         }
     }

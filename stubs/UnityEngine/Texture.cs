@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using StbImageSharp;
 
 namespace UnityEngine
 {
@@ -25,41 +26,24 @@ namespace UnityEngine
             _pixels = new Color32[width * height];
         }
 
-        // keeps the bytes and reads the size from a PNG or JPEG header
+        // keeps the bytes and decodes the PNG or JPEG into its pixels (bottom row first, as Unity keeps them)
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length < 24) return false;
-            int w = 0, h = 0;
-            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-            {
-                w = be32(data, 16);
-                h = be32(data, 20);
-            }
-            else if (data[0] == 0xFF && data[1] == 0xD8)
-            {
-                for (int i = 2; i + 9 < data.Length;)
-                {
-                    if (data[i] != 0xFF) break;
-                    byte marker = data[i + 1];
-                    int len = (data[i + 2] << 8) | data[i + 3];
-                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                    {
-                        h = (data[i + 5] << 8) | data[i + 6];
-                        w = (data[i + 7] << 8) | data[i + 8];
-                        break;
-                    }
-                    i += 2 + len;
-                }
-            }
-            if (w <= 0 || h <= 0) return false;
+            ImageResult image;
+            try { image = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { return false; }
             _bytes = data;
-            width = w;
-            height = h;
-            _pixels = new Color32[w * h];
+            width = image.Width;
+            height = image.Height;
+            _pixels = new Color32[width * height];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    int i = ((height - 1 - y) * width + x) * 4;
+                    _pixels[y * width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
+                }
             return true;
         }
-
-        static int be32(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
 
         // the PNG bytes it was loaded from, or its pixels written as an RGBA PNG
         public byte[] EncodeToPNG()

@@ -11,6 +11,7 @@ using Xunit;
 namespace Eve.Tests
 {
     // The Eden client stack against the home-server stand-in, started here on a free loopback port.
+    [Collection("EveClient")]
     public class EveClientTests : IDisposable
     {
         private readonly HomeServer m_server;
