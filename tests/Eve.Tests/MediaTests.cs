@@ -69,7 +69,7 @@ namespace Eve.Tests
     // The beacon manager joined to the client as the app joins it: each update sets the house's
     // IBeacon nodes, and the Status switch goes to the home-server stand-in. It shares EVE_DATA
     // with the client tests: they run one at a time.
-    [Collection("EveClient")]
+    [Collection("EveServer")]
     public class BeaconTests : IDisposable
     {
         private const string UUID = "f7826da6-4fa2-4e98-8024-bc5b71e0893e";

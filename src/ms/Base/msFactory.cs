@@ -80,9 +80,84 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveNumericPadPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowDropDownProController CreateDropDown(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowDropDownPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRGBProController CreateRGBRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowRGBProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowHUEProController CreateHUERow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveHUERowPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowChronothermostatProController CreateChronotermostatRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowChronothermostatProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRemoteControlProController CreateRemoteControlRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowRemoteControlProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowBarGraphProController CreateBarGraphRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowBarGraphProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveListViewProController CreateRowListView(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveListViewPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowInfoColorProController CreateInfoColor(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowInfoColorProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowWeekTimerCalendarProController CreateWeekTimerCalendarRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowWeekTimerCalendarProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRGBProController CreateColor(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRGBPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveImageProController CreateImage()
 	{
 		return New("image").AddComponent<syvelinGui3dPro<syvelinGui3dEveImageProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowClimaProController CreateRowClima(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowClimaProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveClimaProController CreateClima()
+	{
+		return New("clima").AddComponent<syvelinGui3dEveClimaPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowCheckInProController CreateRowCheckIn(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowCheckInProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowFormProController CreateFormRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowFormProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveIrrigationRowProController CreateIrrigationRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveIrrigationRowPro>().syvelinController;
 	}
 
 	public static syvelinIGui3dTimePickerProController CreateTimePicker(string name)
@@ -98,6 +173,31 @@ public static class msFactory
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveLoginRowProController CreateLoginItem(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveLoginRowProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveEditLoginProController CreateEditLogin()
+	{
+		return New("editLogin").AddComponent<syvelinGui3dEveEditLoginPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEvePinButtonMatrixProController CreatePin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEvePinButtonMatrixProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveScreenOrientationSelectorProController CreateScreenOrientationSelector()
+	{
+		return New("screenOrientationSelector").AddComponent<syvelinGui3dPro<syvelinGui3dEveScreenOrientationSelectorProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dNotificationViewerProController CreateNotificationViewer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dNotificationViewerProController>>().syvelinController;
 	}
 
 	public static syvelinIGui3dEveInputTextProController CreateInputText(string name)
