@@ -8,6 +8,9 @@ using syvelin.Eden;
 
 internal class msNotificationManager
 {
+    // setting: where the push vendor's registration services answer (the vendor's: http://www.vendor-services.example/services/; runs and tests: 127.0.0.1)
+    public static string servicesURL = "http://127.0.0.1:18080/services/";
+
     private Manager notificationsManager;
     private IEveClientController _eveConnection;
     private String _serverIP = String.Empty; //Current connected IP
@@ -81,7 +84,7 @@ internal class msNotificationManager
             this._username = eveConnection.userName;
             this._serverSeriesID = eveConnection.serverSerial;
 
-            string updateURL = string.Format("http://www.vendor-services.example/services/updaterequest.php?par1={0}&par2={1}&par3={2}&par4={3}", EscapeQueryValue(this._md5Project), EscapeQueryValue(this._username), EscapeQueryValue(this._registrationId), EscapeQueryValue(this._serverSeriesID));
+            string updateURL = string.Format(servicesURL + "updaterequest.php?par1={0}&par2={1}&par3={2}&par4={3}", EscapeQueryValue(this._md5Project), EscapeQueryValue(this._username), EscapeQueryValue(this._registrationId), EscapeQueryValue(this._serverSeriesID));
 
             try
             {
@@ -170,7 +173,7 @@ internal class msNotificationManager
                 //UID TO USE AT DB
                 string x = msUtility.SHA1HashStringForUTF8String(SystemInfo.deviceUniqueIdentifier + "jalrovex");
 
-                string getURL = string.Format("http://www.vendor-services.example/services/clientrequest.php?par1={0}&par2={1}&par3={2}&par4={3}&par5={4}", EscapeQueryValue(SystemInfo.deviceUniqueIdentifier), EscapeQueryValue(_applicationInfo), EscapeQueryValue(platformID), EscapeQueryValue(version), EscapeQueryValue(x));
+                string getURL = string.Format(servicesURL + "clientrequest.php?par1={0}&par2={1}&par3={2}&par4={3}&par5={4}", EscapeQueryValue(SystemInfo.deviceUniqueIdentifier), EscapeQueryValue(_applicationInfo), EscapeQueryValue(platformID), EscapeQueryValue(version), EscapeQueryValue(x));
 
                 try
                 {

@@ -66,6 +66,40 @@ namespace Eve.Tests
         }
     }
 
+    // A push notification handed to the UTNotifications stand-in, through msNotificationManager as
+    // the app starts it after login, shows in the notification viewer.
+    [Collection("Gui")]
+    public class NotificationTests
+    {
+        [Fact]
+        public void ANotificationHandedToTheStandInShowsInTheViewer()
+        {
+            GuiPlayer.Start();
+            string file = Path.Combine(Path.GetTempPath(), "eve-notifications-" + Guid.NewGuid().ToString("N") + ".txt");
+            Environment.SetEnvironmentVariable("EVE_NOTIFICATIONS", file);
+            // the app's own class, internal to it
+            Type type = typeof(msFactory).Assembly.GetType("msNotificationManager");
+            object manager = Activator.CreateInstance(type);
+            type.GetMethod("Init").Invoke(manager, new object[] { null });
+
+            File.WriteAllText(file, "Alarm|Window open|reference_component=117|users=[\"map\"]\n");
+            GameObject viewer = null;
+            DateTime limit = DateTime.Now.AddSeconds(30);
+            while (viewer == null)
+            {
+                Assert.True(DateTime.Now < limit, "timed out waiting for the viewer");
+                PlayerLoop.Frame();
+                viewer = GameObject.Roots().Find(root => root.name == "_notificationViewer");
+            }
+            Assert.Contains(viewer.GetComponentsInChildren<TextMesh>(), mesh => mesh.text == "Alarm\nWindow open");
+            Assert.False(File.Exists(file));
+
+            UnityEngine.Object.Destroy(viewer);
+            UnityEngine.Object.Destroy(UTNotifications.Manager.Instance.gameObject);
+            PlayerLoop.Frame();
+        }
+    }
+
     // The beacon manager joined to the client as the app joins it: each update sets the house's
     // IBeacon nodes, and the Status switch goes to the home-server stand-in. It shares EVE_DATA
     // with the client tests: they run one at a time.
