@@ -25,6 +25,7 @@ namespace syvelin.Video
         private ManualResetEvent m_exit = null;
         private Thread m_thread = null;
         private Socket m_socket = null;
+        private object m_socketLock = new object();
         private int m_interval;
 
         protected VideoStream(int interval)
@@ -145,7 +146,7 @@ namespace syvelin.Video
                 throw new NotSupportedException("not an http address");
             }
             Socket socket = new Socket(m_addressFamily, SocketType.Stream, ProtocolType.Tcp);
-            lock (this)
+            lock (m_socketLock)
             {
                 m_socket = socket;
             }
@@ -228,7 +229,7 @@ namespace syvelin.Video
 
         private void close()
         {
-            lock (this)
+            lock (m_socketLock)
             {
                 if (m_socket != null)
                 {
