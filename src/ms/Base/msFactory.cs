@@ -38,6 +38,11 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveChartProController CreateChart()
+	{
+		return New("chart").AddComponent<syvelinGui3dEveChartPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;

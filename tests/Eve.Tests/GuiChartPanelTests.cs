@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Eve.Tests
+{
+    // The chart panel and the dynamic-list row through the framework's selection path.
+    [Collection("Gui")]
+    public class GuiChartPanelTests
+    {
+        public GuiChartPanelTests()
+        {
+            GuiPlayer.Start();
+        }
+
+        static List<string> Texts(Transform root)
+        {
+            List<string> texts = new List<string>();
+            foreach (TextMesh mesh in root.GetComponentsInChildren<TextMesh>())
+                texts.Add(mesh.text);
+            return texts;
+        }
+
+        [Fact]
+        public void ChartPanelDrawsTheSeriesAndBarsOfTheChartJson()
+        {
+            syvelinIGui3dEveChartProController panel = msFactory.CreateChart();
+            panel.item.size = new Vector3(4f, 3f, 0);
+            // an area chart (AreaChart.toJSONString) and a bar of two steps (Bar.toJSONString) in one container
+            string area = "{\t\"name\":\"Power\",\t\"type\":\"arealine\",\t\"min\":\"0\",\t\"max\":\"4\",\t\"rgba\":\"FF0000FF\",\t\"bg_rgba\":\"00000000\",\t\"rgba\":\"FF000080\",\t\"points\":[{\"x\":\"0\", \"y\":\"1.5\" },{\"x\":\"0.5\", \"y\":\"2.25\" },{\"x\":\"1\", \"y\":\"4\" }]}";
+            string bar = "{\"w\":\"0.1\", \"x\":\"0.25\" ,\"steps\": [\"1\",\"2\"], \"rgba\":[\"00FF00FF\",\"0000FFFF\"]}";
+            panel.SetData("{\"charts\":[" + area + ",{\"min\":\"0\",\"max\":\"4\",\"bars\":[" + bar + "]}]}");
+
+            Transform chart = panel.item.transform.Find("_chart");
+            List<string> texts = Texts(chart);
+            Assert.Contains("0: 1.5  0.5: 2.25  1: 4", texts);
+            Assert.Contains("1  2", texts);
+
+            Assert.NotNull(chart.Find("Power"));
+            Assert.NotNull(chart.Find("_bar"));
+
+            // new data replaces the drawn chart
+            panel.SetData("[" + bar + "]");
+            PlayerLoop.Frame();
+            Assert.Null(chart.Find("Power"));
+            Assert.Contains("1  2", Texts(chart));
+            Object.Destroy(panel.item.gameObject);
+        }
+    }
+}
