@@ -46,5 +46,25 @@ namespace Eve.Tests
             Assert.Contains("1  2", Texts(chart));
             Object.Destroy(panel.item.gameObject);
         }
+            [Fact]
+        public void DynamicListRaisesTheItemThePersonPicks()
+        {
+            syvelinIGui3dEveDynamicProController row = msFactory.CreateDynamic("dynamic");
+            row.item.size = new Vector3(3f, 0.3f, 0);
+            row.AddItem("Switch 145");
+            row.AddItem("Switch 146");
+            row.AddItem("Switch 147");
+            row.selectedItem = 0;
+            row.Update();
+            int raised = -1;
+            row.onSelectionChangedCallback += (syvelinIGui3dEveDynamicProController sender) => { raised = sender.selectedItem; };
+
+            GuiPlayer.Tap(row.item.transform, "_list");
+            GuiPlayer.TapText(row.item.transform, "Switch 147");
+            Assert.Equal(2, raised);
+            Assert.Equal(2, row.selectedItem);
+            Assert.Contains("Switch 147", Texts(row.item.transform));
+            Object.Destroy(row.item.gameObject);
+        }
     }
 }

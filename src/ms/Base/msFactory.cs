@@ -43,6 +43,16 @@ public static class msFactory
 		return New("chart").AddComponent<syvelinGui3dEveChartPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveSeatProController CreateSeat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveSeatPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDynamicProController CreateDynamic(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveDynamicPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
