@@ -18,14 +18,146 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowSwitchProController CreateSwitch(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowSwitchPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowPulseProController CreatePulse(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowPulsePro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowLockProController CreateLock(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowLockProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowShutterProController CreateShutter(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowShutterProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowScenarioProController CreateScenario(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowScenarioProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowSeekerProController CreateSeeker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowSeekerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowInfoProController CreateInfo(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowInfoProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveIconProController CreateIcon(string name, Texture2D icon, Vector2 iconSize, Vector2 iconOffset, Color32 iconColor, Texture2D iconSelected, Vector2 iconSelectedSize, Vector2 iconSelectedOffset, Color32 iconSelectedColor, int id)
+	{
+		IconModel model = new IconModel();
+		model.Init(icon, iconSize, iconOffset, iconColor, iconSelected, iconSelectedSize, iconSelectedOffset, iconSelectedColor);
+		syvelinGui3dEveIconProController controller = New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveIconProController>>().syvelinController;
+		controller.Init(model, id);
+		return controller;
+	}
+
+	public static syvelinIGui3dEveLabelProController CreateLabel(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveLabelProController>>().syvelinController;
+	}
+
+	// the row shown where a row failed to build
+	public static syvelinIGui3dEveRowProController CreateErrorRow()
+	{
+		syvelinIGui3dEveRowProController row = New("error").AddComponent<syvelinGui3dEveRowPro>().syvelinController;
+		row.label = "Error";
+		return row;
+	}
+
 	public static syvelinIGui3dEveNumericPadProController CreateEveNumericPad(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveNumericPadPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowDropDownProController CreateDropDown(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowDropDownPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRGBProController CreateRGBRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowRGBProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowHUEProController CreateHUERow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveHUERowPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowChronothermostatProController CreateChronotermostatRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowChronothermostatProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRemoteControlProController CreateRemoteControlRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowRemoteControlProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowBarGraphProController CreateBarGraphRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowBarGraphProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveListViewProController CreateRowListView(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveListViewPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowInfoColorProController CreateInfoColor(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowInfoColorProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowWeekTimerCalendarProController CreateWeekTimerCalendarRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowWeekTimerCalendarProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRGBProController CreateColor(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRGBPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveImageProController CreateImage()
 	{
 		return New("image").AddComponent<syvelinGui3dPro<syvelinGui3dEveImageProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowClimaProController CreateRowClima(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowClimaProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveClimaProController CreateClima()
+	{
+		return New("clima").AddComponent<syvelinGui3dEveClimaPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowCheckInProController CreateRowCheckIn(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowCheckInProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowFormProController CreateFormRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveRowFormProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveIrrigationRowProController CreateIrrigationRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveIrrigationRowPro>().syvelinController;
 	}
 
 	public static syvelinIGui3dTimePickerProController CreateTimePicker(string name)
@@ -56,6 +188,31 @@ public static class msFactory
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveLoginRowProController CreateLoginItem(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveLoginRowProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveEditLoginProController CreateEditLogin()
+	{
+		return New("editLogin").AddComponent<syvelinGui3dEveEditLoginPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEvePinButtonMatrixProController CreatePin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEvePinButtonMatrixProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveScreenOrientationSelectorProController CreateScreenOrientationSelector()
+	{
+		return New("screenOrientationSelector").AddComponent<syvelinGui3dPro<syvelinGui3dEveScreenOrientationSelectorProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dNotificationViewerProController CreateNotificationViewer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dNotificationViewerProController>>().syvelinController;
 	}
 
 	public static syvelinIGui3dEveInputTextProController CreateInputText(string name)

@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 
 // Helpers of the Eve widgets: sizes and fonts from the screen, the edit mode and its change
-// event, text formats, translations, the message box, ids and hashes.
+// event, text formats, translations, the message box, the web page manager, ids and hashes.
 public static class msUtility
 {
 	public enum EFontSize
@@ -44,6 +44,8 @@ public static class msUtility
 	static EEditMode _editMode = EEditMode.Normal;
 	static string _instanceID;
 	static syvelinIGui3dListProController _messageBox;
+	static LogicDataTunnelManager _logicDataTunnelManager;
+	static WebPageManager _webPageManager;
 
 	public static bool useFX = false;
 	public static event msUtilityEvent onChangeEditMode;
@@ -190,6 +192,26 @@ public static class msUtility
 		return _instanceID;
 	}
 
+	// the app's one logic data tunnel manager: null until JoinLogicDataTunnel
+	public static LogicDataTunnelManager logicDataTunnelManager()
+	{
+		return _logicDataTunnelManager;
+	}
+
+	// creates the shared manager on the scene's tunnel node, and sends the node's Model changes
+	// (the messages the manager sets) to the server through the client, as each MVController
+	// dispatches its own node
+	public static LogicDataTunnelManager JoinLogicDataTunnel(syvelin.Eden.SceneGraph.LogicDataTunnel node, syvelin.Eden.IEveClientController eve)
+	{
+		_logicDataTunnelManager = new LogicDataTunnelManager(node, InstanceID());
+		node.onValueChangeCallback += (sender, eChanger) =>
+		{
+			if (eChanger == syvelin.Eden.SceneGraph.EChanger.Model)
+				eve.DispatchNodeValue(sender);
+		};
+		return _logicDataTunnelManager;
+	}
+
 	public static string CalculateMD5Hash(string input)
 	{
 		return syvelin.Utility.GetMD5String(input ?? string.Empty);
@@ -249,5 +271,13 @@ public static class msUtility
 		syvelin.Unity.Gui.System.HideLayerPopUp();
 		syvelin.Unity.Gui.System.ShowOverlayCamera(false);
 		UnityEngine.Object.Destroy(box.item.gameObject);
+	}
+
+	// the app's web page manager, made on first use
+	public static WebPageManager WebPageManager()
+	{
+		if (_webPageManager == null)
+			_webPageManager = new GameObject("WebPageManager").AddComponent<WebPageManager>();
+		return _webPageManager;
 	}
 }
