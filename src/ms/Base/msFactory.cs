@@ -185,6 +185,11 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveDynamicPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRemotePlayerProController CreateRemotePlayer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRemotePlayerPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
