@@ -190,6 +190,11 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRemotePlayerPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRemoteControlProController CreateRemoteControl(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRemoteControlPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
