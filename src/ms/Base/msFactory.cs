@@ -170,6 +170,31 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveChartProController CreateChart()
+	{
+		return New("chart").AddComponent<syvelinGui3dEveChartPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveSeatProController CreateSeat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveSeatPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDynamicProController CreateDynamic(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveDynamicPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRemotePlayerProController CreateRemotePlayer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRemotePlayerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRemoteControlProController CreateRemoteControl(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRemoteControlPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSliderPro>().syvelinController;
