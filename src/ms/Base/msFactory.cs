@@ -33,6 +33,11 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dTimePickerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveTimerProController CreateTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveTimerProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;

@@ -9,7 +9,7 @@ public class syvelinGui3dEventSummaryPro : MonoBehaviour
     #endregion
 
     #region Properties
-    public syvelinIGui3dEventSummaryProController syvelinController
+    public syvelinIGui3dEveEventSummaryProController syvelinController
     {
         get
         {

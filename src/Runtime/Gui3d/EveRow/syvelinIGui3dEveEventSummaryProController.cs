@@ -1,0 +1,26 @@
+public delegate void syvelinGui3dEveEventSummaryProEvent(syvelinIGui3dEveEventSummaryProController sender);
+
+// One event of a week timer: its time, its days, enabled or not, and the row that shows its value.
+public interface syvelinIGui3dEveEventSummaryProController : syvelinIGui3dBaseController
+{
+    // PUBLIC PROPERTIES
+    //
+    int maskDays { get; set; }
+    byte hours { get; set; }
+    byte minutes { get; set; }
+    bool disable { get; set; }
+
+    syvelinGui3dEveEventSummaryProEvent onTimeClickedCallback { get; set; }
+    syvelinGui3dEveEventSummaryProEvent onStateCallback { get; set; }
+    syvelinGui3dEveEventSummaryProEvent onEditValueCallback { get; set; }
+    //
+    // ENDOF "PUBLIC PROPERTIES"
+
+    // PUBLIC FUNCTIONS
+    //
+    string GetValue();
+    void AddComponent(syvelinIGui3dEveRowSliderProController cmp);
+    void AddComponent(syvelinIGui3dEveRowTunerProController cmp);
+    //
+    // ENDOF "PUBLIC FUNCTIONS"
+}
