@@ -166,6 +166,50 @@ public class syvelinGui3dEventSummaryProController : syvelinIGui3dEveEventSummar
         cmp.onValueChangeCallback += (syvelinIGui3dEveRowTunerProController sender) => { edit_value(sender.GetValue().ToString()); };
         add_component(cmp);
     }
+
+    public void AddComponent(syvelinIGui3dEveRowSwitchProController cmp)
+    {
+        _value = cmp.GetValueAsString();
+        cmp.onValueChangeCallback += (syvelinIGui3dEveRowSwitchProController sender) => { edit_value(sender.GetValueAsString()); };
+        add_component(cmp);
+    }
+
+    public void AddComponent(syvelinIGui3dEveRowLockProController cmp)
+    {
+        _value = cmp.GetValueAsString();
+        cmp.onValueChangeCallback += (syvelinIGui3dEveRowLockProController sender) => { edit_value(sender.GetValueAsString()); };
+        add_component(cmp);
+    }
+
+    // a pulse or a scenario event only runs it: its value is 1
+    public void AddComponent(syvelinIGui3dEveRowPulseProController cmp)
+    {
+        _value = 1.ToString();
+        cmp.DisableAllInteraction(true);
+        add_component(cmp);
+    }
+
+    public void AddComponent(syvelinIGui3dEveRowScenarioProController cmp)
+    {
+        _value = 1.ToString();
+        cmp.DisableAllInteraction(true);
+        add_component(cmp);
+    }
+
+    public void AddComponent(syvelinIGui3dEveRowSeekerProController cmp)
+    {
+        _value = ((int)cmp.GetValue()).ToString();
+        cmp.onValueChangeCallback += (syvelinIGui3dEveRowSeekerProController sender, syvelin.Eden.SceneGraph.ESeekerValue eValue) => { edit_value(((int)eValue).ToString()); };
+        add_component(cmp);
+    }
+
+    public void AddComponent(syvelinIGui3dEveRowShutterProController cmp)
+    {
+        _value = cmp.GetValue().ToString();
+        cmp.isTimerRow = true;
+        cmp.onValueChangeCallback += (syvelinIGui3dEveRowShutterProController sender) => { edit_value(sender.GetValue().ToString()); };
+        add_component(cmp);
+    }
     //
     // ENDOF "PUBLIC FUNCTIONS"
 

@@ -21,6 +21,12 @@ public interface syvelinIGui3dEveEventSummaryProController : syvelinIGui3dBaseCo
     string GetValue();
     void AddComponent(syvelinIGui3dEveRowSliderProController cmp);
     void AddComponent(syvelinIGui3dEveRowTunerProController cmp);
+    void AddComponent(syvelinIGui3dEveRowSwitchProController cmp);
+    void AddComponent(syvelinIGui3dEveRowLockProController cmp);
+    void AddComponent(syvelinIGui3dEveRowPulseProController cmp);
+    void AddComponent(syvelinIGui3dEveRowScenarioProController cmp);
+    void AddComponent(syvelinIGui3dEveRowSeekerProController cmp);
+    void AddComponent(syvelinIGui3dEveRowShutterProController cmp);
     //
     // ENDOF "PUBLIC FUNCTIONS"
 }
