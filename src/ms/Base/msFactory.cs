@@ -95,6 +95,16 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveTimerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveDatePickerProController CreateDatePicker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDatePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveChronothermostatProController CreateChronothermostat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveChronothermostatProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
