@@ -105,6 +105,11 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveChronothermostatProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dTimingSchedulerProController CreateTimingScheduler(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dTimingSchedulerPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
