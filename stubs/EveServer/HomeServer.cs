@@ -2,7 +2,8 @@
 // login against its house file, answers the server queries (serial, client level, time stamp,
 // configuration MD5, version, licence id), sends the house as a .eden (a zip of project.json and
 // images/) on download, keeps every parameter's value (a value set by a client goes back to every
-// client as Physical), answers the logic messages from its own state and answers EveSearch's
+// client as Physical), answers the logic messages and the logic data tunnel's requests
+// (HomeServer.Tunnel.cs) from its own state and answers EveSearch's
 // question with "x|type|licenceID". It logs every frame it gets and sends. Frames and logic
 // messages are the client's own classes (src/Eden/Eden/Frame.cs, EdenLogicProtocol.cs).
 using System;
@@ -21,7 +22,7 @@ using syvelin.Logic.Parser.Eden;
 
 namespace EveServer
 {
-    public class HomeServer
+    public partial class HomeServer
     {
         private class Client
         {
@@ -57,6 +58,7 @@ namespace EveServer
         private int m_maxClients = 8;
         private Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
         private Dictionary<uint, Frame> m_values = new Dictionary<uint, Frame>();
+        private HouseCharts m_charts;
         private Dictionary<uint, Dictionary<string, string>> m_timers = new Dictionary<uint, Dictionary<string, string>>();
         private Dictionary<uint, int> m_scenarioValues = new Dictionary<uint, int>();
         private Dictionary<uint, string> m_scenarioRecords = new Dictionary<uint, string>();
@@ -166,6 +168,9 @@ namespace EveServer
                 m_scenarioRecords[uint.Parse(item.Key)] = fastJSON.JSON.ToJSON(item.Value);
             }
 
+            load_tunnel(house);
+            m_charts = new HouseCharts(house["project"]);
+            foreach (uint chart in m_charts.charts) m_values[chart] = chart_frame(chart);
             m_eden = build_eden(fastJSON.JSON.ToJSON(house["project"]));
             m_edenMd5 = Convert.ToHexStringLower(MD5.HashData(m_eden));
         }
@@ -340,7 +345,14 @@ namespace EveServer
                 if (value != null)
                 {
                     send(client, new Frame(pid, EProtocolDataFrameScope.Response, value.typeValue, value.GetAsArray()));
+                    energy_through_tunnel(client, pid);
                 }
+                return;
+            }
+
+            if (pid == m_tunnel && frame.typeValue == EValue.CharString)
+            {
+                tunnel(client, frame.GetAsString());
                 return;
             }
 
@@ -364,6 +376,17 @@ namespace EveServer
                 m_values[physical.parameterID] = physical;
             }
             broadcast(physical);
+            energy_through_tunnel(null, physical.parameterID);
+            foreach (uint chart in m_charts.LinkedTo(physical.parameterID)) set_value(chart_frame(chart));
+        }
+
+        private Frame chart_frame(uint chart)
+        {
+            return Frame.FromString(chart, EProtocolDataFrameScope.Physical, m_charts.Draw(chart, delegate (uint pid) {
+                Frame value;
+                lock (m_values) { m_values.TryGetValue(pid, out value); }
+                return value == null ? null : value.GetAsString();
+            }));
         }
 
         private void download(Client client)
