@@ -210,6 +210,20 @@ public class syvelinGui3dEventSummaryProController : syvelinIGui3dEveEventSummar
         cmp.onValueChangeCallback += (syvelinIGui3dEveRowShutterProController sender) => { edit_value(sender.GetValue().ToString()); };
         add_component(cmp);
     }
+
+    public void AddComponent(syvelinIGui3dEveRowChronothermostatProController cmp)
+    {
+        _value = cmp.GetValueAsString();
+        cmp.onValueChangeCallback += (syvelinIGui3dEveRowChronothermostatProController sender) => { edit_value(sender.GetValueAsString()); };
+        add_component(cmp);
+    }
+
+    public void AddComponent(syvelinIGui3dEveRowDropDownProController cmp)
+    {
+        _value = cmp.selectedItem.ToString();
+        cmp.onSelectionChangedCallback += (syvelinIGui3dEveRowDropDownProController sender) => { edit_value(sender.selectedItem.ToString()); };
+        add_component(cmp);
+    }
     //
     // ENDOF "PUBLIC FUNCTIONS"
 

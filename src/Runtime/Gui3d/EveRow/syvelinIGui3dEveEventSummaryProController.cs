@@ -27,6 +27,8 @@ public interface syvelinIGui3dEveEventSummaryProController : syvelinIGui3dBaseCo
     void AddComponent(syvelinIGui3dEveRowScenarioProController cmp);
     void AddComponent(syvelinIGui3dEveRowSeekerProController cmp);
     void AddComponent(syvelinIGui3dEveRowShutterProController cmp);
+    void AddComponent(syvelinIGui3dEveRowChronothermostatProController cmp);
+    void AddComponent(syvelinIGui3dEveRowDropDownProController cmp);
     //
     // ENDOF "PUBLIC FUNCTIONS"
 }
