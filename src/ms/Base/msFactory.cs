@@ -165,6 +165,36 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dTimePickerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveTimerProController CreateTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveTimerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDatePickerProController CreateDatePicker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDatePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveChronothermostatProController CreateChronothermostat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveChronothermostatProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dTimingSchedulerProController CreateTimingScheduler(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dTimingSchedulerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRemoteScenarioProController CreateRemoteScenario(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowRemoteScenarioPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveFavoritesRowProController CreateFavoritesRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveFavoritesRowPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
