@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.ms.Models.Chart.ChartModel;
 using UnityEngine;
 using Xunit;
 
@@ -26,23 +27,26 @@ namespace Eve.Tests
         {
             syvelinIGui3dEveChartProController panel = msFactory.CreateChart();
             panel.item.size = new Vector3(4f, 3f, 0);
-            // an area chart (AreaChart.toJSONString) and a bar of two steps (Bar.toJSONString) in one container
-            string area = "{\t\"name\":\"Power\",\t\"type\":\"arealine\",\t\"min\":\"0\",\t\"max\":\"4\",\t\"rgba\":\"FF0000FF\",\t\"bg_rgba\":\"00000000\",\t\"rgba\":\"FF000080\",\t\"points\":[{\"x\":\"0\", \"y\":\"1.5\" },{\"x\":\"0.5\", \"y\":\"2.25\" },{\"x\":\"1\", \"y\":\"4\" }]}";
+            // a line and a bar of two steps, made with the chart models as the logic plugin makes them
+            ChartModel model = new ChartModel();
+            model.AddChartItem(new ChartLineModel(new List<PointModel> { new PointModel(0, 1.5), new PointModel(0.5, 2.25), new PointModel(1, 4) }, 0, 4));
+            model.AddChartItem(new ChartBarModel(0, 4, new List<BarContainerModel> {
+                new BarContainerModel(new List<BarItemModel> { new BarItemModel(1, "00FF00FF"), new BarItemModel(2, "0000FFFF") }, 0.25, 0.1, "FFFFFFFF") }));
             string bar = "{\"w\":\"0.1\", \"x\":\"0.25\" ,\"steps\": [\"1\",\"2\"], \"rgba\":[\"00FF00FF\",\"0000FFFF\"]}";
-            panel.SetData("{\"charts\":[" + area + ",{\"min\":\"0\",\"max\":\"4\",\"bars\":[" + bar + "]}]}");
+            panel.SetData(model.DrawGraphic());
 
             Transform chart = panel.item.transform.Find("_chart");
             List<string> texts = Texts(chart);
             Assert.Contains("0: 1.5  0.5: 2.25  1: 4", texts);
             Assert.Contains("1  2", texts);
 
-            Assert.NotNull(chart.Find("Power"));
+            Assert.NotNull(chart.Find("Line"));
             Assert.NotNull(chart.Find("_bar"));
 
             // new data replaces the drawn chart
             panel.SetData("[" + bar + "]");
             PlayerLoop.Frame();
-            Assert.Null(chart.Find("Power"));
+            Assert.Null(chart.Find("Line"));
             Assert.Contains("1  2", Texts(chart));
             Object.Destroy(panel.item.gameObject);
         }
