@@ -165,9 +165,64 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dTimePickerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveTimerProController CreateTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveTimerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDatePickerProController CreateDatePicker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDatePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveChronothermostatProController CreateChronothermostat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveChronothermostatProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dTimingSchedulerProController CreateTimingScheduler(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dTimingSchedulerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRemoteScenarioProController CreateRemoteScenario(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowRemoteScenarioPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveFavoritesRowProController CreateFavoritesRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveFavoritesRowPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveChartProController CreateChart()
+	{
+		return New("chart").AddComponent<syvelinGui3dEveChartPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveSeatProController CreateSeat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveSeatPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDynamicProController CreateDynamic(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveDynamicPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRemotePlayerProController CreateRemotePlayer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRemotePlayerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRemoteControlProController CreateRemoteControl(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRemoteControlPro>().syvelinController;
 	}
 
 	public static syvelinIGui3dEveRowSliderProController CreateSlider(string name)

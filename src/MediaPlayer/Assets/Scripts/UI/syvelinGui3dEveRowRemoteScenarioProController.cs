@@ -348,7 +348,7 @@ public class syvelinGui3dEveRowRemoteScenarioProController : syvelinIGui3dEveRow
                         list.Add(this._baseItem.text.offset.x);
                         list.Add(this._remoteScenario.item.size.x);
 
-                        float factor = msUtility.TextOverFlowScale(list, this._baseItem.item.size.x);
+                        Vector3 factor = msUtility.TextOverFlowScale(list, this._baseItem.item.size.x);
                         this._baseItem.overflowScale = factor;
                         this._baseItem.text.Update();
                     }
