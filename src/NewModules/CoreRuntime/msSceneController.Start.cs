@@ -36,6 +36,8 @@ public partial class msSceneController : MonoBehaviour
 	private syvelin.Eden.SceneGraph.Icon tmpIcon = null;
 	private syvelinIGui3dEvePopUpProController popup = null;
 	private msPopUpHandler popupHandler = new msPopUpHandler();
+	private msiBeaconManager beacons = null;
+	private msNotificationManager notifications = null;
 
 	// the page shown: its node, the main bar item and tab it is under, and the pages before it
 	private syvelin.Eden.SceneGraph.Base currentNode = null;
@@ -61,6 +63,7 @@ public partial class msSceneController : MonoBehaviour
 		if (forced)
 			Enum.TryParse(PlayerPrefs.GetString("defaultOrientation", "Eve"), out orientation);
 		msScreen.Init(orientation, forced, false);
+		gameObject.AddComponent<MediaStreamManager>();
 
 		CYMEBEXScreenDelayTimer.Instance().onTimeout = delegate {
 			if (m_eve != null)
@@ -213,7 +216,18 @@ public partial class msSceneController : MonoBehaviour
 		backButton = NewButton("Back", delegate { GoBack(); });
 		backButton.item.transform.localPosition = new Vector3(msScreen.AppWidth * 0.4f, msScreen.AppHeight * 0.5f - row * 0.5f, -0.01f);
 
-		msUtility.logicDataTunnelManager(scene.logicDataTunnel, m_eve);
+		msUtility.JoinLogicDataTunnel(scene.logicDataTunnel, m_eve);
+
+		List<string> uuids = new List<string>();
+		foreach (syvelin.Eden.SceneGraph.IBeacon beacon in scene.iBeacons)
+			uuids.Add(beacon.UUID);
+		beacons = new msiBeaconManager();
+		beacons.onBeaconsUpdate = delegate (List<msiBeaconModel> seen) { msiBeaconManager.UpdateNodes(m_eve, seen); };
+		beacons.Init(uuids);
+
+		notifications = new msNotificationManager();
+		notifications.Init(new eve_model { Resources = resourceManager });
+		notifications.SendInfoToJalrovex(m_eve);
 
 		iconIDMainList = 0;
 		syvelin.Eden.SceneGraph.Base first = null;
@@ -262,6 +276,11 @@ public partial class msSceneController : MonoBehaviour
 	void ClearScene()
 	{
 		popupHandler.ClearLastPopUp();
+		MediaStreamManager.Clean();
+		if (beacons != null)
+			beacons.Term();
+		beacons = null;
+		notifications = null;
 		DestroyControllers(mvcListRowList);
 		DestroyControllers(mvcListTabBar);
 		DestroyControllers(mvcListMainBar);

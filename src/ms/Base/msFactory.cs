@@ -334,4 +334,9 @@ public static class msFactory
 	{
 		return syvelin.Unity.Gui.System.CreateCameraSnapshot();
 	}
+
+	public static syvelinIGui3dEveEditModeProController CreateEditMode(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveEditModePro>().syvelinController;
+	}
 }
