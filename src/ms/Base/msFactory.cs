@@ -300,6 +300,21 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveCustomRowPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveForceTimerProController CreateForceTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveForceTimerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dFavoriteEventSummaryProController CreateFavoriteEventSummary(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dFavoriteEventSummaryProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dRemoteScenarioEventSummaryProController CreateRemoteScenarioEventSummary(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dRemoteScenarioEventSummaryProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dEvePopUpProController CreatePopUp()
 	{
 		return New("popUp").AddComponent<syvelinGui3dEvePopUpPro>().syvelinController;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // The event summary of the week-timer panel: a row with the event's time (a tap edits the event),
@@ -222,6 +223,46 @@ public class syvelinGui3dEventSummaryProController : syvelinIGui3dEveEventSummar
     {
         _value = cmp.selectedItem.ToString();
         cmp.onSelectionChangedCallback += (syvelinIGui3dEveRowDropDownProController sender) => { edit_value(sender.selectedItem.ToString()); };
+        add_component(cmp);
+    }
+
+    // a remote scenario event plays it: its value is 1
+    public void AddComponent(syvelinIGui3dEveRowRemoteScenarioProController cmp)
+    {
+        _value = 1.ToString();
+        cmp.DisableAllInteraction(true);
+        add_component(cmp);
+    }
+
+    // the light's colour; a tap on it opens the colour panel (titled, with the presets), and the
+    // colour chosen there is the event's value when the panel closes
+    public void AddComponent(syvelinIGui3dEveRowRGBProController cmp, List<Color32> presetColors, string title)
+    {
+        _value = syvelinMathUtility.ColorUint32FromColor(cmp.GetColor).ToString();
+        cmp.isTimerMode = true;
+        cmp.onClickComponentCallback += () =>
+        {
+            syvelinIGui3dEvePopUpProController popUp = msFactory.CreatePopUp();
+            popUp.title = title;
+            popUp.item.layer = item.layer;
+            syvelinIGui3dEveRGBProController color = msFactory.CreateColor("rgbPopUp");
+            color.withBrightness = true;
+            popUp.list.AddItem(color, null);
+            for (int i = 0; presetColors != null && i < presetColors.Count; i++)
+                color.SetPresetColor(i, presetColors[i]);
+            color.SetColor(cmp.GetColor);
+            color.SetBrightness(cmp.Brightness());
+            syvelinGui3dEveRGBProEvent setColor = (syvelinIGui3dEveRGBProController sender, Color c) => { cmp.setColor(c, false); };
+            color.onColorChangeCallback += setColor;
+            color.onMouseUpCallback += setColor;
+            color.onColorPresetClickCallback += (syvelinIGui3dEveRGBProController sender, int id, Color c) => { cmp.setColor(c, true); };
+            popUp.onClosePopUp = (syvelinIGui3dEvePopUpProController sender) =>
+            {
+                syvelin.Unity.Gui.System.HideLayerPopUp();
+                edit_value(syvelinMathUtility.ColorUint32FromColor(cmp.GetColor).ToString());
+            };
+            syvelin.Unity.Gui.System.ShowLayerPopUp(popUp);
+        };
         add_component(cmp);
     }
     //

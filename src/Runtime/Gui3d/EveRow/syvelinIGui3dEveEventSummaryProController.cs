@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 public delegate void syvelinGui3dEveEventSummaryProEvent(syvelinIGui3dEveEventSummaryProController sender);
 
 // One event of a week timer: its time, its days, enabled or not, and the row that shows its value.
@@ -29,6 +32,8 @@ public interface syvelinIGui3dEveEventSummaryProController : syvelinIGui3dBaseCo
     void AddComponent(syvelinIGui3dEveRowShutterProController cmp);
     void AddComponent(syvelinIGui3dEveRowChronothermostatProController cmp);
     void AddComponent(syvelinIGui3dEveRowDropDownProController cmp);
+    void AddComponent(syvelinIGui3dEveRowRemoteScenarioProController cmp);
+    void AddComponent(syvelinIGui3dEveRowRGBProController cmp, List<Color32> presetColors, string title);
     //
     // ENDOF "PUBLIC FUNCTIONS"
 }

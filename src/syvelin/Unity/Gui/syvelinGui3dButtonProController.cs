@@ -3,7 +3,8 @@ using UnityEngine;
 namespace syvelin.Unity.Gui
 {
 	// A button: down, up and click come from its item's selectionCallbacks; a toggle button
-	// flips selected on each click; with longDown a hold raises onLongDownCallback instead of a click.
+	// flips selected on each click (raising onSelectCallback); with longDown a hold raises
+	// onLongDownCallback instead of a click.
 	public class syvelinGui3dButtonProController : syvelinGui3dBaseProController, syvelinIGui3dButtonProController
 	{
 		public enum EGfxState
@@ -28,6 +29,7 @@ namespace syvelin.Unity.Gui
 		public syvelinGui3dButtonProEvent onDownCallback { get; set; }
 		public syvelinGui3dButtonProEvent onUpCallback { get; set; }
 		public syvelinGui3dButtonProEvent onLongDownCallback { get; set; }
+		public syvelinGui3dButtonProEvent onSelectCallback { get; set; }
 		public syvelinGui3dButtonProGfxEvent onGfxStateCallback { get; set; }
 
 		public bool selected
@@ -67,7 +69,11 @@ namespace syvelin.Unity.Gui
 			s.onClickedCallback += (syvelinSelectionManager.SelectionData oData) =>
 			{
 				if (toggle)
+				{
 					selected = !_selected;
+					if (onSelectCallback != null)
+						onSelectCallback(this);
+				}
 				if (onClickedCallback != null)
 					onClickedCallback(this);
 			};

@@ -165,10 +165,9 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 		transform.localPosition = syvelinAlignUtility.Align(mode, view, _size, transform.localPosition.z);
 	}
 
-	public void Show(bool show, bool destroy, float delay, bool animate = true)
+	// shows or hides (deactivates) the item; a hidden item is kept, to be shown again
+	public void Show(bool show, bool deactivate, float delay, bool animate = true)
 	{
 		isActive = show;
-		if (!show && destroy)
-			Object.Destroy(_gameObject);
 	}
 }

@@ -13,5 +13,6 @@ public interface syvelinIGui3dButtonProController : syvelinIGui3dBaseController
 	syvelinGui3dButtonProEvent onDownCallback { get; set; }
 	syvelinGui3dButtonProEvent onUpCallback { get; set; }
 	syvelinGui3dButtonProEvent onLongDownCallback { get; set; }
+	syvelinGui3dButtonProEvent onSelectCallback { get; set; }
 	syvelinGui3dButtonProGfxEvent onGfxStateCallback { get; set; }
 }

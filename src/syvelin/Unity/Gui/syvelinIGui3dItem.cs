@@ -32,5 +32,5 @@ public interface syvelinIGui3dItem
 	syvelinGestureCallbacks.GestureEvent onGestureCallback { get; set; }
 
 	void AlignToScreen(syvelinAlignUtility.EMode mode);
-	void Show(bool show, bool destroy, float delay, bool animate = true);
+	void Show(bool show, bool deactivate, float delay, bool animate = true);
 }
