@@ -255,6 +255,16 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowSchedulerPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveLoginProController CreateLogin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveLoginPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDashboardLoginProController CreateDashboardLogin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveDashboardLoginPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEvePowerMeterProController CreatePowerMeter(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEvePowerMeterProController>>().syvelinController;

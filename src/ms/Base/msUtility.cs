@@ -212,6 +212,12 @@ public static class msUtility
 		return _logicDataTunnelManager;
 	}
 
+	// puts the text on the clipboard
+	public static void Copy(string text)
+	{
+		GUIUtility.systemCopyBuffer = text;
+	}
+
 	public static string CalculateMD5Hash(string input)
 	{
 		return syvelin.Utility.GetMD5String(input ?? string.Empty);

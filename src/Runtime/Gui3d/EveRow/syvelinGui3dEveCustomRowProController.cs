@@ -18,6 +18,7 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
     private float _iconScale = 0.65f;
 
     private string _value = string.Empty;
+    private EEditLoginRow _rowType = EEditLoginRow.Unknown;
     private bool _isTextEditable = false;
     private bool _isPassword = false;
     private bool _isOnlyText = false;
@@ -61,6 +62,13 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
     public string value
     {
         get { return _value; }
+    }
+
+    // what the row edits on the login pages
+    public EEditLoginRow rowType
+    {
+        get { return _rowType; }
+        set { _rowType = value; }
     }
 
     public bool isTextEditable
@@ -297,6 +305,11 @@ public class syvelinGui3dEveCustomRowProController : syvelinIGui3dEveCustomRowPr
         _inputText.text.anchor = anchor;
         _inputText.placeholderValue = msUtility.Translate(placeholder);
         update_presentation();
+    }
+
+    public string getText()
+    {
+        return _value;
     }
 
     public void setComponentIcon(IconModel icon, float scale)

@@ -17,6 +17,8 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
     private bool _closeOnClick = true;
     private bool _oneItem = false;
     private bool _closed = false;
+    private bool _customSize = false;
+    private Vector2 _iconTextureScale = new Vector2(0.6f, 0.6f);
 
     private float _zHeight;
 
@@ -69,6 +71,33 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
     {
         get { return _icon.item.mesh.color; }
         set { _icon.item.mesh.color = value; _icon.item.mesh.Update(); }
+    }
+
+    // the icon's cell in its texture
+    public Vector2 iconTextureSize
+    {
+        get { return _icon.item.mesh.textureSize; }
+        set { _icon.item.mesh.textureSize = value; _icon.item.mesh.Update(); }
+    }
+
+    public Vector2 iconTextureOffset
+    {
+        get { return _icon.item.mesh.textureOffset; }
+        set { _icon.item.mesh.textureOffset = value; _icon.item.mesh.Update(); }
+    }
+
+    // the icon's share of its square, across and down
+    public Vector2 iconTextureScale
+    {
+        get { return _iconTextureScale; }
+        set { _iconTextureScale = value; update_presentation(); }
+    }
+
+    // the caller sizes the panel and follows the screen's changes; else a screen change fills the app's screen with it
+    public bool customSize
+    {
+        get { return _customSize; }
+        set { _customSize = value; }
     }
 
     public bool showOptionButton
@@ -155,10 +184,12 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
         back.item.mesh.textureSize = new Vector2(rt.x, rt.y);
         back.item.mesh.textureOffset = new Vector2(rt.z, rt.w);
         back.item.mesh.color = syvelinGui3dSystem.skin.eveDefaultIconColor;
+        // back: the owner's onClickBack, then the panel closes (onClosePopUp)
         back.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
         {
             if (_onClickBack != null)
                 _onClickBack(this);
+            ClosePopUp();
         };
 
         syvelinIGui3dButtonProController option = _titleBar.buttonRight;
@@ -254,6 +285,11 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
     //
     private void onScreenChanged(float w, float h)
     {
+        if (!_customSize)
+        {
+            item.size = new Vector3(msScreen.AppWidth, msScreen.AppHeight);
+            item.AlignToScreen(msScreen.AlignmentMode);
+        }
         update_presentation();
     }
 
@@ -290,7 +326,8 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
         _icon.item.isActive = _icon.item.mesh.texture != null;
         _icon.item.size = new Vector3(heightRow, heightRow);
         _icon.item.transform.localPosition = new Vector3(heightRow, 0, -0.001f);
-        _icon.item.mesh.scale = msUtility.CalculateScale(_icon.item.size, 0.6f);
+        Vector2 iconScale = msUtility.CalculateScale(_icon.item.size, 1f);
+        _icon.item.mesh.scale = new Vector2(iconScale.x * _iconTextureScale.x, iconScale.y * _iconTextureScale.y);
         _icon.item.mesh.Update();
 
         _list.item.size = new Vector3(size.x, Mathf.Max(0, size.y - heightRow));

@@ -10,6 +10,7 @@ public interface syvelinIGui3dEveCustomRowProController : syvelinIGui3dBaseContr
     //
     syvelinGui3dEveRowProController baseItemRow { get; }
     string value { get; }
+    EEditLoginRow rowType { get; set; }
 
     bool isTextEditable { get; set; }
     bool isPassword { get; set; }
@@ -32,6 +33,7 @@ public interface syvelinIGui3dEveCustomRowProController : syvelinIGui3dBaseContr
     // PUBLIC FUNCTIONS
     //
     void setText(string value, string placeholder, TextAnchor anchor);
+    string getText();
     void setComponentIcon(IconModel icon, float scale);
     void setFlagValue(bool value);
     //

@@ -61,6 +61,7 @@ public class syvelinGui3dDropDownProController : syvelinGui3dBaseProController, 
 		Close();
 		_items.Clear();
 		_selectedItem = -1;
+		_text.text = string.Empty;
 	}
 
 	void Open()
@@ -103,7 +104,9 @@ public class syvelinGui3dDropDownProController : syvelinGui3dBaseProController, 
 	public override void Update()
 	{
 		Item selected = _selectedItem >= 0 ? _items[_selectedItem] : null;
-		_text.text = (selected != null && keepText) ? selected.name : string.Empty;
+		// nothing selected: the text the owner set stays (e.g. "No server found")
+		if (selected != null)
+			_text.text = keepText ? selected.name : string.Empty;
 		if (selected != null && keepIcon && selected.texture != null)
 		{
 			_item.mesh.texture = selected.texture;

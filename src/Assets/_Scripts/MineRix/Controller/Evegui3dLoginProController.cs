@@ -1418,7 +1418,7 @@ public class syvelinGui3dEveLoginProController : syvelinIGui3dEveLoginProControl
 		{
 			if(eAction == syvelinKeyboardManagerController.EKeybordAction.Done)
 			{
-			string defaultIP = "192.168.1.1";
+			string defaultIP = PlayerPrefs.GetString("debugIP", "127.0.0.1");
 			ushort defaultPort = 10000;
 				try
 				{

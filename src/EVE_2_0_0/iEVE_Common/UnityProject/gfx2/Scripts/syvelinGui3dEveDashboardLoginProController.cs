@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using syvelin.Unity;
 using syvelin;
 using fastJSON;
+using Gui = syvelin.Unity.Gui;
 
 public enum EEditLoginRow
 {

@@ -1,0 +1,122 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Eve.Tests
+{
+    // The login page as a person uses it: accounts added, edited and deleted through its edit page, and
+    // the tap on an account that logs in.
+    [Collection("Gui")]
+    public class LoginPageTests
+    {
+        public LoginPageTests()
+        {
+            GuiPlayer.Start();
+        }
+
+        // the page keeps its accounts in the data folder it is made with: a folder of the test's own
+        static syvelinIGui3dEveLoginProController CreateLogin(string data)
+        {
+            string previous = System.Environment.GetEnvironmentVariable("EVE_DATA");
+            System.Environment.SetEnvironmentVariable("EVE_DATA", data);
+            syvelinIGui3dEveLoginProController login = msFactory.CreateLogin("login");
+            System.Environment.SetEnvironmentVariable("EVE_DATA", previous);
+            PlayerLoop.Frame();
+            return login;
+        }
+
+        // the edit page open: the newest popup
+        static Transform EditPage()
+        {
+            Transform page = null;
+            foreach (GameObject root in GameObject.Roots())
+                if (root.name == "popUp")
+                    page = root.transform;
+            Assert.NotNull(page);
+            return page;
+        }
+
+        static void Type(string row, string value)
+        {
+            GuiPlayer.Tap(EditPage(), "_list/editLogin/list/" + row + "/_inputText");
+            Assert.NotNull(TouchScreenKeyboard.current);
+            TouchScreenKeyboard.current.Type(value);
+            for (int i = 0; i < 100 && syvelin.Unity.Gui.System.keyboard.isOpen; i++)
+                PlayerLoop.Frame();
+        }
+
+        static void Back()
+        {
+            GuiPlayer.Tap(EditPage(), "_titleBar/buttonLeft");
+            PlayerLoop.Frame();
+        }
+
+        // a long press on the account shows its options; Edit opens the edit page
+        static void Edit(syvelinIGui3dEveLoginProController login, string account)
+        {
+            Transform row = login.item.transform.Find("_list/" + account);
+            Assert.NotNull(row);
+            Input.Press(row.gameObject);
+            for (int i = 0; i < 40; i++)
+                PlayerLoop.Frame();
+            Input.Release();
+            PlayerLoop.Frame();
+            GuiPlayer.Tap(row, "_edit");
+        }
+
+        static string[] Accounts(syvelinIGui3dEveLoginProController login)
+        {
+            return System.Array.ConvertAll(login.item.transform.Find("_list").GetComponentsInChildren<TextMesh>(), m => m.text).Where(t => t != string.Empty).ToArray();
+        }
+
+        [Fact]
+        public void AccountIsAddedEditedAndDeletedThroughTheEditPage()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-login-" + System.Guid.NewGuid().ToString("N"));
+            syvelinIGui3dEveLoginProController login = CreateLogin(data);
+
+            GuiPlayer.Tap(login.item.transform, "_bar/_editButton");
+            Type("Title", "Home");
+            Type("IpAddress", "127.0.0.1");
+            Type("Username", "map");
+            Type("Password", "secret");
+            Back();
+            Assert.Equal(new[] { "Home" }, Accounts(login));
+
+            Edit(login, "Home");
+            Type("Title", "Flat");
+            Type("Password", "other");
+            Back();
+            Assert.Equal(new[] { "Flat" }, Accounts(login));
+            Assert.Contains("\"password\":\"other\"", File.ReadAllText(Path.Combine(data, "accounts.json")));
+
+            Edit(login, "Flat");
+            GuiPlayer.Tap(EditPage(), "_list/editLogin/list/DeleteLogin/_componentIcon");
+            Assert.Empty(Accounts(login));
+
+            Object.Destroy(login.item.gameObject);
+            PlayerLoop.Frame();
+            Directory.Delete(data, true);
+        }
+
+        [Fact]
+        public void TappingAnAccountRaisesItsData()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-login-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "accounts.json"), "[{\"name\":\"Home\",\"host\":\"127.0.0.1:18001\",\"user\":\"list\",\"password\":\"pw\",\"color\":\"2E7DB2FF\",\"colorName\":\"FFFFFFFF\",\"image\":\"\",\"isFavorite\":false}]");
+            syvelinIGui3dEveLoginProController login = CreateLogin(data);
+            LoginDataModel raised = null;
+            login.onConnectLoginCallback += (syvelinIGui3dEveLoginProController sender, LoginDataModel account) => { raised = account; };
+
+            GuiPlayer.Tap(login.item.transform, "_list/Home");
+
+            Assert.NotNull(raised);
+            Assert.Equal(new[] { "Home", "127.0.0.1:18001", "list", "pw" }, new[] { raised.name, raised.host, raised.username, raised.password });
+            Object.Destroy(login.item.gameObject);
+            PlayerLoop.Frame();
+            Directory.Delete(data, true);
+        }
+    }
+}
