@@ -472,6 +472,7 @@ public class pulseMVController : IBaseMVController
                 };
                 break;
             case EEditMode.Favorites:
+                if (_msSceneController == null) break;
                 _msSceneController.AddFavoriteToCurrentNode(_pulseNode);
                 _pulseGfx.baseItemRow.isConfirmActionBarVisible = true;
                 break;
@@ -727,7 +728,7 @@ public class pulseMVController : IBaseMVController
     {
         switch (eChanger)
         {
-            case syvelin.Eden.SceneGraph.EChanger.Model:
+            case syvelin.Eden.SceneGraph.EChanger.Eve:
 
                 LogicDataTunnelProtocol protocol = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
                 if (protocol != null)
@@ -775,7 +776,7 @@ public class pulseMVController : IBaseMVController
     {
         switch (eChanger)
         {
-            case syvelin.Eden.SceneGraph.EChanger.Model:
+            case syvelin.Eden.SceneGraph.EChanger.Eve:
 
                 LogicDataTunnelProtocol protocol = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
                 if (protocol != null)
@@ -821,7 +822,7 @@ public class pulseMVController : IBaseMVController
     {
         switch (eChanger)
         {
-            case syvelin.Eden.SceneGraph.EChanger.Model:
+            case syvelin.Eden.SceneGraph.EChanger.Eve:
 
                 LogicDataTunnelProtocol protocol = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
                 if (protocol != null)
@@ -850,6 +851,7 @@ public class pulseMVController : IBaseMVController
                                     evnt.endDateTime = item.EndDate;
                                     evnt.uiStyle = EForceTimerRowStyle.StartDate;
 
+                                    evnt.AddComponent(component);
                                     evnt.Update();
                                 }
                             }

@@ -214,6 +214,8 @@ public partial class msSceneController : MonoBehaviour
 		backButton.item.transform.localPosition = new Vector3(msScreen.AppWidth * 0.4f, msScreen.AppHeight * 0.5f - row * 0.5f, -0.01f);
 
 		msUtility.logicDataTunnelManager(scene.logicDataTunnel, m_eve);
+		msUtility.isSunriseSunsetPresent = scene.isSunriseSunsetPresent;
+		msUtility.isTimed = scene.timers.timerWeekCount > 0;
 
 		iconIDMainList = 0;
 		syvelin.Eden.SceneGraph.Base first = null;

@@ -17,6 +17,8 @@ public class IconModel
 	public bool SwitchValue;
 	public float Value = -1f;
 	public EEditMode EditMode = EEditMode.Normal;
+	public bool TextSelectedAppearance = true;
+	public bool IsBackGroundVisible = true;
 
 	public void Init(Texture2D icon, Vector3 iconSize, Vector3 iconOffset, Color32 iconColor, Texture2D iconSelected = null, Vector3 iconSelectedSize = default(Vector3), Vector3 iconSelectedOffset = default(Vector3), Color32 iconSelectedColor = default(Color32), string text = "", bool isSwitch = false, bool switchValue = false, float value = -1f, EEditMode editMode = EEditMode.Normal)
 	{
@@ -38,6 +40,14 @@ public class IconModel
 	public void Init(Texture2D icon, Vector3 iconSize, Vector3 iconOffset, Color32 iconColor, Texture2D iconSelected, Vector3 iconSelectedSize, Vector3 iconSelectedOffset, Color32 iconSelectedColor, EEditMode editMode)
 	{
 		Init(icon, iconSize, iconOffset, iconColor, iconSelected, iconSelectedSize, iconSelectedOffset, iconSelectedColor, string.Empty, false, false, -1f, editMode);
+	}
+
+	// as the timer editor's summaries call it: selected parts by name, without the key's text look or background
+	public void Init(Texture2D icon, Vector3 iconSize, Vector3 iconOffset, Color32 iconColor, Texture2D iconSelected, Vector3 imgOnSelectedSize, Vector3 imgOnSelectedOffset, Color32 imgOnSelectedColor, string text, bool textSelectedAppearance, bool isBackGroundVisible)
+	{
+		Init(icon, iconSize, iconOffset, iconColor, iconSelected, imgOnSelectedSize, imgOnSelectedOffset, imgOnSelectedColor, text);
+		TextSelectedAppearance = textSelectedAppearance;
+		IsBackGroundVisible = isBackGroundVisible;
 	}
 
 	// an icon of the skin's atlases, by name

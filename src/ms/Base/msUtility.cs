@@ -48,6 +48,9 @@ public static class msUtility
 	static WebPageManager _webPageManager;
 
 	public static bool useFX = false;
+	// of the house shown: it has sunrise/sunset times (events may use them), it has week timers to edit
+	public static bool isSunriseSunsetPresent = false;
+	public static bool isTimed = false;
 	public static event msUtilityEvent onChangeEditMode;
 
 	// translations of the current language: text -> translated text (the text itself when missing)
@@ -138,6 +141,12 @@ public static class msUtility
 				text = new string('0', format.digits - integerDigits) + text;
 		}
 		return text + format.suffix;
+	}
+
+	// the text formats of a node as the widgets take them
+	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
+	{
+		return formats.ConvertAll(f => new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
 	}
 
 	// date and time as the app shows them: the locale's date and 24 hours time for eve

@@ -332,6 +332,7 @@ public class thermostatMVController : IBaseMVController {
             break;
 
         case EEditMode.Favorites:
+            if (_msSceneController == null) break;
             _msSceneController.AddFavoriteToCurrentNode(_thermostatNode);
              _thermostatGfx.baseItemRow.isConfirmActionBarVisible = true;
             break;

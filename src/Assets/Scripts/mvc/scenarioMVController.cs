@@ -603,6 +603,7 @@ public class scenarioMVController : IBaseMVController
           };
           break;
         case EEditMode.Favorites:
+          if (_msSceneController == null) break;
           _msSceneController.AddFavoriteToCurrentNode(_scenarioNode);
           _scenarioGfx.baseItemRow.isConfirmActionBarVisible = true;
           break;
@@ -1001,6 +1002,7 @@ public class scenarioMVController : IBaseMVController
           editUIMVController edUi = new editUIMVController(_scenarioNode, _scenarioGfxIcon, true);
           break;
         case EEditMode.Favorites:
+          if (_msSceneController == null) break;
           _msSceneController.AddFavoriteToCurrentNode(_scenarioNode);
           _scenarioGfxIcon.isConfirmActionBarVisible = true;
           break;

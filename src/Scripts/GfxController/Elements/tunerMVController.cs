@@ -421,6 +421,7 @@ public class tunerMVController : IBaseMVController
 
             case EEditMode.Favorites:
                 {
+                    if (_msSceneController == null) break;
                     _msSceneController.AddFavoriteToCurrentNode(_tunerNode);
                     _tunerGfx.baseItemRow.isConfirmActionBarVisible = true;
                     break;

@@ -489,6 +489,7 @@ public class seekerMVController : IBaseMVController {
 			
 			break;
 		case EEditMode.Favorites :
+			if (_msSceneController == null) break;
 			_msSceneController.AddFavoriteToCurrentNode(_seekerNode);
 			_seekerGfx.baseItemRow.isConfirmActionBarVisible = true;
 			break;

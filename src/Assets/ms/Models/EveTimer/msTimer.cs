@@ -7,6 +7,7 @@ namespace Assets.ms.Models.EveTimer
     class msTimer
     {
         private Timer _timer = null;
+        private System.Threading.SynchronizationContext _context = null;
         private msTimerEvent _onTimerElapsed = null;
         private TimeSpan _tick = new TimeSpan();
 
@@ -21,6 +22,12 @@ namespace Assets.ms.Models.EveTimer
 
         private void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // GUIDE decision 2: the callback runs on the thread that started the timer
+            if (_context != null && System.Threading.SynchronizationContext.Current != _context)
+            {
+                _context.Post(delegate { _timer_Elapsed(sender, e); }, null);
+                return;
+            }
             if (_onTimerElapsed != null)
             {
                 _onTimerElapsed();
@@ -31,6 +38,7 @@ namespace Assets.ms.Models.EveTimer
         {
             if (_timer != null)
             {
+                _context = System.Threading.SynchronizationContext.Current;
                 _timer.Stop();
                 _timer.Start();
             }

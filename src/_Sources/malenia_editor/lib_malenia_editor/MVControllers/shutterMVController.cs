@@ -549,6 +549,7 @@ public class shutterMVController : IBaseMVController
 
 				break;
 			case EEditMode.Favorites:
+				if (_msSceneController == null) break;
 				_msSceneController.AddFavoriteToCurrentNode(_shutterNode);
 				_shutterGfx.baseItemRow.isConfirmActionBarVisible = true; 
 				break;

@@ -462,6 +462,7 @@ public class sliderMVController : IBaseMVController
                 break;
             case EEditMode.Favorites:
                 /*Aggiunge/Rimuove i favoriti replicandone le gestioni*/
+                if (_msSceneController == null) break;
                 _msSceneController.AddFavoriteToCurrentNode(_sliderNode);
                 _sliderGfx.baseItemRow.isConfirmActionBarVisible = true;
 
@@ -621,22 +622,22 @@ public class sliderMVController : IBaseMVController
             _sliderGfx.baseItemRow.isConfirmActionBarVisible = false;
         switch (mode)
         {
-            case syvelin.Eden.SceneGraph.EEditMode.Info:
+            case EEditMode.Info:
                 if (_sliderGfx != null)
                     _sliderGfx.isTimerMode = false;
                 break;
-            case syvelin.Eden.SceneGraph.EEditMode.Normal:
+            case EEditMode.Normal:
                 if (_sliderGfx != null)
                     _sliderGfx.isTimerMode = false;
                 break;
-            case syvelin.Eden.SceneGraph.EEditMode.Recording:
+            case EEditMode.Recording:
                 if (_sliderGfx != null)
                     _sliderGfx.isTimerMode = false;
                 break;
-            case syvelin.Eden.SceneGraph.EEditMode.Timer:
-            case syvelin.Eden.SceneGraph.EEditMode.EditUI:
-            case syvelin.Eden.SceneGraph.EEditMode.ForceTimer:
-            case syvelin.Eden.SceneGraph.EEditMode.TimerCalendar:
+            case EEditMode.Timer:
+            case EEditMode.EditUI:
+            case EEditMode.ForceTimer:
+            case EEditMode.TimerCalendar:
                 if (_sliderGfx != null)
                     _sliderGfx.isTimerMode = true;
                 break;

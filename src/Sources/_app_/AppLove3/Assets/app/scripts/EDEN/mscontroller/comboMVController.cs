@@ -502,6 +502,7 @@ public class comboMVController : IBaseMVController
                 
             break;
             case EEditMode.Favorites:
+                if (_msSceneController == null) break;
                 _msSceneController.AddFavoriteToCurrentNode(_comboNode);
                 _comboGfx.baseItemRow.isConfirmActionBarVisible = true;
             break;

@@ -377,6 +377,7 @@ public class lockMVController : IBaseMVController {
                 };
                 break;
             case EEditMode.Favorites:
+                if (_msSceneController == null) break;
                 _msSceneController.AddFavoriteToCurrentNode(_lockNode);
                 _lockGfx.baseItemRow.isConfirmActionBarVisible = true;
                 break;
@@ -685,6 +686,7 @@ public class lockMVController : IBaseMVController {
                                     listItem.startDateTime = item.StartDate;
                                     listItem.endDateTime = item.EndDate;
                                     listItem.uiStyle = EForceTimerRowStyle.StartDate;
+                                    listItem.AddComponent(component);
                                     listItem.Update();
                                 }
                             }
