@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 public delegate void syvelinGui3dEveEventSummaryProEvent(syvelinIGui3dEveEventSummaryProController sender);
 
 // One event of a week timer: its time, its days, enabled or not, and the row that shows its value.
@@ -30,7 +33,7 @@ public interface syvelinIGui3dEveEventSummaryProController : syvelinIGui3dBaseCo
     void AddComponent(syvelinIGui3dEveRowChronothermostatProController cmp);
     void AddComponent(syvelinIGui3dEveRowDropDownProController cmp);
     void AddComponent(syvelinIGui3dEveRowRemoteScenarioProController cmp);
-    void AddComponent(syvelinIGui3dEveRowRGBProController cmp, System.Collections.Generic.List<UnityEngine.Color32> presetColors, string title);
+    void AddComponent(syvelinIGui3dEveRowRGBProController cmp, List<Color32> presetColors, string title);
     //
     // ENDOF "PUBLIC FUNCTIONS"
 }
