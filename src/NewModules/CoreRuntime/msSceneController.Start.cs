@@ -217,6 +217,8 @@ public partial class msSceneController : MonoBehaviour
 		backButton.item.transform.localPosition = new Vector3(msScreen.AppWidth * 0.4f, msScreen.AppHeight * 0.5f - row * 0.5f, -0.01f);
 
 		msUtility.JoinLogicDataTunnel(scene.logicDataTunnel, m_eve);
+		msUtility.isSunriseSunsetPresent = scene.isSunriseSunsetPresent;
+		msUtility.isTimed = scene.timers.timerWeekCount > 0;
 
 		List<string> uuids = new List<string>();
 		foreach (syvelin.Eden.SceneGraph.IBeacon beacon in scene.iBeacons)
