@@ -47,7 +47,7 @@ public partial class msSceneController : MonoBehaviour
 	void Awake()
 	{
 		int fx = 0;
-		msUtility.useFX = PlayerPrefs.GetInt("useFX", 0) == 1;
+		msUtility.useFX = PlayerPrefs.GetInt("useFX", -1) != 0;
 		if (msUtility.useFX)
 			fx |= 1;
 
@@ -135,7 +135,7 @@ public partial class msSceneController : MonoBehaviour
 			port = defaultPort;
 
 		m_eve = new EveClient();
-		m_eve.autoResolveIp = PlayerPrefs.GetInt("autoresolveip", 0) == 1;
+		m_eve.autoResolveIp = PlayerPrefs.GetInt("autoresolveip", -1) != 0;
 		m_eve.onInfoCallback = delegate (EveClient sender, TcpClient.EState eState, string strInfo) {
 			msUtility.showGfxMessage(strInfo, msUtility.EMessaggeBoxLogType.Normal, null);
 		};
