@@ -3,6 +3,7 @@ using syvelin.Eden;
 using static syvelin.Eden.SceneGraph;
 using syvelin.Unity;
 using System.Collections.Generic;
+using Config;
 
 public class dynamicMVController : IBaseMVController
 {

@@ -1,4 +1,3 @@
-using syvelinIGui3d;
 using syvelin.Eden;
 
 using static syvelin.Eden.SceneGraph;

@@ -120,6 +120,16 @@ public static class msUtility
 		return text;
 	}
 
+	// a node's text formats as the widgets take them
+	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
+	{
+		List<msTextFormat> list = new List<msTextFormat>();
+		if (formats != null)
+			foreach (syvelin.Eden.SceneGraph.TextFormat f in formats)
+				list.Add(new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
+		return list;
+	}
+
 	// value divided by the format's divisor, with its decimals, digits and suffix
 	public static string AsTextFormatString(string value, List<msTextFormat> formats)
 	{

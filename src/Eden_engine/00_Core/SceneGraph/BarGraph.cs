@@ -8,6 +8,10 @@ namespace syvelin.Eden {
 	{
 		public class BarGraph : Base
 		{
+			// the bars' look and their direction ("gui/mode", "gui/direction")
+			public enum EMode { Square, SquareIncrease, SquareDecrease, Circle }
+			public enum EDirection { Horizontal, Vertical }
+
 			private float m_value = 0.0f;
 
 			// [binary data subscription]

@@ -71,6 +71,18 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
         set { _icon.item.mesh.color = value; _icon.item.mesh.Update(); }
     }
 
+    public Vector2 iconTextureOffset
+    {
+        get { return _icon.item.mesh.textureOffset; }
+        set { _icon.item.mesh.textureOffset = value; _icon.item.mesh.Update(); }
+    }
+
+    public Vector2 iconTextureSize
+    {
+        get { return _icon.item.mesh.textureSize; }
+        set { _icon.item.mesh.textureSize = value; _icon.item.mesh.Update(); }
+    }
+
     public bool showOptionButton
     {
         get { return _showOptionButton; }

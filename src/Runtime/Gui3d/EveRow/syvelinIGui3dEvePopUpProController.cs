@@ -10,6 +10,8 @@ public interface syvelinIGui3dEvePopUpProController : syvelinIGui3dBaseControlle
     string title { get; set; }
     Texture iconTexture { get; set; }
     Color iconColor { get; set; }
+    Vector2 iconTextureOffset { get; set; }
+    Vector2 iconTextureSize { get; set; }
     bool showOptionButton { get; set; }
     bool closeOnClick { get; set; }
     bool oneItem { get; set; }

@@ -400,7 +400,7 @@ public class checkInMVController : IBaseMVController
 
     private void onResponseFromLogicResponse(Base sender_base, EChanger eChanger)
     {
-        if (eChanger == syvelin.Eden.SceneGraph.EChanger.LogicResponse)
+        if (eChanger == syvelin.Eden.SceneGraph.EChanger.Eve)
         {
             LogicDataTunnelProtocol response = LogicDataTunnelProtocol.ToLogicDataTunnelProtocol(sender_base.scene.logicDataTunnel.json, msUtility.InstanceID());
             try
