@@ -37,7 +37,6 @@ public class dynamicMVController : IBaseMVController
       _dynamicGfx.baseItemRow.boldText = _dynamicNode.boldText;
       _dynamicNode.onGuiBehaviourChangeCallback  += onGuiBehaviourChangeCallback;
       _dynamicNode.onValueChangeCallback         += onValueChangeCallback;
-      _dynamicNode.SetValue("{\"type\":\"formlist\",\"selectedValue\":\"1\",\"destinationComponentID\":\"144\",\"data\":[\"145\",\"Switch 145\",\"146\",\"Switch 146\",\"147\",\"Switch 147\",]}");
       _dynamicGfx.onSelectionChangedCallback += (syvelinIGui3dEveDynamicProController sender) => 
       {
         if(_destinationComponentID != null)

@@ -37,6 +37,7 @@ class dynamicWebPageMVController :  IBaseMVController
     {
       _baseGfx.boldText = _node.boldText;
       _node.onGuiBehaviourChangeCallback += onGuiBehaviourChangeCallback;
+      _node.onValueChangeCallback += onValueChangeCallback;
       onGuiBehaviourChangeCallback(_node);
     }
   }
@@ -92,7 +93,9 @@ class dynamicWebPageMVController :  IBaseMVController
     if (_node != null)
     {
       _node.onGuiBehaviourChangeCallback -= onGuiBehaviourChangeCallback;
+      _node.onValueChangeCallback -= onValueChangeCallback;
     }
+    _webManager.onUpdate -= onUpdate;
     if (web != null)
     {
       web.Stop();
@@ -155,8 +158,21 @@ class dynamicWebPageMVController :  IBaseMVController
 
 private void onUpdate()
 {
-
+  if (isValid() && _webPageQueue.Count > 0)
+    _webManager.Load(_webPageQueue.Dequeue(), Color.white, true);
 }
+
+  // the server's value names the page to show: the number of one of the node's links, or an address
+  private void onValueChangeCallback(syvelin.Eden.SceneGraph.Base sender, EChanger eChanger)
+  {
+    int link;
+    if (!isValid() || eChanger != EChanger.Eve || string.IsNullOrEmpty(_node.value))
+      return;
+    if (int.TryParse(_node.value, out link) && link >= 1 && link <= _node.urls.Count)
+      _webPageQueue.Enqueue(_node.urls[link - 1]);
+    else
+      _webPageQueue.Enqueue(_node.value);
+  }
 
 private void  CalculateInsets()
 {

@@ -180,6 +180,7 @@ public class browserMVController : IBaseMVController
                 };
                 break;
             case EEditMode.Favorites:
+                if (_msSceneController == null) break;
                 _msSceneController.AddFavoriteToCurrentNode(_browserNode);
                 _browserGfx.baseItemRow.isConfirmActionBarVisible = true;
                 break;
