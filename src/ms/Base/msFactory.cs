@@ -165,6 +165,36 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dTimePickerProController>>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveTimerProController CreateTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveTimerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDatePickerProController CreateDatePicker(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDatePickerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveChronothermostatProController CreateChronothermostat(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveChronothermostatProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dTimingSchedulerProController CreateTimingScheduler(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dTimingSchedulerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveRowRemoteScenarioProController CreateRemoteScenario(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveRowRemoteScenarioPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveFavoritesRowProController CreateFavoritesRow(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveFavoritesRowPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEveDateTimePickerProController CreateDateTimePicker(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveDateTimePickerProController>>().syvelinController;
@@ -270,6 +300,21 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveCustomRowPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveForceTimerProController CreateForceTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveForceTimerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dFavoriteEventSummaryProController CreateFavoriteEventSummary(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dFavoriteEventSummaryProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dRemoteScenarioEventSummaryProController CreateRemoteScenarioEventSummary(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dRemoteScenarioEventSummaryProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dEvePopUpProController CreatePopUp()
 	{
 		return New("popUp").AddComponent<syvelinGui3dEvePopUpPro>().syvelinController;
@@ -303,5 +348,10 @@ public static class msFactory
 	public static syvelinIGui3dCameraSnapshotProController CreateCamerasnapshot()
 	{
 		return syvelin.Unity.Gui.System.CreateCameraSnapshot();
+	}
+
+	public static syvelinIGui3dEveEditModeProController CreateEditMode(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveEditModePro>().syvelinController;
 	}
 }
