@@ -14,6 +14,8 @@ public class syvelinGui3dListProController : syvelinGui3dBaseProController, syve
 	public bool centerItems { get; set; }
 	public bool scrollable { get; set; } = true;
 	public syvelinIGui3dButtonProController scrollBar { get { return _scrollBar; } }
+	// hidden: the list is off the screen (msSceneController hides the main bar's list in map style)
+	public bool isHide { get { return !_item.isActive; } }
 
 	public override void onAwake(MonoBehaviour behaviour)
 	{

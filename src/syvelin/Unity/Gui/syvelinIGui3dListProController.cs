@@ -8,6 +8,7 @@ public interface syvelinIGui3dListProController : syvelinIGui3dBaseController
 	bool centerItems { get; set; }
 	bool scrollable { get; set; }
 	syvelinIGui3dButtonProController scrollBar { get; }
+	bool isHide { get; }
 	void AddItem(syvelinIGui3dBaseController child, object data = null);
 	void RemoveItem(syvelinIGui3dBaseController child);
 	void RemoveAllItems(bool destroy = true);
