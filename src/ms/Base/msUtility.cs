@@ -123,6 +123,16 @@ public static class msUtility
 		return text;
 	}
 
+	// a node's text formats as the widgets take them
+	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
+	{
+		List<msTextFormat> list = new List<msTextFormat>();
+		if (formats != null)
+			foreach (syvelin.Eden.SceneGraph.TextFormat f in formats)
+				list.Add(new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
+		return list;
+	}
+
 	// value divided by the format's divisor, with its decimals, digits and suffix
 	public static string AsTextFormatString(string value, List<msTextFormat> formats)
 	{
@@ -141,12 +151,6 @@ public static class msUtility
 				text = new string('0', format.digits - integerDigits) + text;
 		}
 		return text + format.suffix;
-	}
-
-	// the text formats of a node as the widgets take them
-	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
-	{
-		return formats.ConvertAll(f => new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
 	}
 
 	// date and time as the app shows them: the locale's date and 24 hours time for eve
