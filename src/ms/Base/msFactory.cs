@@ -334,4 +334,9 @@ public static class msFactory
 	{
 		return syvelin.Unity.Gui.System.CreateCameraSnapshot();
 	}
+
+	public static syvelinIGui3dEveFormProController CreateForm()
+	{
+		return New("form").AddComponent<syvelinGui3dEveFormPro>().syvelinController;
+	}
 }
