@@ -300,6 +300,21 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveCustomRowPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveForceTimerProController CreateForceTimer(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEveForceTimerProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dFavoriteEventSummaryProController CreateFavoriteEventSummary(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dFavoriteEventSummaryProController>>().syvelinController;
+	}
+
+	public static syvelinIGui3dRemoteScenarioEventSummaryProController CreateRemoteScenarioEventSummary(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dRemoteScenarioEventSummaryProController>>().syvelinController;
+	}
+
 	public static syvelinIGui3dEvePopUpProController CreatePopUp()
 	{
 		return New("popUp").AddComponent<syvelinGui3dEvePopUpPro>().syvelinController;
@@ -308,6 +323,16 @@ public static class msFactory
 	public static syvelinIGui3dEveRowSchedulerProController CreateRowScheduler(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveRowSchedulerPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveLoginProController CreateLogin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveLoginPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDashboardLoginProController CreateDashboardLogin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveDashboardLoginPro>().syvelinController;
 	}
 
 	public static syvelinIGui3dEvePowerMeterProController CreatePowerMeter(string name)
@@ -333,6 +358,11 @@ public static class msFactory
 	public static syvelinIGui3dCameraSnapshotProController CreateCamerasnapshot()
 	{
 		return syvelin.Unity.Gui.System.CreateCameraSnapshot();
+	}
+
+	public static syvelinIGui3dEveEditModeProController CreateEditMode(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveEditModePro>().syvelinController;
 	}
 
 	public static syvelinIGui3dEveFormProController CreateForm()
