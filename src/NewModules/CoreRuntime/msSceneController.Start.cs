@@ -47,7 +47,7 @@ public partial class msSceneController : MonoBehaviour
 	void Awake()
 	{
 		int fx = 0;
-		msUtility.useFX = PlayerPrefs.GetInt("useFX", 0) == 1;
+		msUtility.useFX = PlayerPrefs.GetInt("useFX", -1) != 0;
 		if (msUtility.useFX)
 			fx |= 1;
 
@@ -135,7 +135,7 @@ public partial class msSceneController : MonoBehaviour
 			port = defaultPort;
 
 		m_eve = new EveClient();
-		m_eve.autoResolveIp = PlayerPrefs.GetInt("autoresolveip", 0) == 1;
+		m_eve.autoResolveIp = PlayerPrefs.GetInt("autoresolveip", -1) != 0;
 		m_eve.onInfoCallback = delegate (EveClient sender, TcpClient.EState eState, string strInfo) {
 			msUtility.showGfxMessage(strInfo, msUtility.EMessaggeBoxLogType.Normal, null);
 		};
@@ -217,6 +217,8 @@ public partial class msSceneController : MonoBehaviour
 		backButton.item.transform.localPosition = new Vector3(msScreen.AppWidth * 0.4f, msScreen.AppHeight * 0.5f - row * 0.5f, -0.01f);
 
 		msUtility.JoinLogicDataTunnel(scene.logicDataTunnel, m_eve);
+		msUtility.isSunriseSunsetPresent = scene.isSunriseSunsetPresent;
+		msUtility.isTimed = scene.timers.timerWeekCount > 0;
 
 		List<string> uuids = new List<string>();
 		foreach (syvelin.Eden.SceneGraph.IBeacon beacon in scene.iBeacons)
