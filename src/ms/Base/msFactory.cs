@@ -364,4 +364,9 @@ public static class msFactory
 	{
 		return New(name).AddComponent<syvelinGui3dEveEditModePro>().syvelinController;
 	}
+
+	public static syvelinIGui3dEveFormProController CreateForm()
+	{
+		return New("form").AddComponent<syvelinGui3dEveFormPro>().syvelinController;
+	}
 }
