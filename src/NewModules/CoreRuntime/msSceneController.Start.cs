@@ -337,6 +337,7 @@ public partial class msSceneController : MonoBehaviour
 	{
 		popupHandler.ClearLastPopUp();
 		currentNode = node;
+		syvelin.Unity.Gui.System.eveFactorySystem.instance().setSelectedSceneGraphNode(node);
 		if (node.icons.Count > 0)
 			tmpIcon = node.icons[0];
 

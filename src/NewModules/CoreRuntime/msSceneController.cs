@@ -496,7 +496,7 @@ public partial class msSceneController
                     syvelinIGui3dEveRowScenarioProController scenarioRow = null;
                     try
                     {
-                        if (msUtility.EComponentGuiViewModeToInt(node.viewMode) < 1 && node.eGfxStyle != EGfxStyle.normal)
+                        if (msUtility.EComponentGuiViewModeToInt(node.viewMode) < 1 && node.eGfxStyle != EGfxStyle.Icon)
                         {
                             scenarioRow = msFactory.CreateScenario(node.name);
                             syvelin.Eden.SceneGraph.Scenario item = node as syvelin.Eden.SceneGraph.Scenario;
@@ -1841,7 +1841,7 @@ public partial class msSceneController
                     }
                     break;
                 case EType.Chart:
-                    if (node.viewMode == EComponentGuiMode.row)
+                    if (node.viewMode == EComponentGuiViewMode.Classic)
                     {
                         syvelinIGui3dEveRowChartProController chartRow = null;
                         try

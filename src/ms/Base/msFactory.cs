@@ -295,6 +295,17 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowTunerPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowTunerProController CreateTuner(string name, float min, float max, float step, int digits, string unit)
+	{
+		syvelinIGui3dEveRowTunerProController tuner = CreateTuner(name);
+		tuner.minValue = min;
+		tuner.maxValue = max;
+		tuner.increment = step;
+		tuner.numberOfDigit = digits;
+		tuner.measurementUnit = unit;
+		return tuner;
+	}
+
 	public static syvelinIGui3dEveCustomRowProController CreateCustomRow(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveCustomRowPro>().syvelinController;

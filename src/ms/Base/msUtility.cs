@@ -123,6 +123,12 @@ public static class msUtility
 		return text;
 	}
 
+	// a view mode as a number: Widget -1, Classic 0, Modal 1, ...
+	public static int EComponentGuiViewModeToInt(syvelin.Eden.SceneGraph.EComponentGuiViewMode mode)
+	{
+		return (int)mode;
+	}
+
 	// a node's text formats as the widgets take them
 	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
 	{

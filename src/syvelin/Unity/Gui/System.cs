@@ -200,5 +200,22 @@ namespace syvelin.Unity.Gui
 			offset = new Vector2((position.x + view.x / 2f) / view.x, (position.y + view.y / 2f) / view.y - size.y);
 			return true;
 		}
+	
+		// The Eve factory's state: the scene graph node of the page shown (set by the app as it moves).
+		public class eveFactorySystem
+		{
+			static eveFactorySystem _instance;
+			syvelin.Eden.SceneGraph.Base _selected;
+
+			public static eveFactorySystem instance()
+			{
+				if (_instance == null)
+					_instance = new eveFactorySystem();
+				return _instance;
+			}
+
+			public syvelin.Eden.SceneGraph.Base getSelectedSceneGraphNode() { return _selected; }
+			public void setSelectedSceneGraphNode(syvelin.Eden.SceneGraph.Base node) { _selected = node; }
+		}
 	}
 }
