@@ -232,25 +232,20 @@ public partial class msSceneController : MonoBehaviour
 		notifications.SendInfoToJalrovex(m_eve);
 
 		iconIDMainList = 0;
-		syvelin.Eden.SceneGraph.Base first = null;
-		foreach (Tree child in scene.children)
+		foreach (syvelin.Eden.SceneGraph.Base node in Children(scene, false))
 		{
-			syvelin.Eden.SceneGraph.Base node = child as syvelin.Eden.SceneGraph.Base;
-			if (node == null || node.uiLevel != 0)
-				continue;
 			syvelinIGui3dBaseController gfx = CreateGfxComponent(node, resourceManager);
 			if (gfx != null)
 				MainList.AddItem(gfx, node);
-			if (first == null)
-				first = node;
 		}
 		MainList.Reorder();
 		if (scene.isGuiMapStyle)
 			MainList.item.isActive = false;
 
+		// the house's default place (main bar item and tab, from 1), else its first main bar item
 		history.Clear();
-		if (first != null)
-			GoToSceneNodeInternal(first);
+		GoToLocation(Math.Max(scene.defaultLocaltion.x - 1, 0), scene.defaultLocaltion.y - 1);
+		history.Clear();
 	}
 
 	syvelinIGui3dListProController NewList(string name, Vector3 size, bool horizontal)
@@ -304,8 +299,9 @@ public partial class msSceneController : MonoBehaviour
 		list.Clear();
 	}
 
-	// A main bar item shows its tabs and rows; a tab, or a row with children (a group), shows its
-	// children as rows; a go-to opens the main bar item x and its tab y.
+	// A main bar item shows its tabs (and, in the map style, its first tab's map) and rows; a tab,
+	// or a row with children (a group), shows its children as rows; a go-to opens the main bar
+	// item x and its tab y.
 	void GoToSceneNodeInternal(syvelin.Eden.SceneGraph.Base node)
 	{
 		if (node == null || m_eve == null || m_eve.scene == null)
@@ -313,18 +309,23 @@ public partial class msSceneController : MonoBehaviour
 		syvelin.Eden.SceneGraph.GoTo go = node as syvelin.Eden.SceneGraph.GoTo;
 		if (go != null)
 		{
-			List<syvelin.Eden.SceneGraph.Base> bars = Children(m_eve.scene, 0, 0);
-			if (go.x < 0 || go.x >= bars.Count)
-				return;
-			GoToSceneNodeInternal(bars[go.x]);
-			List<syvelin.Eden.SceneGraph.Base> tabs = Children(bars[go.x], 1, 1);
-			if (go.y >= 0 && go.y < tabs.Count)
-				GoToSceneNodeInternal(tabs[go.y]);
+			GoToLocation(go.x, go.y);
 			return;
 		}
 		if (currentNode != null && currentNode != node)
 			history.Push(currentNode);
 		ShowNode(node);
+	}
+
+	void GoToLocation(int bar, int tab)
+	{
+		List<syvelin.Eden.SceneGraph.Base> bars = Children(m_eve.scene, false);
+		if (bar < 0 || bar >= bars.Count)
+			return;
+		GoToSceneNodeInternal(bars[bar]);
+		List<syvelin.Eden.SceneGraph.Base> tabs = Children(bars[bar], true);
+		if (tab >= 0 && tab < tabs.Count)
+			GoToSceneNodeInternal(tabs[tab]);
 	}
 
 	void GoBack()
@@ -341,12 +342,13 @@ public partial class msSceneController : MonoBehaviour
 		if (node.icons.Count > 0)
 			tmpIcon = node.icons[0];
 
-		if (node.uiLevel == 0)
+		if (node.parent == m_eve.scene)
 		{
 			DestroyControllers(mvcListTabBar);
 			tabList.RemoveAllItems();
 			iconIDTabList = 0;
-			foreach (syvelin.Eden.SceneGraph.Base tab in Children(node, 1, 1))
+			List<syvelin.Eden.SceneGraph.Base> tabs = Children(node, true);
+			foreach (syvelin.Eden.SceneGraph.Base tab in tabs)
 			{
 				int count = mvcListRowList.Count;
 				syvelinIGui3dBaseController gfx = CreateGfxComponent(tab, resourceManager);
@@ -356,6 +358,12 @@ public partial class msSceneController : MonoBehaviour
 				mvcListRowList.RemoveRange(count, mvcListRowList.Count - count);
 			}
 			tabList.Reorder();
+			if (node.scene.isGuiMapStyle && tabs.Count > 0)
+			{
+				currentNode = tabs[0];
+				ShowRows(tabs[0]);
+				return;
+			}
 		}
 		ShowRows(node);
 	}
@@ -365,7 +373,7 @@ public partial class msSceneController : MonoBehaviour
 		DestroyControllers(mvcListRowList);
 		rowList.RemoveAllItems();
 		rowBkgColorA = true;
-		foreach (syvelin.Eden.SceneGraph.Base child in Children(node, 2, int.MaxValue))
+		foreach (syvelin.Eden.SceneGraph.Base child in Children(node, false))
 		{
 			syvelinIGui3dBaseController gfx = CreateGfxComponent(child, resourceManager);
 			if (gfx == null)
@@ -378,14 +386,20 @@ public partial class msSceneController : MonoBehaviour
 			rowList.Reorder();
 	}
 
-	// the children of node: of the scene and of a main bar item, those whose uiLevel is between min and max
-	static List<syvelin.Eden.SceneGraph.Base> Children(syvelin.Eden.SceneGraph.Base node, int min, int max)
+	// a tab: a child of a main bar item at uiLevel 1 (list style) or a map (map style)
+	static bool IsTab(syvelin.Eden.SceneGraph.Base node)
+	{
+		return node.uiLevel == 1 || (node.scene.isGuiMapStyle && node.eType == syvelin.Eden.SceneGraph.EType.TabBar);
+	}
+
+	// the tabs of a main bar item, or the other children (its rows) of any node
+	List<syvelin.Eden.SceneGraph.Base> Children(syvelin.Eden.SceneGraph.Base node, bool tabs)
 	{
 		List<syvelin.Eden.SceneGraph.Base> result = new List<syvelin.Eden.SceneGraph.Base>();
 		foreach (Tree child in node.children)
 		{
 			syvelin.Eden.SceneGraph.Base item = child as syvelin.Eden.SceneGraph.Base;
-			if (item != null && (node.uiLevel > 0 || (item.uiLevel >= min && item.uiLevel <= max)))
+			if (item != null && (node.parent == m_eve.scene ? IsTab(item) == tabs : !tabs))
 				result.Add(item);
 		}
 		return result;
