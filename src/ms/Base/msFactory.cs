@@ -295,6 +295,17 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowTunerPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveRowTunerProController CreateTuner(string name, float min, float max, float step, int digits, string unit)
+	{
+		syvelinIGui3dEveRowTunerProController tuner = CreateTuner(name);
+		tuner.minValue = min;
+		tuner.maxValue = max;
+		tuner.increment = step;
+		tuner.numberOfDigit = digits;
+		tuner.measurementUnit = unit;
+		return tuner;
+	}
+
 	public static syvelinIGui3dEveCustomRowProController CreateCustomRow(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveCustomRowPro>().syvelinController;
@@ -325,6 +336,16 @@ public static class msFactory
 		return New(name).AddComponent<syvelinGui3dEveRowSchedulerPro>().syvelinController;
 	}
 
+	public static syvelinIGui3dEveLoginProController CreateLogin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveLoginPro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveDashboardLoginProController CreateDashboardLogin(string name)
+	{
+		return New(name).AddComponent<syvelinGui3dEveDashboardLoginPro>().syvelinController;
+	}
+
 	public static syvelinIGui3dEvePowerMeterProController CreatePowerMeter(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dPro<syvelinGui3dEvePowerMeterProController>>().syvelinController;
@@ -353,5 +374,10 @@ public static class msFactory
 	public static syvelinIGui3dEveEditModeProController CreateEditMode(string name)
 	{
 		return New(name).AddComponent<syvelinGui3dEveEditModePro>().syvelinController;
+	}
+
+	public static syvelinIGui3dEveFormProController CreateForm()
+	{
+		return New("form").AddComponent<syvelinGui3dEveFormPro>().syvelinController;
 	}
 }

@@ -48,6 +48,9 @@ public static class msUtility
 	static WebPageManager _webPageManager;
 
 	public static bool useFX = false;
+	// of the house shown: it has sunrise/sunset times (events may use them), it has week timers to edit
+	public static bool isSunriseSunsetPresent = false;
+	public static bool isTimed = false;
 	public static event msUtilityEvent onChangeEditMode;
 
 	// translations of the current language: text -> translated text (the text itself when missing)
@@ -120,6 +123,22 @@ public static class msUtility
 		return text;
 	}
 
+	// a view mode as a number: Widget -1, Classic 0, Modal 1, ...
+	public static int EComponentGuiViewModeToInt(syvelin.Eden.SceneGraph.EComponentGuiViewMode mode)
+	{
+		return (int)mode;
+	}
+
+	// a node's text formats as the widgets take them
+	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
+	{
+		List<msTextFormat> list = new List<msTextFormat>();
+		if (formats != null)
+			foreach (syvelin.Eden.SceneGraph.TextFormat f in formats)
+				list.Add(new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
+		return list;
+	}
+
 	// value divided by the format's divisor, with its decimals, digits and suffix
 	public static string AsTextFormatString(string value, List<msTextFormat> formats)
 	{
@@ -138,12 +157,6 @@ public static class msUtility
 				text = new string('0', format.digits - integerDigits) + text;
 		}
 		return text + format.suffix;
-	}
-
-	// the text formats of a node as the widgets take them
-	public static List<msTextFormat> AsMSTextFormat(List<syvelin.Eden.SceneGraph.TextFormat> formats)
-	{
-		return formats.ConvertAll(f => new msTextFormat() { digits = f.digits, decimals = f.decimals, divisor = f.divisor, suffix = f.suffix });
 	}
 
 	// date and time as the app shows them: the locale's date and 24 hours time for eve
@@ -216,6 +229,12 @@ public static class msUtility
 				eve.DispatchNodeValue(sender);
 		};
 		return _logicDataTunnelManager;
+	}
+
+	// puts the text on the clipboard
+	public static void Copy(string text)
+	{
+		GUIUtility.systemCopyBuffer = text;
 	}
 
 	public static string CalculateMD5Hash(string input)
