@@ -299,7 +299,7 @@ public partial class msSceneController : MonoBehaviour
 		list.Clear();
 	}
 
-	// A main bar item shows its tabs (and, in the map style, its first tab's map) and rows; a tab,
+	// A main bar item shows its tabs and rows (without rows of its own, its first tab's); a tab,
 	// or a row with children (a group), shows its children as rows; a go-to opens the main bar
 	// item x and its tab y.
 	void GoToSceneNodeInternal(syvelin.Eden.SceneGraph.Base node)
@@ -358,7 +358,7 @@ public partial class msSceneController : MonoBehaviour
 				mvcListRowList.RemoveRange(count, mvcListRowList.Count - count);
 			}
 			tabList.Reorder();
-			if (node.scene.isGuiMapStyle && tabs.Count > 0)
+			if (tabs.Count > 0 && Children(node, false).Count == 0)
 			{
 				currentNode = tabs[0];
 				ShowRows(tabs[0]);
