@@ -567,6 +567,14 @@ namespace EveServer
             }
         }
 
+        // a parameter's value as text, or null
+        public string Value(uint pid)
+        {
+            Frame value;
+            lock (m_values) { m_values.TryGetValue(pid, out value); }
+            return value == null ? null : value.GetAsString();
+        }
+
         // the house changes a parameter: "UChar:1" | "Int:5" | "Float:21.5" | "CharString:text"
         public void Set(uint pid, string typedValue)
         {

@@ -1,6 +1,9 @@
 using UnityEngine;
 using Xunit;
 
+// the tests share the engine's one player loop, the data folder and the settings: one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Eve.Tests
 {
     // The GUI tests share the engine's one player loop: they run one at a time.

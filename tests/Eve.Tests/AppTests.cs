@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Eve.Tests
+{
+    // The Eve app from its start against the server stand-in: log in, the house's pages, navigation.
+    [Collection("Gui")]
+    public class AppTests
+    {
+        static List<string> Names(string list)
+        {
+            List<string> names = new List<string>();
+            foreach (Transform child in AppHost.Find(list))
+                names.Add(child.name);
+            return names;
+        }
+
+        [Fact]
+        public void ListStyleUserSeesTheMainBarTheTabAndTheRows()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                Assert.Null(AppHost.Find("login"));
+                Assert.Contains("Home", Names("app/_mainList"));
+                Assert.Contains("Rooms", Names("app/_tabList"));
+                List<string> rows = Names("app/_rowList");
+                Assert.Contains("Group", rows);
+                Assert.Contains("Shutter", rows);
+                Assert.Contains("Clima", rows);
+                Assert.DoesNotContain("error", rows);
+            }
+        }
+
+        [Fact]
+        public void MapStyleUserSeesTheFirstMap()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("map", "map");
+                Assert.Equal(new[] { "Ground floor", "First floor" }, Names("app/_tabList").FindAll(n => n.Contains("floor")));
+                List<string> rows = Names("app/_rowList");
+                Assert.Contains("Lamp", rows);
+                Assert.DoesNotContain("Code", rows);
+                Assert.DoesNotContain("error", rows);
+
+                host.Tap("app/_tabList/First floor");
+                AppHost.FramesUntil(() => Names("app/_rowList").Contains("Code"), "the first floor");
+                Assert.DoesNotContain("error", Names("app/_rowList"));
+            }
+        }
+
+        [Fact]
+        public void AWrongPasswordIsShownAndTheLoginPageStays()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "wrong", "_messageBox");
+                AppHost.FramesUntil(() => AppHost.Shows("Wrong user name or password"), "the wrong password's message");
+                Assert.NotNull(AppHost.Find("login/_list/Home"));
+                Assert.Null(AppHost.Find("app/_rowList"));
+            }
+        }
+
+        [Fact]
+        public void AGroupOpensItsRowsAndBackReturns()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Group");
+                AppHost.FramesUntil(() => Names("app/_rowList").Contains("Lamp"), "the group's rows");
+                Assert.DoesNotContain("Shutter", Names("app/_rowList"));
+
+                host.Tap("app/Back");
+                AppHost.FramesUntil(() => Names("app/_rowList").Contains("Shutter"), "the tab's rows again");
+            }
+        }
+
+        [Fact]
+        public void LogoutStopsTheClientAndShowsTheLoginPage()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/Logout");
+                AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the login page");
+                Assert.Null(AppHost.Find("app/_rowList"));
+            }
+        }
+    }
+}
