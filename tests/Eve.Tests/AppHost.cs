@@ -39,12 +39,18 @@ namespace Eve.Tests
         // starts the app, taps the account and waits for the page (the login page when it stays there)
         public void Login(string user, string password, string waitFor = "_rowList")
         {
-            new syvelin.syvelinAccounts().AddStorage(new syvelin.syvelinAccount { name = "Home", host = "127.0.0.1:" + server.port, user = user, password = password, color = syvelin.syvelinAccount.COLOR, colorName = syvelin.syvelinAccount.COLORNAME });
-            app = new GameObject("app");
-            app.AddComponent<msSceneController>();
+            Start(user, password);
             Transform account = FramesUntil(() => Find("login/_list/Home"), "the account list");
             GuiPlayer.Tap(account.gameObject);
             FramesUntil(() => Find(waitFor), waitFor);
+        }
+
+        // the account saved, the app started as the player starts it
+        public void Start(string user, string password)
+        {
+            new syvelin.syvelinAccounts().AddStorage(new syvelin.syvelinAccount { name = "Home", host = "127.0.0.1:" + server.port, user = user, password = password, color = syvelin.syvelinAccount.COLOR, colorName = syvelin.syvelinAccount.COLORNAME });
+            app = new GameObject("app");
+            app.AddComponent<msSceneController>();
         }
 
         public static T FramesUntil<T>(Func<T> found, string what) where T : class

@@ -89,5 +89,28 @@ namespace Eve.Tests
                 Assert.Null(AppHost.Find("app/_rowList"));
             }
         }
+
+        [Fact]
+        public void ThePinSetOnTheSettingsPageIsAskedBeforeTheAccountList()
+        {
+            using (AppHost host = new AppHost())
+            {
+                PlayerPrefs.SetInt("pinActive", 1);
+                PlayerPrefs.SetString("pin", "12");
+                host.Start("list", "list");
+                AppHost.FramesUntil(() => AppHost.Find("_pin/_pad/number1"), "the PIN");
+                host.Tap("_pin/_pad/number2");
+                host.Tap("_pin/_pad/optionRight");
+                AppHost.FramesUntil(() => AppHost.Shows("Wrong PIN"), "the wrong PIN's message");
+                Assert.Null(AppHost.Find("login"));
+
+                host.Tap("_messageButton0");
+                AppHost.FramesUntil(() => AppHost.Find("_pin/_pad/number1"), "the PIN again");
+                host.Tap("_pin/_pad/number1");
+                host.Tap("_pin/_pad/number2");
+                host.Tap("_pin/_pad/optionRight");
+                AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the account list");
+            }
+        }
     }
 }

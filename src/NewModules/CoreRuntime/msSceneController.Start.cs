@@ -95,7 +95,34 @@ public partial class msSceneController : MonoBehaviour
 
 	#region login
 
+	// with a PIN set on the settings page, the PIN is asked before the account list
 	void ShowLogin()
+	{
+		string pin = PlayerPrefs.GetString("pin", string.Empty);
+		if (PlayerPrefs.GetInt("pinActive", 0) == 1 && pin != string.Empty)
+		{
+			syvelinIGui3dEvePinButtonMatrixProController matrix = msFactory.CreatePin("_pin");
+			matrix.item.size = new Vector3(msScreen.AppWidth, msScreen.AppHeight);
+			matrix.item.AlignToScreen(msScreen.AlignmentMode);
+			matrix.onSavePressed += delegate (syvelinIGui3dEvePinButtonMatrixProController sender) {
+				bool right = sender.getPin() == pin;
+				Destroy(sender.item.gameObject);
+				if (right)
+					ShowAccounts();
+				else
+				{
+					msUtility.showGfxMessage(msUtility.Translate("Wrong PIN"), msUtility.EMessaggeBoxLogType.Alert, new string[] { "Ok" })[msUtility.EMessaggeBoxButtonType.Ok].onClickedCallback += delegate (syvelinIGui3dButtonProController b) {
+						msUtility.CloseMessageBox();
+						ShowLogin();
+					};
+				}
+			};
+			return;
+		}
+		ShowAccounts();
+	}
+
+	void ShowAccounts()
 	{
 		if (PlayerPrefs.GetString("AppVisualStyle", "Normal") == "Dashboard")
 		{
