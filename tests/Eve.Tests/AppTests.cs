@@ -112,5 +112,27 @@ namespace Eve.Tests
                 AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the account list");
             }
         }
+
+        [Fact]
+        public void TheLogGoesToTheDebugAddressSetOnTheLoginPage()
+        {
+            using (AppHost host = new AppHost())
+            using (System.Net.Sockets.UdpClient log = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                PlayerPrefs.SetString("debugIP", "127.0.0.1");
+                PlayerPrefs.SetInt("debugPort", ((System.Net.IPEndPoint)log.Client.LocalEndPoint).Port);
+                host.Login("list", "list");
+                try
+                {
+                    log.Client.ReceiveTimeout = 30000;
+                    System.Net.IPEndPoint from = null;
+                    Assert.NotEmpty(log.Receive(ref from));
+                }
+                finally
+                {
+                    syvelin.Console.ForwardTo(null, 0);
+                }
+            }
+        }
     }
 }
