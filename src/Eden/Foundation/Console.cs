@@ -27,7 +27,6 @@ namespace syvelin {
             if (string.IsNullOrEmpty(udpHost)) {
                 try {
                     if (m_so != null) {
-                        m_so.Shutdown(SocketShutdown.Both);
                         m_so.Close();
                         m_so       = null;
                         m_endPoint = null;
@@ -42,7 +41,6 @@ namespace syvelin {
             else {
                 try {
                     if (m_so != null) {
-                        m_so.Shutdown(SocketShutdown.Both);
                         m_so.Close();
                         m_so       = null;
                         m_endPoint = null;
