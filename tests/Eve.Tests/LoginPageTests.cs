@@ -52,8 +52,8 @@ namespace Eve.Tests
             PlayerLoop.Frame();
         }
 
-        // a long press on the account shows its options; Edit opens the edit page
-        static void Edit(syvelinIGui3dEveLoginProController login, string account)
+        // a long press on the account shows its options (Edit, Favourite)
+        static Transform Options(syvelinIGui3dEveLoginProController login, string account)
         {
             Transform row = login.item.transform.Find("_list/" + account);
             Assert.NotNull(row);
@@ -62,7 +62,12 @@ namespace Eve.Tests
                 PlayerLoop.Frame();
             Input.Release();
             PlayerLoop.Frame();
-            GuiPlayer.Tap(row, "_edit");
+            return row;
+        }
+
+        static void Edit(syvelinIGui3dEveLoginProController login, string account)
+        {
+            GuiPlayer.Tap(Options(login, account), "_edit");
         }
 
         static string[] Accounts(syvelinIGui3dEveLoginProController login)
@@ -95,6 +100,31 @@ namespace Eve.Tests
             GuiPlayer.Tap(EditPage(), "_list/editLogin/list/DeleteLogin/_componentIcon");
             Assert.Empty(Accounts(login));
 
+            Object.Destroy(login.item.gameObject);
+            PlayerLoop.Frame();
+            Directory.Delete(data, true);
+        }
+
+        static string Account(string name, bool favorite)
+        {
+            return "{\"name\":\"" + name + "\",\"host\":\"127.0.0.1:18001\",\"user\":\"list\",\"password\":\"pw\",\"color\":\"2E7DB2FF\",\"colorName\":\"FFFFFFFF\",\"image\":\"\",\"isFavorite\":" + (favorite ? "true" : "false") + "}";
+        }
+
+        [Fact]
+        public void AFavouriteAccountIsKeptAndListedFirst()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-login-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "accounts.json"), "[" + Account("Home", false) + "," + Account("Flat", false) + "]");
+            syvelinIGui3dEveLoginProController login = CreateLogin(data);
+            Assert.Equal(new[] { "Home", "Flat" }, Accounts(login));
+
+            GuiPlayer.Tap(Options(login, "Flat"), "_favorite");
+            Object.Destroy(login.item.gameObject);
+            PlayerLoop.Frame();
+
+            login = CreateLogin(data);
+            Assert.Equal(new[] { "Flat", "Home" }, Accounts(login));
             Object.Destroy(login.item.gameObject);
             PlayerLoop.Frame();
             Directory.Delete(data, true);
