@@ -130,6 +130,42 @@ namespace Eve.Tests
             Directory.Delete(data, true);
         }
 
+        static string Shown(string row)
+        {
+            return EditPage().Find("_list/editLogin/list/" + row + "/_inputText").GetComponentsInChildren<TextMesh>()[0].text;
+        }
+
+        // the QR code's text: the account's JSON in ROT47, as the edit page decodes it
+        [Fact]
+        public void AQrCodeFilmedByTheCameraFillsTheEditPage()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-login-" + System.Guid.NewGuid().ToString("N"));
+            string qr = data + ".bmp";
+            string json = "{\"title\":\"Home\",\"ipAddress\":\"127.0.0.1:18001\",\"username\":\"list\",\"password\":\"pw\"}";
+            WebPages.QrImage.Write(new string(json.Select(c => c >= '!' && c <= '~' ? (char)('!' + (c - '!' + 47) % 94) : c).ToArray()), qr);
+            System.Environment.SetEnvironmentVariable("EVE_CAMERA", qr);
+            syvelinIGui3dEveLoginProController login = CreateLogin(data);
+            try
+            {
+                GuiPlayer.Tap(login.item.transform, "_bar/_editButton");
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/QRCodeAccess/_componentIcon");
+                GuiPlayer.Tap(AppHost.Find("cameraSnapshot/_snapshot").gameObject);
+                AppHost.FramesUntil(() => AppHost.Find("cameraSnapshot") == null, "the QR code read");
+
+                Assert.Equal(new[] { "Home", "127.0.0.1:18001", "list" }, new[] { Shown("Title"), Shown("IpAddress"), Shown("Username") });
+                Back();
+                Assert.Equal(new[] { "Home" }, Accounts(login));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("EVE_CAMERA", null);
+                Object.Destroy(login.item.gameObject);
+                PlayerLoop.Frame();
+                Directory.Delete(data, true);
+                File.Delete(qr);
+            }
+        }
+
         [Fact]
         public void TappingAnAccountRaisesItsData()
         {
