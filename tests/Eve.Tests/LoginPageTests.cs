@@ -166,6 +166,31 @@ namespace Eve.Tests
             }
         }
 
+        // the edit page's auto search asks the server stand-in's search port; the server picked fills the address
+        [Fact]
+        public void TheServerFoundOnTheNetworkFillsTheAddress()
+        {
+            using (AppHost host = new AppHost())
+            {
+                syvelin.Eden.EveSearch.port = host.server.searchPort;
+                syvelin.Eden.EveSearch.answerPort = host.server.searchAnswerPort;
+                try
+                {
+                    host.Start("list", "list");
+                    GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_editButton"), "the login page").gameObject);
+                    AppHost.FramesUntil(() => AppHost.Shows("1 server found"), "the server found");
+                    GuiPlayer.Tap(EditPage(), "_list/editLogin/list/AutoSearch/_dropDown");
+                    GuiPlayer.TapText(EditPage(), "127.0.0.1");
+                    Assert.Equal(new[] { "127.0.0.1", "admin" }, new[] { Shown("IpAddress"), Shown("Username") });
+                }
+                finally
+                {
+                    syvelin.Eden.EveSearch.port = 17000;
+                    syvelin.Eden.EveSearch.answerPort = 17001;
+                }
+            }
+        }
+
         [Fact]
         public void TappingAnAccountRaisesItsData()
         {
