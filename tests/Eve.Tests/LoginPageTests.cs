@@ -191,6 +191,33 @@ namespace Eve.Tests
             }
         }
 
+        // the settings page's Pin row: its flag and the PIN typed on its pad; the app's next start asks it
+        [Fact]
+        public void ThePinTurnedOnInTheSettingsIsAskedAtTheNextStart()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Start("list", "list");
+                GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_settingButton"), "the login page").gameObject);
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/Pin/_flag");
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/Pin/_componentIcon");
+                host.Tap("_pin/_pad/number4");
+                host.Tap("_pin/_pad/optionRight");
+                Back();
+
+                foreach (GameObject root in GameObject.Roots())
+                    if (root.name == "app" || root.name == "login")
+                        Object.Destroy(root);
+                PlayerLoop.Frame();
+                host.app = new GameObject("app");
+                host.app.AddComponent<msSceneController>();
+                AppHost.FramesUntil(() => AppHost.Find("_pin/_pad/number4"), "the PIN");
+                host.Tap("_pin/_pad/number4");
+                host.Tap("_pin/_pad/optionRight");
+                AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the account list");
+            }
+        }
+
         [Fact]
         public void TappingAnAccountRaisesItsData()
         {
