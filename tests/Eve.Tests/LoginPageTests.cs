@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Eve.Tests
 {
-    // The login page as a person uses it: accounts added, edited and deleted through its edit page, and
-    // the tap on an account that logs in.
+    // The login page as a person uses it: accounts added, edited and deleted through its edit page, a
+    // favourite, a QR code, a server found on the network, the settings' PIN, and the tap that logs in.
     [Collection("Gui")]
     public class LoginPageTests
     {
