@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Eve.Tests
 {
-    // The login page as a person uses it: accounts added, edited and deleted through its edit page, and
-    // the tap on an account that logs in.
+    // The login page as a person uses it: accounts added, edited and deleted through its edit page, a
+    // favourite, a QR code, a server found on the network, the settings' PIN, and the tap that logs in.
     [Collection("Gui")]
     public class LoginPageTests
     {
@@ -52,8 +52,8 @@ namespace Eve.Tests
             PlayerLoop.Frame();
         }
 
-        // a long press on the account shows its options; Edit opens the edit page
-        static void Edit(syvelinIGui3dEveLoginProController login, string account)
+        // a long press on the account shows its options (Edit, Favourite)
+        static Transform Options(syvelinIGui3dEveLoginProController login, string account)
         {
             Transform row = login.item.transform.Find("_list/" + account);
             Assert.NotNull(row);
@@ -62,7 +62,12 @@ namespace Eve.Tests
                 PlayerLoop.Frame();
             Input.Release();
             PlayerLoop.Frame();
-            GuiPlayer.Tap(row, "_edit");
+            return row;
+        }
+
+        static void Edit(syvelinIGui3dEveLoginProController login, string account)
+        {
+            GuiPlayer.Tap(Options(login, account), "_edit");
         }
 
         static string[] Accounts(syvelinIGui3dEveLoginProController login)
@@ -98,6 +103,119 @@ namespace Eve.Tests
             Object.Destroy(login.item.gameObject);
             PlayerLoop.Frame();
             Directory.Delete(data, true);
+        }
+
+        static string Account(string name, bool favorite)
+        {
+            return "{\"name\":\"" + name + "\",\"host\":\"127.0.0.1:18001\",\"user\":\"list\",\"password\":\"pw\",\"color\":\"2E7DB2FF\",\"colorName\":\"FFFFFFFF\",\"image\":\"\",\"isFavorite\":" + (favorite ? "true" : "false") + "}";
+        }
+
+        [Fact]
+        public void AFavouriteAccountIsKeptAndListedFirst()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-login-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "accounts.json"), "[" + Account("Home", false) + "," + Account("Flat", false) + "]");
+            syvelinIGui3dEveLoginProController login = CreateLogin(data);
+            Assert.Equal(new[] { "Home", "Flat" }, Accounts(login));
+
+            GuiPlayer.Tap(Options(login, "Flat"), "_favorite");
+            Object.Destroy(login.item.gameObject);
+            PlayerLoop.Frame();
+
+            login = CreateLogin(data);
+            Assert.Equal(new[] { "Flat", "Home" }, Accounts(login));
+            Object.Destroy(login.item.gameObject);
+            PlayerLoop.Frame();
+            Directory.Delete(data, true);
+        }
+
+        static string Shown(string row)
+        {
+            return EditPage().Find("_list/editLogin/list/" + row + "/_inputText").GetComponentsInChildren<TextMesh>()[0].text;
+        }
+
+        // the QR code's text: the account's JSON in ROT47, as the edit page decodes it
+        [Fact]
+        public void AQrCodeFilmedByTheCameraFillsTheEditPage()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-login-" + System.Guid.NewGuid().ToString("N"));
+            string qr = data + ".bmp";
+            string json = "{\"title\":\"Home\",\"ipAddress\":\"127.0.0.1:18001\",\"username\":\"list\",\"password\":\"pw\"}";
+            WebPages.QrImage.Write(new string(json.Select(c => c >= '!' && c <= '~' ? (char)('!' + (c - '!' + 47) % 94) : c).ToArray()), qr);
+            System.Environment.SetEnvironmentVariable("EVE_CAMERA", qr);
+            syvelinIGui3dEveLoginProController login = CreateLogin(data);
+            try
+            {
+                GuiPlayer.Tap(login.item.transform, "_bar/_editButton");
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/QRCodeAccess/_componentIcon");
+                GuiPlayer.Tap(AppHost.Find("cameraSnapshot/_snapshot").gameObject);
+                AppHost.FramesUntil(() => AppHost.Find("cameraSnapshot") == null, "the QR code read");
+
+                Assert.Equal(new[] { "Home", "127.0.0.1:18001", "list" }, new[] { Shown("Title"), Shown("IpAddress"), Shown("Username") });
+                Back();
+                Assert.Equal(new[] { "Home" }, Accounts(login));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("EVE_CAMERA", null);
+                Object.Destroy(login.item.gameObject);
+                PlayerLoop.Frame();
+                Directory.Delete(data, true);
+                File.Delete(qr);
+            }
+        }
+
+        // the edit page's auto search asks the server stand-in's search port; the server picked fills the address
+        [Fact]
+        public void TheServerFoundOnTheNetworkFillsTheAddress()
+        {
+            using (AppHost host = new AppHost())
+            {
+                syvelin.Eden.EveSearch.port = host.server.searchPort;
+                syvelin.Eden.EveSearch.answerPort = host.server.searchAnswerPort;
+                try
+                {
+                    host.Start("list", "list");
+                    GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_editButton"), "the login page").gameObject);
+                    AppHost.FramesUntil(() => AppHost.Shows("1 server found"), "the server found");
+                    GuiPlayer.Tap(EditPage(), "_list/editLogin/list/AutoSearch/_dropDown");
+                    GuiPlayer.TapText(EditPage(), "127.0.0.1");
+                    Assert.Equal(new[] { "127.0.0.1", "admin" }, new[] { Shown("IpAddress"), Shown("Username") });
+                }
+                finally
+                {
+                    syvelin.Eden.EveSearch.port = 17000;
+                    syvelin.Eden.EveSearch.answerPort = 17001;
+                }
+            }
+        }
+
+        // the settings page's Pin row: its flag and the PIN typed on its pad; the app's next start asks it
+        [Fact]
+        public void ThePinTurnedOnInTheSettingsIsAskedAtTheNextStart()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Start("list", "list");
+                GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_settingButton"), "the login page").gameObject);
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/Pin/_flag");
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/Pin/_componentIcon");
+                host.Tap("_pin/_pad/number4");
+                host.Tap("_pin/_pad/optionRight");
+                Back();
+
+                foreach (GameObject root in GameObject.Roots())
+                    if (root.name == "app" || root.name == "login")
+                        Object.Destroy(root);
+                PlayerLoop.Frame();
+                host.app = new GameObject("app");
+                host.app.AddComponent<msSceneController>();
+                AppHost.FramesUntil(() => AppHost.Find("_pin/_pad/number4"), "the PIN");
+                host.Tap("_pin/_pad/number4");
+                host.Tap("_pin/_pad/optionRight");
+                AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the account list");
+            }
         }
 
         [Fact]
