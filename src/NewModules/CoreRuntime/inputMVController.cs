@@ -110,7 +110,9 @@ public class inputMVController : IBaseMVController
                 break;
 
             case syvelin.Eden.SceneGraph.EChanger.Eve:
-                        break;
+                _inputGfx.isFeedbackBarVisible = info.isWaitingResponse;
+                _inputGfx.SetValue(_inputNode.isMd5Entry ? string.Empty : info.value);
+                break;
         }
     }
 

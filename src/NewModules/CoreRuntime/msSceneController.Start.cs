@@ -147,6 +147,7 @@ public partial class msSceneController : MonoBehaviour
 			msUtility.CloseMessageBox();
 			HideLogin();
 			BuildScene();
+			m_eve.QueryAllParametersValue();
 		};
 		msUtility.showGfxMessage(msUtility.Translate("Connecting to ") + host, msUtility.EMessaggeBoxLogType.Normal, null);
 		m_eve.Start(host, port, data.username, data.password, data.name);

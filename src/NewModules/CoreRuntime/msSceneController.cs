@@ -1721,6 +1721,10 @@ public partial class msSceneController
                             rgbRow.baseItemRow.isMapStyle = true;
                             rgbRow.baseItemRow.withoutBackground = node.disableCircle;
                         }
+                        if (rowList != null)
+                        {
+                            rgbRow.item.size = new Vector3(rowList.item.size.x, rgbRow.item.size.y, rgbRow.item.size.z);
+                        }
                         if (node.children.Count > 0)
                         {
                             rgbRow.isArrowSubMenuVisible = true;
@@ -3816,6 +3820,10 @@ public partial class msSceneController
                             rowBkgColorA = true;
                             hueRow.baseItemRow.isMapStyle = true;
                             hueRow.baseItemRow.withoutBackground = node.disableCircle;
+                        }
+                        if (rowList != null)
+                        {
+                            hueRow.item.size = new Vector3(rowList.item.size.x, hueRow.item.size.y, hueRow.item.size.z);
                         }
                         if (node.children.Count > 0)
                         {

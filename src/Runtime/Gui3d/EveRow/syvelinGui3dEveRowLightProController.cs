@@ -93,7 +93,7 @@ public abstract class syvelinGui3dEveRowLightProController : syvelinGui3dEveRowI
         _colorButton.item.mesh.Update();
         _brightnessSlider.item.isActive = row;
         float h = _baseItem.item.size.y;
-        _brightnessSlider.item.size = new Vector3(Mathf.Max(0, _baseItem.item.size.x / 2f - h * 2), h * 0.9f);
+        _brightnessSlider.item.size = new Vector3(Mathf.Max(_baseItem.item.size.x / 4f, _baseItem.item.size.x / 2f - h * 2), h * 0.9f);
         _brightnessSlider.item.transform.localPosition = new Vector3(_baseItem.item.size.x / 2f, 0, zHeight);
         base.update_presentation();
     }
