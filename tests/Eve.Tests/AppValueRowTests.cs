@@ -90,9 +90,13 @@ namespace Eve.Tests
                 host.Tap(Rows + "Chrono/_component");
                 AppHost.FramesUntil(() => host.server.Value(110) != null && Convert.FromBase64String(host.server.Value(110))[0] == 1, "the chronothermostat on at the server");
 
+                // the server's value (the mode and the week, as the client sent it) at the next login
+                host.Tap("app/Logout");
+                host.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the login page").name);
+                AppHost.FramesUntil(() => AppHost.Find(Rows + "Chrono") != null && Widget<syvelinIGui3dEveRowChronothermostatProController>(Rows + "Chrono").GetValue(), "the chronothermostat on from the server");
+
                 host.server.Set(110, "UChar:0");
-                syvelinIGui3dEveRowChronothermostatProController chrono = Widget<syvelinIGui3dEveRowChronothermostatProController>(Rows + "Chrono");
-                AppHost.FramesUntil(() => !chrono.GetValue(), "the chronothermostat off from the server");
+                AppHost.FramesUntil(() => !Widget<syvelinIGui3dEveRowChronothermostatProController>(Rows + "Chrono").GetValue(), "the chronothermostat off from the server");
             }
         }
 

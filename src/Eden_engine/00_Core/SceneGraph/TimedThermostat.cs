@@ -81,6 +81,13 @@ namespace syvelin.Eden {
 					m_mode = frame.GetAsUChar();
 					if(m_onValueChangeCallback != null) { m_onValueChangeCallback(this, EChanger.Eve); }
 				}
+				else if(frame.typeValue == EValue.Array && frame.GetAsArray().Length >= 1 + TEMPERATURE_SIZE)
+				{
+					// the mode and the temperatures, as the client sends them
+					m_mode = frame.GetAsArray()[0];
+					Buffer.BlockCopy(frame.GetAsArray(), 1, m_temperatures, 0, TEMPERATURE_SIZE);
+					if(m_onValueChangeCallback != null) { m_onValueChangeCallback(this, EChanger.Eve); }
+				}
 			}
 
 			public void SetValue(byte mode)
