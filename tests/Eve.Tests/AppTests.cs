@@ -89,5 +89,50 @@ namespace Eve.Tests
                 Assert.Null(AppHost.Find("app/_rowList"));
             }
         }
+
+        [Fact]
+        public void ThePinSetOnTheSettingsPageIsAskedBeforeTheAccountList()
+        {
+            using (AppHost host = new AppHost())
+            {
+                PlayerPrefs.SetInt("pinActive", 1);
+                PlayerPrefs.SetString("pin", "12");
+                host.Start("list", "list");
+                AppHost.FramesUntil(() => AppHost.Find("_pin/_pad/number1"), "the PIN");
+                host.Tap("_pin/_pad/number2");
+                host.Tap("_pin/_pad/optionRight");
+                AppHost.FramesUntil(() => AppHost.Shows("Wrong PIN"), "the wrong PIN's message");
+                Assert.Null(AppHost.Find("login"));
+
+                host.Tap("_messageButton0");
+                AppHost.FramesUntil(() => AppHost.Find("_pin/_pad/number1"), "the PIN again");
+                host.Tap("_pin/_pad/number1");
+                host.Tap("_pin/_pad/number2");
+                host.Tap("_pin/_pad/optionRight");
+                AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the account list");
+            }
+        }
+
+        [Fact]
+        public void TheLogGoesToTheDebugAddressSetOnTheLoginPage()
+        {
+            using (AppHost host = new AppHost())
+            using (System.Net.Sockets.UdpClient log = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                PlayerPrefs.SetString("debugIP", "127.0.0.1");
+                PlayerPrefs.SetInt("debugPort", ((System.Net.IPEndPoint)log.Client.LocalEndPoint).Port);
+                host.Login("list", "list");
+                try
+                {
+                    log.Client.ReceiveTimeout = 30000;
+                    System.Net.IPEndPoint from = null;
+                    Assert.NotEmpty(log.Receive(ref from));
+                }
+                finally
+                {
+                    syvelin.Console.ForwardTo(null, 0);
+                }
+            }
+        }
     }
 }
