@@ -122,10 +122,6 @@ public class webMVController : IBaseMVController
 
             case syvelin.Eden.SceneGraph.EChanger.Eve:
                 _webGfx.isFeedbackBarVisible = _webNode.isWaitingResponse;
-                _webGfx.onOpenBrowserCallback += delegate (syvelinIGui3dEveRowBrowserProController sender)
-            {
-                openPage();
-            };
                 break;
         }
     }
