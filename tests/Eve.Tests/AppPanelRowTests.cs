@@ -83,5 +83,83 @@ namespace Eve.Tests
                 web.Stop();
             }
         }
+            // what the start joins after login: a notification handed in shows in the viewer, and a beacon
+        // near enough turns its IBeacon node's Status switch (100) on at the server
+        [Fact]
+        public void AfterLoginANotificationShowsAndABeaconSetsItsStatus()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "eve-app-feeds-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("EVE_NOTIFICATIONS", Path.Combine(data, "notifications.txt"));
+            Environment.SetEnvironmentVariable("EVE_BEACONS", Path.Combine(data, "beacons.txt"));
+            try
+            {
+                using (AppHost host = new AppHost())
+                {
+                    host.Login("list", "list");
+                    File.WriteAllText(Path.Combine(data, "notifications.txt"), "Alarm|Window open|reference_component=117\n");
+                    File.WriteAllText(Path.Combine(data, "beacons.txt"), "f7826da6-4fa2-4e98-8024-bc5b71e0893e 1 2 -60\n");
+                    AppHost.FramesUntil(() => AppHost.Find("_notificationViewer/_list/Alarm"), "the notification");
+                    Shows("Alarm\nWindow open");
+                    host.ServerHas(100, "1");
+                    UnityEngine.Object.Destroy(UTNotifications.Manager.Instance.gameObject);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EVE_NOTIFICATIONS", null);
+                Environment.SetEnvironmentVariable("EVE_BEACONS", null);
+                Directory.Delete(data, true);
+            }
+        }
+            // the picture row shows the house's image; the browser row opens its address
+        [Fact]
+        public void PictureShowsItsImageAndBrowserOpensItsAddress()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                Assert.NotNull(Row("Picture").gameObject.GetComponent<syvelinGui3dPro<syvelinGui3dEveImageProController>>().syvelinController.image);
+
+                TextWriter stdout = Console.Out;
+                StringWriter log = new StringWriter();
+                Console.SetOut(log);
+                try { host.Tap("app/_rowList/Browser/button"); }
+                finally { Console.SetOut(stdout); }
+                Assert.Contains("OpenURL: http://127.0.0.1/", log.ToString());
+            }
+        }
+
+        // the list view opens its components' rows: the switch reaches the server and back
+        [Fact]
+        public void ListViewRowsCarryTheirComponentsBothWays()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/List/_component");
+                Transform lamp = AppHost.FramesUntil(() => AppHost.Find("Lamp"), "the list's rows");
+                syvelinIGui3dEveRowSwitchProController row = lamp.gameObject.GetComponent<syvelinGui3dEveRowSwitchPro>().syvelinController;
+                host.Tap("Lamp/_switch");
+                host.ServerHas(100, "1");
+
+                host.server.Set(100, "UChar:0");
+                AppHost.FramesUntil(() => !row.GetValue(), "the server's off");
+            }
+        }
+
+        // the go-to row opens its target (map style: from the first floor to the ground floor)
+        [Fact]
+        public void GoToOpensItsTarget()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("map", "map");
+                host.Tap("app/_tabList/First floor");
+                Row("Go to");
+                host.Tap("app/_rowList/Go to");
+                AppHost.FramesUntil(() => AppHost.Find("app/_rowList/Lamp"), "the ground floor");
+            }
+        }
     }
 }

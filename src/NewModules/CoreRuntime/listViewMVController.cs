@@ -210,9 +210,10 @@ public class listViewMVController : IBaseMVController
         _mvcList.Clear();
     }
 
+    // a component's own change leaves the rows as they are: its row still has to send it
     void onComponentsChangeCallback(ListView sender)
     {
-        if (_popUpGfx != null)
+        if (_popUpGfx != null && !_model.componentsSceneGraph.SequenceEqual(_listViewNode.components))
         {
             destroyRows();
             _popUpGfx.list.RemoveAllItems();
