@@ -161,5 +161,22 @@ namespace Eve.Tests
                 AppHost.FramesUntil(() => AppHost.Find("app/_rowList/Lamp"), "the ground floor");
             }
         }
+            // the clima's panel: its set point reaches the thermostat (109) and the server's comes back
+        [Fact]
+        public void ClimaPanelCarriesItsSetPointBothWays()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Clima");
+                syvelinIGui3dEveClimaProController clima = AppHost.FramesUntil(() => AppHost.Find("_climaPopUp"), "the clima panel").gameObject.GetComponent<syvelinGui3dEveClimaPro>().syvelinController;
+                AppHost.FramesUntil(() => clima.Tuner.GetValue() == 20.5, "the thermostat's value");
+                host.Tap("_climaPopUp/_setPoint/_buttonRight");
+                host.ServerHas(109, "21");
+
+                host.server.Set(109, "Float:25");
+                AppHost.FramesUntil(() => clima.Tuner.GetValue() == 25, "the server's set point");
+            }
+        }
     }
 }
