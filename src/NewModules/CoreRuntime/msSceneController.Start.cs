@@ -274,9 +274,6 @@ public partial class msSceneController : MonoBehaviour
 		history.Clear();
 		GoToLocation(Math.Max(scene.defaultLocaltion.x - 1, 0), scene.defaultLocaltion.y - 1);
 		history.Clear();
-
-		// the house's values, which come back as the server's changes
-		m_eve.QueryParametesValue(new List<string>(scene.components.Keys));
 	}
 
 	syvelinIGui3dListProController NewList(string name, Vector3 size, bool horizontal)
