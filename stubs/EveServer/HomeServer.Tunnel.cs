@@ -155,6 +155,20 @@ namespace EveServer
             return one(getKey, m_tunnelValues.ContainsKey(key) ? m_tunnelValues[key] : empty);
         }
 
+        // the value a plugin keeps for a component, or null
+        public string TunnelValue(ELogicDataTunnelPluginType plugin, string component)
+        {
+            string value;
+            lock (m_tunnelLock) { m_tunnelValues.TryGetValue(plugin + " " + component, out value); }
+            return value;
+        }
+
+        // the house's logic keeps a value for a component, as a client's set would
+        public void SetTunnelValue(ELogicDataTunnelPluginType plugin, string component, string value)
+        {
+            lock (m_tunnelLock) { m_tunnelValues[plugin + " " + component] = value; }
+        }
+
         private static string describe(Dictionary<string, string> parameters)
         {
             List<string> text = new List<string>();

@@ -575,6 +575,14 @@ namespace EveServer
             return value == null ? null : value.GetAsString();
         }
 
+        // a week timer's JSON (its pid) as it applies to a parameter, or null
+        public string Timer(uint pid, string parameter)
+        {
+            string timer = null;
+            lock (m_timers) { if (m_timers.ContainsKey(pid)) m_timers[pid].TryGetValue(parameter, out timer); }
+            return timer;
+        }
+
         // the house changes a parameter: "UChar:1" | "Int:5" | "Float:21.5" | "CharString:text"
         public void Set(uint pid, string typedValue)
         {

@@ -174,6 +174,7 @@ public partial class msSceneController : MonoBehaviour
 			msUtility.CloseMessageBox();
 			HideLogin();
 			BuildScene();
+			sender.QueryAllParametersValue();
 		};
 		msUtility.showGfxMessage(msUtility.Translate("Connecting to ") + host, msUtility.EMessaggeBoxLogType.Normal, null);
 		m_eve.Start(host, port, data.username, data.password, data.name);
@@ -245,7 +246,7 @@ public partial class msSceneController : MonoBehaviour
 
 		msUtility.JoinLogicDataTunnel(scene.logicDataTunnel, m_eve);
 		msUtility.isSunriseSunsetPresent = scene.isSunriseSunsetPresent;
-		msUtility.isTimed = scene.timers.timerWeekCount > 0;
+		msUtility.isTimed = scene.weekTimers.Count > 0;
 
 		List<string> uuids = new List<string>();
 		foreach (syvelin.Eden.SceneGraph.IBeacon beacon in scene.iBeacons)
@@ -450,6 +451,9 @@ public partial class msSceneController : MonoBehaviour
 		foreach (syvelin.Eden.SceneGraph.Base item in currentFavoriteNode.favoriteList)
 			items.Add("{\"id\":\"" + item.reference + "\"}");
 		currentFavoriteNode.SetValue("[" + string.Join(",", items.ToArray()) + "]");
+		// the favourites row is on another page: no MVController sends its value
+		if (!mvcListRowList.Exists(delegate (IBaseMVController mvc) { return mvc.nodeBase == currentFavoriteNode; }))
+			m_eve.DispatchNodeValue(currentFavoriteNode);
 	}
 
 	#endregion
