@@ -184,12 +184,14 @@ public class syvelinGui3dEvePopUpProController : syvelinIGui3dEvePopUpProControl
         back.item.mesh.textureSize = new Vector2(rt.x, rt.y);
         back.item.mesh.textureOffset = new Vector2(rt.z, rt.w);
         back.item.mesh.color = syvelinGui3dSystem.skin.eveDefaultIconColor;
-        // back: the owner's onClickBack, then the panel closes (onClosePopUp)
+        // back: the owner's onClickBack, then the panel closes (onClosePopUp), unless an owner that
+        // keeps it open on a click (closeOnClick false) handles the back (the check-in's pages)
         back.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
         {
             if (_onClickBack != null)
                 _onClickBack(this);
-            ClosePopUp();
+            if (_closeOnClick || _onClickBack == null)
+                ClosePopUp();
         };
 
         syvelinIGui3dButtonProController option = _titleBar.buttonRight;
