@@ -42,5 +42,49 @@ namespace Eve.Tests
                 Shows("Bea Neri");
             }
         }
+
+        // the garden's page: a zone's manual switch sets its zone (163) both ways, and the programs
+        // as the page leaves them reach the irrigation (134)
+        [Fact]
+        public void GardenZoneSwitchAndProgramsReachTheServer()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Garden");
+                Transform garden = AppHost.FramesUntil(() => AppHost.Find("_gardenRow"), "the garden's program");
+                syvelinIGui3dRowGardenProController row = garden.gameObject.GetComponent<syvelinGui3dRowGardenPro>().syvelinController;
+                host.Tap("_gardenRow/_manualEnable");
+                host.ServerHas(163, "1");
+                host.server.Set(163, "UChar:0");
+                AppHost.FramesUntil(() => !row.manualState, "the server's zone off");
+
+                host.Tap("_gardenRow/_itemDisable");
+                host.Tap("popUp/_titleBar/buttonLeft");
+                AppHost.FramesUntil(() => host.server.Value(134).Contains("\"enabled\":\"False\""), "the program disabled at the server");
+            }
+        }
+
+        // the form's Send sends its components' values (the date, 122) to the server
+        [Fact]
+        public void FormSendSendsItsComponentsValues()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Form");
+                AppHost.FramesUntil(() => AppHost.Find("_formPopUp/_button1"), "the form");
+                System.IO.TextWriter stdout = System.Console.Out;
+                System.IO.StringWriter log = new System.IO.StringWriter();
+                System.Console.SetOut(log);
+                try
+                {
+                    host.Tap("_formPopUp/_button1");
+                    AppHost.FramesUntil(() => { lock (System.Console.Out) return log.ToString().Contains("<- [122]"); }, "the date at the server");
+                }
+                finally { System.Console.SetOut(stdout); }
+                Assert.Null(AppHost.Find("_formPopUp"));
+            }
+        }
     }
 }
