@@ -15,6 +15,20 @@ namespace Eve.Tests
             AppHost.FramesUntil(() => AppHost.Shows(text), "\"" + text + "\" on the screen");
         }
 
+        // the frame the server logs after the tap
+        static void ServerGets(System.Action tap, string frame)
+        {
+            System.IO.TextWriter stdout = System.Console.Out;
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            System.Console.SetOut(log);
+            try
+            {
+                tap();
+                AppHost.FramesUntil(() => { lock (System.Console.Out) return log.ToString().Contains(frame); }, frame + " at the server");
+            }
+            finally { System.Console.SetOut(stdout); }
+        }
+
         static void Type(string path, string value)
         {
             GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find(path), path).gameObject);
@@ -74,16 +88,23 @@ namespace Eve.Tests
                 host.Login("list", "list");
                 host.Tap("app/_rowList/Form");
                 AppHost.FramesUntil(() => AppHost.Find("_formPopUp/_button1"), "the form");
-                System.IO.TextWriter stdout = System.Console.Out;
-                System.IO.StringWriter log = new System.IO.StringWriter();
-                System.Console.SetOut(log);
-                try
-                {
-                    host.Tap("_formPopUp/_button1");
-                    AppHost.FramesUntil(() => { lock (System.Console.Out) return log.ToString().Contains("<- [122]"); }, "the date at the server");
-                }
-                finally { System.Console.SetOut(stdout); }
+                ServerGets(() => host.Tap("_formPopUp/_button1"), "<- [122]");
                 Assert.Null(AppHost.Find("_formPopUp"));
+            }
+        }
+
+        // the remote control's keys press their pulses: the pad's Up (170), the keypad's 2 (176)
+        [Theory]
+        [InlineData("_navigationPad/_padUp", "<- [170]")]
+        [InlineData("_keyPad/_key1", "<- [176]")]
+        public void RemoteControlKeyPressesItsPulse(string key, string frame)
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Remote/_component");
+                AppHost.FramesUntil(() => AppHost.Find("Remote_controller/" + key), key);
+                ServerGets(() => host.Tap("Remote_controller/" + key), frame);
             }
         }
     }
