@@ -107,5 +107,20 @@ namespace Eve.Tests
                 ServerGets(() => host.Tap("Remote_controller/" + key), frame);
             }
         }
+
+        // the week timer calendar: a day picked on its calendar reaches its value (181)
+        [Fact]
+        public void CalendarDayPickedReachesTheServer()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Calendar/_component");
+                AppHost.FramesUntil(() => AppHost.Find("_timer_Calendar/_calendarButton"), "the calendar");
+                host.Tap("_timer_Calendar/_calendarButton");
+                host.Tap("_timer_Calendar/_calendar/date15");
+                AppHost.FramesUntil(() => host.server.Value(181).Contains("/15/"), "the day at the server (" + host.server.Value(181) + ")");
+            }
+        }
     }
 }
