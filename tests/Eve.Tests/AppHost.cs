@@ -22,6 +22,7 @@ namespace Eve.Tests
         {
             GuiPlayer.Start();
             PlayerLoop.Install();
+            clear();
             m_previousData = Environment.GetEnvironmentVariable("EVE_DATA");
             m_data = Path.Combine(Path.GetTempPath(), "eve-app-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_data);
@@ -132,14 +133,18 @@ namespace Eve.Tests
             FramesUntil(() => server.Value(pid) == value, pid + " = " + value + " at the server (it has " + server.Value(pid) + ")");
         }
 
-        public void Dispose()
+        // the screen as the app finds it: what other tests left is gone
+        static void clear()
         {
-            if (app != null)
-                UnityEngine.Object.Destroy(app);
             foreach (GameObject root in GameObject.Roots())
                 if (root.name != "guiHost" && root.name != "mainCamera")
                     UnityEngine.Object.Destroy(root);
             PlayerLoop.Frame();
+        }
+
+        public void Dispose()
+        {
+            clear();
             syvelin.Unity.Gui.System.Init(GameObject.Roots().Find(g => g.name == "guiHost").GetComponent<GuiHost>(), 30, false, syvelinEGui3dSkinPro.Eve, 0);
             msUtility.editMode = EEditMode.Normal;
             server.Stop();

@@ -29,6 +29,15 @@ namespace Eve.Tests
             finally { System.Console.SetOut(stdout); }
         }
 
+        // the tunnel's answer with key, once act has made the request, has reached the app
+        static void Answered(System.Action act, string key)
+        {
+            syvelin.Eden.SceneGraph.LogicDataTunnel tunnel = syvelin.Unity.Gui.System.eveFactorySystem.instance().getSelectedSceneGraphNode().scene.logicDataTunnel;
+            string before = tunnel.value;
+            act();
+            AppHost.FramesUntil(() => tunnel.value != before && tunnel.value.Contains("\"" + key + "\"") && tunnel.value.Contains("\"response\""), "the tunnel's " + key);
+        }
+
         static void Type(string path, string value)
         {
             GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find(path), path).gameObject);
@@ -43,15 +52,15 @@ namespace Eve.Tests
             using (AppHost host = new AppHost())
             {
                 host.Login("list", "list");
-                host.Tap("app/_rowList/Check-in");
-                Transform panel = AppHost.FramesUntil(() => AppHost.Find("_checkInPopUp"), "the check-in panel");
+                // each answer of the tunnel brings the panel back to its first page: the person goes on once it is in
+                Answered(() => host.Tap("app/_rowList/Check-in"), "get_zones");
+                Transform panel = AppHost.Find("_checkInPopUp");
                 GuiPlayer.TapText(panel, "Users");
                 Shows("Ada Rossi");
                 host.Tap("popUp/_titleBar/buttonRight");
                 Type("_checkInPopUp/List/_userName/_inputText", "Bea");
                 Type("_checkInPopUp/List/_userSurname/_inputText", "Neri");
-                host.Tap("popUp/_titleBar/buttonLeft");
-                PlayerLoop.Frame();
+                Answered(() => host.Tap("popUp/_titleBar/buttonLeft"), "get_users");
                 host.Tap("_checkInPopUp/List/Users");
                 Shows("Bea Neri");
             }

@@ -89,6 +89,7 @@ public partial class msSceneController : MonoBehaviour
 
 	void OnDestroy()
 	{
+		ClearScene();
 		if (m_eve != null)
 			m_eve.Stop();
 	}
@@ -301,7 +302,6 @@ public partial class msSceneController : MonoBehaviour
 	void ClearScene()
 	{
 		popupHandler.ClearLastPopUp();
-		MediaStreamManager.Clean();
 		if (beacons != null)
 			beacons.Term();
 		beacons = null;
@@ -309,6 +309,7 @@ public partial class msSceneController : MonoBehaviour
 		DestroyControllers(mvcListRowList);
 		DestroyControllers(mvcListTabBar);
 		DestroyControllers(mvcListMainBar);
+		MediaStreamManager.Clean();
 		foreach (syvelinIGui3dBaseController gfx in new syvelinIGui3dBaseController[] { MainList, tabList, rowList, editModeBar, backButton, logoutButton })
 			if (gfx != null)
 				Destroy(gfx.item.gameObject);
