@@ -131,5 +131,25 @@ namespace Eve.Tests
                 AppHost.FramesUntil(() => host.server.Value(181).Contains("/15/"), "the day at the server (" + host.server.Value(181) + ")");
             }
         }
+
+        // the media controller: the server's root browsed through the tunnel; the player's play reaches
+        // the renderer and the player shows the server's playerInfo (its next track)
+        [Fact]
+        public void MediaBrowsesTheServerAndPlaysOnItsRenderer()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                host.Tap("app/_rowList/Media/_component");
+                Shows("Media server >");
+                host.Tap("Media_controller/_list/_browseRow0");
+                Shows("Music >");
+                host.Tap("Media_controller/_mediaControlButton");
+                Shows("Morning - Eve band");
+                ServerGets(() => host.Tap("Media_controller/_player/_playButton"), "UPnP 137 method=play");
+                host.Tap("Media_controller/_player/_nextButton");
+                Shows("Evening - Eve band");
+            }
+        }
     }
 }
