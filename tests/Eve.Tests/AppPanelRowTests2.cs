@@ -151,5 +151,22 @@ namespace Eve.Tests
                 Shows("Evening - Eve band");
             }
         }
+
+        // the remote scenario: its play reaches the server, and its list (a long press) shows the server's records
+        [Fact]
+        public void RemoteScenarioPlaysAtTheServerAndListsItsRecords()
+        {
+            using (AppHost host = new AppHost())
+            {
+                host.Login("list", "list");
+                ServerGets(() => host.Tap("app/_rowList/Recorder/button"), "\"cmd\":\"remotescenario_value_set\",\"ret\":1,\"args\":{\"value\":1}");
+                Input.Press(AppHost.Find("app/_rowList/Recorder/button").gameObject);
+                AppHost.FramesUntil(() => AppHost.Find("_timingScheduler"), "the recorder's list");
+                Input.Release();
+                PlayerLoop.Frame();
+                AppHost.FramesUntil(() => AppHost.Find("_timingScheduler/_list/event_summary_Volume"), "the server's record of the volume");
+                Assert.NotNull(AppHost.Find("_timingScheduler/_list/event_summary_Lamp"));
+            }
+        }
     }
 }
