@@ -134,5 +134,19 @@ namespace Eve.Tests
                 }
             }
         }
+
+        [Fact]
+        public void TheDashboardStyleSetOnTheSettingsPageStartsOnTheDashboardLogin()
+        {
+            using (AppHost host = new AppHost())
+            {
+                PlayerPrefs.SetString("AppVisualStyle", "Dashboard");
+                host.Start("list", "list");
+                Transform login = AppHost.FramesUntil(() => AppHost.Find("login"), "the login page");
+                Assert.NotNull(login.gameObject.GetComponent<syvelinGui3dEveDashboardLoginPro>());
+                host.Tap("login/_list/Home");
+                AppHost.FramesUntil(() => AppHost.Find("app/_rowList/Shutter"), "the house");
+            }
+        }
     }
 }
