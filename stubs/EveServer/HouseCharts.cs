@@ -1,3 +1,4 @@
+// Part of the home-server stand-in (stubs/EveServer): the house's chart values, made as the logic plugin makes them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
