@@ -3,16 +3,21 @@ using syvelin.Unity;
 
 // Joins an IPCamera node and its camera widget: the stream at the node's address (the value the server
 // sends) plays on the widget through MediaStreamManager; a new address restarts it, and the stream stops
-// when the row goes.
+// when the row goes. ipCameraImageMVController is the same join for a still image.
 public class ipCameraMVController : IBaseMVController
 {
-    IPCamera _ipCameraNode;
+    protected Base _ipCameraNode;
     syvelin.Eden.IEveClientController _eve;
-    syvelinIGui3dEveIPCameraProController _ipCameraGfx;
+    protected syvelinIGui3dEveIPCameraProController _ipCameraGfx;
     msSceneController _msSceneController;
-    string _streamUrl = string.Empty;
+    protected string _streamUrl = string.Empty;
 
     public ipCameraMVController(IPCamera ipCameraNode, syvelin.Eden.IEveClientController eve, syvelinIGui3dEveIPCameraProController ipCameraGfx, ResourcesManager m_resources, msSceneController msSceneController = null)
+        : this((Base)ipCameraNode, eve, ipCameraGfx, msSceneController)
+    {
+    }
+
+    protected ipCameraMVController(Base ipCameraNode, syvelin.Eden.IEveClientController eve, syvelinIGui3dEveIPCameraProController ipCameraGfx, msSceneController msSceneController)
     {
         _ipCameraNode = ipCameraNode;
         _eve = eve;
@@ -34,7 +39,7 @@ public class ipCameraMVController : IBaseMVController
         }
     }
 
-    public IPCamera IPCameraNode { get { return _ipCameraNode; } }
+    public IPCamera IPCameraNode { get { return _ipCameraNode as IPCamera; } }
     public syvelin.Eden.IEveClientController Eve { get { return _eve; } }
     public syvelinIGui3dEveIPCameraProController IPCameraGfx { get { return _ipCameraGfx; } }
 
@@ -77,15 +82,16 @@ public class ipCameraMVController : IBaseMVController
         }
     }
 
-    void startStream()
+    protected virtual void startStream()
     {
-        if (string.IsNullOrEmpty(_ipCameraNode.url))
+        IPCamera camera = (IPCamera)_ipCameraNode;
+        if (string.IsNullOrEmpty(camera.url))
         {
             return;
         }
-        _streamUrl = _ipCameraNode.url;
+        _streamUrl = camera.url;
         _ipCameraGfx.ShowLoader();
-        MediaStreamManager.AddStreaming(_streamUrl, _ipCameraNode.format, _ipCameraGfx, _ipCameraNode.useTCP, _ipCameraNode.buffer);
+        MediaStreamManager.AddStreaming(_streamUrl, camera.format, _ipCameraGfx, camera.useTCP, camera.buffer);
     }
 
     // the widget leaves its stream (the stream ends with its last widget), once: not again when the widget is destroyed
@@ -119,7 +125,7 @@ public class ipCameraMVController : IBaseMVController
                 break;
 
             case EChanger.Eve:
-                if (_ipCameraNode.url != _streamUrl)
+                if (_ipCameraNode is IPCamera && ((IPCamera)_ipCameraNode).url != _streamUrl)
                 {
                     stopStream();
                     startStream();
