@@ -1,13 +1,14 @@
 using System;
 using UnityEngine;
 
-// The idle timer of the Eve app: every touch resets it; when the idle time set on the settings
-// page ("idleTime" on, "idleTimeValue" minutes) runs out, onTimeout is raised.
+// The idle timer of the Eve app: every touch resets it; when idleSeconds (the idle time the app
+// takes from the settings page at login; 0: none) pass without one, onTimeout is raised.
 public class CYMEBEXScreenDelayTimer
 {
 	static CYMEBEXScreenDelayTimer _instance;
 	float _lastTouch;
 
+	public float idleSeconds;
 	public Action onTimeout;
 
 	public static CYMEBEXScreenDelayTimer Instance()
@@ -25,11 +26,11 @@ public class CYMEBEXScreenDelayTimer
 	// called every frame by the app
 	public void Update()
 	{
-		if (PlayerPrefs.GetInt("idleTime", 0) != 1)
+		if (idleSeconds <= 0)
 			return;
 		if (Input.touchCount > 0)
 			Reset();
-		if (Time.time - _lastTouch >= PlayerPrefs.GetInt("idleTimeValue", 1) * 60f)
+		if (Time.time - _lastTouch >= idleSeconds)
 		{
 			Reset();
 			if (onTimeout != null)

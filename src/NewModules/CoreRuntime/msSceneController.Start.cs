@@ -245,6 +245,10 @@ public partial class msSceneController : MonoBehaviour
 		backButton = NewButton("Back", delegate { GoBack(); });
 		backButton.item.transform.localPosition = new Vector3(msScreen.AppWidth * 0.4f, msScreen.AppHeight * 0.5f - row * 0.5f, -0.01f);
 
+		// the idle logout of the settings page ("idleTime" on, "idleTimeValue" minutes), counted from now
+		CYMEBEXScreenDelayTimer.Instance().idleSeconds = PlayerPrefs.GetInt("idleTime", 0) == 1 ? PlayerPrefs.GetInt("idleTimeValue", 1) * 60f : 0f;
+		CYMEBEXScreenDelayTimer.Instance().Reset();
+
 		msUtility.JoinLogicDataTunnel(scene.logicDataTunnel, m_eve);
 		msUtility.isSunriseSunsetPresent = scene.isSunriseSunsetPresent;
 		msUtility.isTimed = scene.weekTimers.Count > 0;
@@ -302,6 +306,7 @@ public partial class msSceneController : MonoBehaviour
 	void ClearScene()
 	{
 		popupHandler.ClearLastPopUp();
+		CYMEBEXScreenDelayTimer.Instance().idleSeconds = 0f;
 		if (beacons != null)
 			beacons.Term();
 		beacons = null;
