@@ -8,8 +8,8 @@ using syvelin.Eden;
 
 internal class msNotificationManager
 {
-    // setting: where the push vendor's registration services answer (the vendor's: http://www.vendor-services.example/services/; runs and tests: 127.0.0.1)
-    public static string servicesURL = "http://127.0.0.1:18080/services/";
+    // setting: where the push vendor's registration services answer (the app's start reads "servicesURL")
+    public static string servicesURL = "http://www.vendor-services.example/services/";
 
     private Manager notificationsManager;
     private IEveClientController _eveConnection;

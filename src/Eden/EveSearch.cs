@@ -12,11 +12,11 @@ namespace syvelin.Eden
     {
         public delegate void PrtOnFoundCallback(EveSearch sender, IPAddress address, string type, string licenseID);
 
-        // settings: where the question goes and where the servers' answers come; runs and tests point at
-        // this machine and the server stand-in's ports (a house's own network: 226.0.0.1, answers on 17000)
-        public static string multicastGroup = "127.0.0.1";
+        // settings: where the question goes and where the servers' answers come (the app's start reads
+        // "searchAddress", "searchPort" and "searchAnswerPort"; runs and tests point them at this machine)
+        public static string multicastGroup = "226.0.0.1";
         public static int port = 17000;
-        public static int answerPort = 17001;
+        public static int answerPort = 17000;
 
         PrtOnFoundCallback m_onFoundCallback = null;
 

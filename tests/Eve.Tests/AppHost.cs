@@ -14,6 +14,7 @@ namespace Eve.Tests
     public class AppHost : IDisposable
     {
         public readonly HomeServer server;
+        public readonly HttpServices web = new HttpServices(0);
         public GameObject app;
         readonly string m_data;
         readonly string m_previousData;
@@ -29,6 +30,12 @@ namespace Eve.Tests
             Environment.SetEnvironmentVariable("EVE_DATA", m_data);
             server = new HomeServer(Path.Combine(AppContext.BaseDirectory, "house.json"), 0, free_udp_port(), free_udp_port());
             server.Start();
+            web.Start();
+            // the search and the push registrations reach the stand-ins, as the README's settings point them
+            PlayerPrefs.SetString("searchAddress", "127.0.0.1");
+            PlayerPrefs.SetInt("searchPort", server.searchPort);
+            PlayerPrefs.SetInt("searchAnswerPort", server.searchAnswerPort);
+            PlayerPrefs.SetString("servicesURL", "http://127.0.0.1:" + web.port + "/services/");
         }
 
         static int free_udp_port()
@@ -148,6 +155,7 @@ namespace Eve.Tests
             syvelin.Unity.Gui.System.Init(GameObject.Roots().Find(g => g.name == "guiHost").GetComponent<GuiHost>(), 30, false, syvelinEGui3dSkinPro.Eve, 0);
             msUtility.editMode = EEditMode.Normal;
             server.Stop();
+            web.Stop();
             Environment.SetEnvironmentVariable("EVE_DATA", m_previousData);
             try { Directory.Delete(m_data, true); } catch (IOException) { }
         }

@@ -13,6 +13,9 @@ namespace Eve.Tests
         public LoginPageTests()
         {
             GuiPlayer.Start();
+            // the edit page's search asks this machine only
+            syvelin.Eden.EveSearch.multicastGroup = "127.0.0.1";
+            syvelin.Eden.EveSearch.answerPort = 17001;
         }
 
         // the page keeps its accounts in the data folder it is made with: a folder of the test's own
@@ -166,28 +169,18 @@ namespace Eve.Tests
             }
         }
 
-        // the edit page's auto search asks the server stand-in's search port; the server picked fills the address
+        // the edit page's auto search asks where the app's settings point it (the server stand-in); the server picked fills the address
         [Fact]
         public void TheServerFoundOnTheNetworkFillsTheAddress()
         {
             using (AppHost host = new AppHost())
             {
-                syvelin.Eden.EveSearch.port = host.server.searchPort;
-                syvelin.Eden.EveSearch.answerPort = host.server.searchAnswerPort;
-                try
-                {
-                    host.Start("list", "list");
-                    GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_editButton"), "the login page").gameObject);
-                    AppHost.FramesUntil(() => AppHost.Shows("1 server found"), "the server found");
-                    GuiPlayer.Tap(EditPage(), "_list/editLogin/list/AutoSearch/_dropDown");
-                    GuiPlayer.TapText(EditPage(), "127.0.0.1");
-                    Assert.Equal(new[] { "127.0.0.1", "admin" }, new[] { Shown("IpAddress"), Shown("Username") });
-                }
-                finally
-                {
-                    syvelin.Eden.EveSearch.port = 17000;
-                    syvelin.Eden.EveSearch.answerPort = 17001;
-                }
+                host.Start("list", "list");
+                GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_editButton"), "the login page").gameObject);
+                AppHost.FramesUntil(() => AppHost.Shows("1 server found"), "the server found");
+                GuiPlayer.Tap(EditPage(), "_list/editLogin/list/AutoSearch/_dropDown");
+                GuiPlayer.TapText(EditPage(), "127.0.0.1");
+                Assert.Equal(new[] { "127.0.0.1", "admin" }, new[] { Shown("IpAddress"), Shown("Username") });
             }
         }
 

@@ -55,6 +55,10 @@ public partial class msSceneController : MonoBehaviour
 		int debugPort = PlayerPrefs.GetInt("debugPort", -1);
 		if (debugIP != string.Empty && debugPort > 0)
 			syvelin.Console.ForwardTo(debugIP, (ushort)debugPort);
+		EveSearch.multicastGroup = PlayerPrefs.GetString("searchAddress", EveSearch.multicastGroup);
+		EveSearch.port = PlayerPrefs.GetInt("searchPort", EveSearch.port);
+		EveSearch.answerPort = PlayerPrefs.GetInt("searchAnswerPort", EveSearch.answerPort);
+		msNotificationManager.servicesURL = PlayerPrefs.GetString("servicesURL", msNotificationManager.servicesURL);
 
 		syvelin.Unity.Gui.System.Init(this, frameRate, false, skin, fx);
 
