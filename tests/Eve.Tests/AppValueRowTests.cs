@@ -82,7 +82,7 @@ namespace Eve.Tests
         }
 
         [Fact]
-        public void ChronothermostatModeGoesBothWays()
+        public void ChronothermostatModeAndWeekGoBothWays()
         {
             using (AppHost host = new AppHost())
             {
@@ -90,13 +90,25 @@ namespace Eve.Tests
                 host.Tap(Rows + "Chrono/_component");
                 AppHost.FramesUntil(() => host.server.Value(110) != null && Convert.FromBase64String(host.server.Value(110))[0] == 1, "the chronothermostat on at the server");
 
+                // the week panel: an hour one step hotter (from 0 to the minimum) shows and reaches the server
+                string before = host.server.Value(110);
+                host.Tap(Rows + "Chrono/_week");
+                host.Tap("Chrono/hour7");
+                host.Tap("Chrono/_hot");
+                ShowsAt("Chrono/hour7", "07: 5.0");
+                AppHost.FramesUntil(() => host.server.Value(110) != before, "the week at the server");
+
                 // the server's value (the mode and the week, as the client sent it) at the next login
                 host.Tap("app/Logout");
                 host.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the login page").name);
                 AppHost.FramesUntil(() => AppHost.Find(Rows + "Chrono") != null && Widget<syvelinIGui3dEveRowChronothermostatProController>(Rows + "Chrono").GetValue(), "the chronothermostat on from the server");
+                host.Tap(Rows + "Chrono/_week");
+                ShowsAt("Chrono/hour7", "07: 5.0");
+                ShowsAt("Chrono/_state", "ON");
 
                 host.server.Set(110, "UChar:0");
                 AppHost.FramesUntil(() => !Widget<syvelinIGui3dEveRowChronothermostatProController>(Rows + "Chrono").GetValue(), "the chronothermostat off from the server");
+                ShowsAt("Chrono/_state", "OFF");
             }
         }
 

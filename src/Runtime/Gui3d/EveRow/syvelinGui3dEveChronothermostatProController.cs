@@ -100,6 +100,7 @@ public class syvelinGui3dEveChronothermostatProController : syvelinIGui3dEveChro
         _state.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
         {
             sender.label = sender.selected ? "ON" : "OFF";
+            sender.Update();
             if (_onStateChangeCallback != null)
                 _onStateChangeCallback(this);
         };
@@ -154,6 +155,7 @@ public class syvelinGui3dEveChronothermostatProController : syvelinIGui3dEveChro
     {
         _state.selected = state;
         _state.label = state ? "ON" : "OFF";
+        _state.Update();
     }
 
     public void SetValue(float[] temperatures)
@@ -267,6 +269,7 @@ public class syvelinGui3dEveChronothermostatProController : syvelinIGui3dEveChro
         {
             _hours[i].label = i.ToString("D2") + ": " + _temperatures[day * HOURS + i].ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
             _hours[i].selected = i == _hour;
+            _hours[i].Update();
         }
     }
     //
