@@ -50,6 +50,7 @@ namespace Eve.Tests
                 host.ServerHas(142, "0");
 
                 host.Tap(Rows + "Strip/_color");
+                ShowsAt("Strip/_current", "#FF0000");   // the house's colour, 0xRRGGBBAA
                 host.Tap("Strip/blue");
                 host.ServerHas(111, "65280");
 
