@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,10 +35,11 @@ namespace Eve.Tests
             }
         }
 
+        // a start days ahead: the timer calendar's row (it shows no end) takes it, the force timer's (its end an hour on) refuses it
         [Theory]
-        [InlineData("_ForceTimer", "_forceTimer", ELogicDataTunnelPluginType.ForceTimer)]
-        [InlineData("_TimerCalendar", "_timerCalendar", ELogicDataTunnelPluginType.TimerCalendar)]
-        public void ForceTimerPanelShowsTheServersRowsAndSendsItsOwn(string mode, string panel, ELogicDataTunnelPluginType plugin)
+        [InlineData("_ForceTimer", "_forceTimer", ELogicDataTunnelPluginType.ForceTimer, false)]
+        [InlineData("_TimerCalendar", "_timerCalendar", ELogicDataTunnelPluginType.TimerCalendar, true)]
+        public void ForceTimerPanelShowsTheServersRowsAndSendsItsOwn(string mode, string panel, ELogicDataTunnelPluginType plugin, bool startTaken)
         {
             using (AppHost host = MapHouse(mode))
             {
@@ -46,8 +48,12 @@ namespace Eve.Tests
                 AppHost.FramesUntil(() => AppHost.Shows("11/15/2030 08:00"), "the server's row");
 
                 host.Tap(panel + "/_titleBar/buttonRight");
+                syvelinGui3dPro<syvelinGui3dEveRowForceTimerProController> added = AppHost.Find(panel).GetComponentsInChildren<syvelinGui3dPro<syvelinGui3dEveRowForceTimerProController>>().Last();
+                System.DateTime start = System.DateTime.Today.AddDays(3).AddHours(9.5);
+                GuiTimerPanelTests.PickDate(added.transform, "_startButton", added.syvelinController.startDateTime, start);
                 host.Tap(panel + "/_titleBar/buttonLeft");
                 AppHost.FramesUntil(() => host.server.TunnelValue(plugin, "100").Split("componentID").Length == 3, "both rows at the server");
+                Assert.Equal(startTaken, host.server.TunnelValue(plugin, "100").Contains(start.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                 Assert.Null(AppHost.Find(panel));
             }
         }

@@ -155,7 +155,7 @@ namespace Eve.Tests
         }
 
         // a tap on the row's calendar button, then the day and the time in the picker, and OK
-        static void PickDate(Transform row, string button, DateTime shown, DateTime date)
+        internal static void PickDate(Transform row, string button, DateTime shown, DateTime date)
         {
             GuiPlayer.Tap(row, button);
             GameObject picker = GameObject.Roots().FindLast((GameObject g) => g.name == "_dateTimePicker" && g.activeInHierarchy);

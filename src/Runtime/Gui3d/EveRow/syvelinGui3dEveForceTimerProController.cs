@@ -117,7 +117,8 @@ public class syvelinGui3dEveForceTimerProController : syvelinIGui3dEveForceTimer
         syvelinIGui3dEveRowForceTimerProController row = new GameObject("_forceTimerRow").AddComponent<syvelinGui3dPro<syvelinGui3dEveRowForceTimerProController>>().syvelinController;
         DateTime now = DateTime.Now;
         row.startDateTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
-        row.endDateTime = row.startDateTime.AddHours(1);
+        if (style != EForceTimerRowStyle.StartDate)   // a StartDate row shows no end: it keeps DateTime.MaxValue
+            row.endDateTime = row.startDateTime.AddHours(1);
         row.uiStyle = style;
         row.onDeleteCallback += (syvelinIGui3dEveRowForceTimerProController sender) =>
         {
