@@ -71,6 +71,17 @@ internal class msNotificationManager
         this.UpdateState();
     }
 
+    // the handlers Init added come off the plugin (a later login's manager adds its own)
+    public void Term()
+    {
+        if (notificationsManager != null)
+        {
+            notificationsManager.OnSendRegistrationId -= SendRegistrationId;
+            notificationsManager.OnNotificationClicked -= OnNotificationClicked;
+            notificationsManager.OnNotificationsReceived -= OnNotificationsReceived;
+        }
+    }
+
     public void SendInfoToJalrovex(syvelin.Eden.IEveClientController eveConnection)
     {
         syvelin.Console.WriteLine("SendInfo");

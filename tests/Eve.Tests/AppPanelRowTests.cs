@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using EveServer;
 using WebPages;
 using UnityEngine;
@@ -84,7 +85,8 @@ namespace Eve.Tests
             }
         }
             // what the start joins after login: a notification handed in shows in the viewer, and a beacon
-        // near enough turns its IBeacon node's Status switch (100) on at the server
+        // near enough turns its IBeacon node's Status switch (100) on at the server; after a logout and
+        // a second login a notification shows once, and each login registered once, with its user
         [Fact]
         public void AfterLoginANotificationShowsAndABeaconSetsItsStatus()
         {
@@ -92,6 +94,10 @@ namespace Eve.Tests
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("EVE_NOTIFICATIONS", Path.Combine(data, "notifications.txt"));
             Environment.SetEnvironmentVariable("EVE_BEACONS", Path.Combine(data, "beacons.txt"));
+            TextWriter stdout = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            Func<string[]> registrations = () => Array.FindAll(log.ToString().Split('\n'), line => line.Contains("GET /services/updaterequest.php"));
             try
             {
                 using (AppHost host = new AppHost())
@@ -102,11 +108,22 @@ namespace Eve.Tests
                     AppHost.FramesUntil(() => AppHost.Find("_notificationViewer/_list/Alarm"), "the notification");
                     Shows("Alarm\nWindow open");
                     host.ServerHas(100, "1");
+
+                    host.Tap("app/Logout");
+                    host.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_list/Home"), "the login page").name);
+                    AppHost.FramesUntil(() => AppHost.Find("app/_rowList"), "the house again");
+                    File.WriteAllText(Path.Combine(data, "notifications.txt"), "Door|Door open\n");
+                    Shows("Door\nDoor open");
+                    AppHost.FramesUntil(() => registrations().Length >= 2, "a registration a login");
+                    Assert.Equal(1, GameObject.Roots().SelectMany(root => root.GetComponentsInChildren<TextMesh>()).Count(mesh => mesh.text == "Door\nDoor open"));
+                    Assert.All(registrations(), line => Assert.Contains("par2=list&", line));
+                    Assert.Equal(2, registrations().Length);
                     UnityEngine.Object.Destroy(UTNotifications.Manager.Instance.gameObject);
                 }
             }
             finally
             {
+                Console.SetOut(stdout);
                 Environment.SetEnvironmentVariable("EVE_NOTIFICATIONS", null);
                 Environment.SetEnvironmentVariable("EVE_BEACONS", null);
                 Directory.Delete(data, true);

@@ -314,6 +314,8 @@ public partial class msSceneController : MonoBehaviour
 		if (beacons != null)
 			beacons.Term();
 		beacons = null;
+		if (notifications != null)
+			notifications.Term();
 		notifications = null;
 		DestroyControllers(mvcListRowList);
 		DestroyControllers(mvcListTabBar);
