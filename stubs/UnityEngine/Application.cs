@@ -25,6 +25,9 @@ namespace UnityEngine
             }
         }
 
+        // the version the player settings give the build (the product's folders name Eve 2.0.0)
+        public static string version { get { return "2.0.0"; } }
+
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isMobilePlatform { get { return false; } }
 

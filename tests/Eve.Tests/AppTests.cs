@@ -144,6 +144,9 @@ namespace Eve.Tests
                 host.Start("list", "list");
                 Transform login = AppHost.FramesUntil(() => AppHost.Find("login"), "the login page");
                 Assert.NotNull(login.gameObject.GetComponent<syvelinGui3dEveDashboardLoginPro>());
+                host.Tap("login/_bar/_settingButton");
+                Assert.True(AppHost.Shows(Application.version), "the settings page's version");
+                host.Tap("popUp/_titleBar/buttonLeft");
                 host.Tap("login/_list/Home");
                 AppHost.FramesUntil(() => AppHost.Find("app/_rowList/Shutter"), "the house");
             }

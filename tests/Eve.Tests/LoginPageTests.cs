@@ -184,7 +184,7 @@ namespace Eve.Tests
             }
         }
 
-        // the settings page's Pin row: its flag and the PIN typed on its pad; the app's next start asks it
+        // the settings page shows the app's version; its Pin row: the flag and the PIN typed on its pad; the app's next start asks it
         [Fact]
         public void ThePinTurnedOnInTheSettingsIsAskedAtTheNextStart()
         {
@@ -192,6 +192,7 @@ namespace Eve.Tests
             {
                 host.Start("list", "list");
                 GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find("login/_bar/_settingButton"), "the login page").gameObject);
+                Assert.Equal(Application.version, Shown("AppVersion"));
                 GuiPlayer.Tap(EditPage(), "_list/editLogin/list/Pin/_flag");
                 GuiPlayer.Tap(EditPage(), "_list/editLogin/list/Pin/_componentIcon");
                 host.Tap("_pin/_pad/number4");

@@ -132,6 +132,7 @@ public partial class msSceneController : MonoBehaviour
 		if (PlayerPrefs.GetString("AppVisualStyle", "Normal") == "Dashboard")
 		{
 			dashboardLogin = msFactory.CreateDashboardLogin("login");
+			dashboardLogin.appVersion = Application.version;
 			dashboardLogin.onConnectLoginCallback += delegate (syvelinIGui3dEveDashboardLoginProController sender, LoginDataModel data) {
 				Connect(data);
 			};
@@ -139,6 +140,7 @@ public partial class msSceneController : MonoBehaviour
 		else
 		{
 			login = msFactory.CreateLogin("login");
+			login.appVersion = Application.version;
 			login.onConnectLoginCallback += delegate (syvelinIGui3dEveLoginProController sender, LoginDataModel data) {
 				Connect(data);
 			};
