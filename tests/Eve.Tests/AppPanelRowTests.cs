@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using EveServer;
 using WebPages;
 using UnityEngine;
 using Xunit;
@@ -67,21 +66,12 @@ namespace Eve.Tests
         [Fact]
         public void CameraRowShowsTheFramesOfTheServersAddress()
         {
-            HttpServices web = new HttpServices(0);
-            web.Start();
-            try
+            using (AppHost host = new AppHost())
             {
-                using (AppHost host = new AppHost())
-                {
-                    host.Login("list", "list");
-                    host.server.Set(129, "CharString:http://127.0.0.1:" + web.port + "/camera.mjpg");
-                    syvelinIGui3dEveIPCameraProController camera = Row("Camera").gameObject.GetComponent<syvelinGui3dEveIPCameraPro>().syvelinController;
-                    AppHost.FramesUntil(() => camera.cameraTexture != null && camera.cameraTexture.width == 64, "a frame");
-                }
-            }
-            finally
-            {
-                web.Stop();
+                host.Login("list", "list");
+                host.server.Set(129, "CharString:http://127.0.0.1:" + host.web.port + "/camera.mjpg");
+                syvelinIGui3dEveIPCameraProController camera = Row("Camera").gameObject.GetComponent<syvelinGui3dEveIPCameraPro>().syvelinController;
+                AppHost.FramesUntil(() => camera.cameraTexture != null && camera.cameraTexture.width == 64, "a frame");
             }
         }
             // what the start joins after login: a notification handed in shows in the viewer, and a beacon
