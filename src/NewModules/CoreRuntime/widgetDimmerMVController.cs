@@ -27,23 +27,6 @@ public class widgetDimmerMVController : IBaseMVController
             _dimmerNode.onValueChangeCallback += onValueChangeCallback;
             _dimmerGfx.onClickComponentCallback += onBuildOptions;
 
-            _dimmerGfx.min = _dimmerNode.intensity.min;
-            _dimmerGfx.max = _dimmerNode.intensity.max;
-            _dimmerGfx.step = _dimmerNode.intensity.step;
-            _dimmerGfx.digits = _dimmerNode.intensity.digits;
-            _dimmerGfx.suffix = _dimmerNode.intensity.suffix;
-            switch (_dimmerNode.power.switchMode)
-            {
-                case syvelin.Eden.SceneGraph.ESwitchMode.Normal:
-                    _dimmerGfx.switchMode = EGfxSwitchMode.Normal;
-                    break;
-                case syvelin.Eden.SceneGraph.ESwitchMode.SendOnlyOff:
-                    _dimmerGfx.switchMode = EGfxSwitchMode.SendOnlyOff;
-                    break;
-                case syvelin.Eden.SceneGraph.ESwitchMode.SendOnlyOn:
-                    _dimmerGfx.switchMode = EGfxSwitchMode.SendOnlyOn;
-                    break;
-            }
             showValue();
 
             _dimmerGfx.onSwitchValueChangeCallback += delegate (syvelinIGui3dEveRowWidgetDimmerProController sender)
@@ -100,9 +83,27 @@ public class widgetDimmerMVController : IBaseMVController
         }
     }
 
-    // the power and intensity the server gave (the intensity slider's own value until the dimmer has one)
+    // the intensity's range and the switch's mode, then the power and intensity the server gave (the
+    // intensity slider's own value until the dimmer has one)
     void showValue()
     {
+        _dimmerGfx.min = _dimmerNode.intensity.min;
+        _dimmerGfx.max = _dimmerNode.intensity.max;
+        _dimmerGfx.step = _dimmerNode.intensity.step;
+        _dimmerGfx.digits = _dimmerNode.intensity.digits;
+        _dimmerGfx.suffix = _dimmerNode.intensity.suffix;
+        switch (_dimmerNode.power.switchMode)
+        {
+            case syvelin.Eden.SceneGraph.ESwitchMode.Normal:
+                _dimmerGfx.switchMode = EGfxSwitchMode.Normal;
+                break;
+            case syvelin.Eden.SceneGraph.ESwitchMode.SendOnlyOff:
+                _dimmerGfx.switchMode = EGfxSwitchMode.SendOnlyOff;
+                break;
+            case syvelin.Eden.SceneGraph.ESwitchMode.SendOnlyOn:
+                _dimmerGfx.switchMode = EGfxSwitchMode.SendOnlyOn;
+                break;
+        }
         float intensity = _dimmerNode.GetIntensityValue();
         if (intensity == float.MinValue)
         {
@@ -134,33 +135,7 @@ public class widgetDimmerMVController : IBaseMVController
 
             case syvelin.Eden.SceneGraph.EChanger.Eve:
                 _dimmerGfx.isFeedbackBarVisible = _dimmerNode.isWaitingResponse;
-                _dimmerGfx.min = _dimmerNode.intensity.min;
-            _dimmerGfx.max = _dimmerNode.intensity.max;
-            _dimmerGfx.step = _dimmerNode.intensity.step;
-            _dimmerGfx.digits = _dimmerNode.intensity.digits;
-            _dimmerGfx.suffix = _dimmerNode.intensity.suffix;
-            switch (_dimmerNode.power.switchMode)
-            {
-                case syvelin.Eden.SceneGraph.ESwitchMode.Normal:
-                    _dimmerGfx.switchMode = EGfxSwitchMode.Normal;
-                    break;
-                case syvelin.Eden.SceneGraph.ESwitchMode.SendOnlyOff:
-                    _dimmerGfx.switchMode = EGfxSwitchMode.SendOnlyOff;
-                    break;
-                case syvelin.Eden.SceneGraph.ESwitchMode.SendOnlyOn:
-                    _dimmerGfx.switchMode = EGfxSwitchMode.SendOnlyOn;
-                    break;
-            }
-            showValue();
-
-            _dimmerGfx.onSwitchValueChangeCallback += delegate (syvelinIGui3dEveRowWidgetDimmerProController sender)
-            {
-                _dimmerNode.SetPowerValue((byte)(sender.GetSwitchValue() ? 1 : 0));
-            };
-            _dimmerGfx.onSliderValueChangeCallback += delegate (syvelinIGui3dEveRowWidgetDimmerProController sender)
-            {
-                _dimmerNode.SetIntensityValue(sender.GetSliderValue());
-            };
+                showValue();
                 break;
         }
     }
