@@ -343,8 +343,8 @@ public partial class msSceneController : MonoBehaviour
 
 	// A main bar item shows its tabs and rows (without rows of its own, its first tab's); a tab,
 	// or a row with children (a group), shows its children as rows; a go-to opens the main bar
-	// item x and its tab y.
-	void GoToSceneNodeInternal(syvelin.Eden.SceneGraph.Base node)
+	// item x and its tab y (the main bar item's rows are not built only to be replaced by the tab's).
+	void GoToSceneNodeInternal(syvelin.Eden.SceneGraph.Base node, bool showRows = true)
 	{
 		if (node == null || m_eve == null || m_eve.scene == null)
 			return;
@@ -356,7 +356,7 @@ public partial class msSceneController : MonoBehaviour
 		}
 		if (currentNode != null && currentNode != node)
 			history.Push(currentNode);
-		ShowNode(node);
+		ShowNode(node, showRows);
 	}
 
 	void GoToLocation(int bar, int tab)
@@ -364,9 +364,10 @@ public partial class msSceneController : MonoBehaviour
 		List<syvelin.Eden.SceneGraph.Base> bars = Children(m_eve.scene, false);
 		if (bar < 0 || bar >= bars.Count)
 			return;
-		GoToSceneNodeInternal(bars[bar]);
 		List<syvelin.Eden.SceneGraph.Base> tabs = Children(bars[bar], true);
-		if (tab >= 0 && tab < tabs.Count)
+		bool toTab = tab >= 0 && tab < tabs.Count;
+		GoToSceneNodeInternal(bars[bar], !toTab);
+		if (toTab)
 			GoToSceneNodeInternal(tabs[tab]);
 	}
 
@@ -376,7 +377,7 @@ public partial class msSceneController : MonoBehaviour
 			ShowNode(history.Pop());
 	}
 
-	void ShowNode(syvelin.Eden.SceneGraph.Base node)
+	void ShowNode(syvelin.Eden.SceneGraph.Base node, bool showRows = true)
 	{
 		popupHandler.ClearLastPopUp();
 		currentNode = node;
@@ -401,13 +402,10 @@ public partial class msSceneController : MonoBehaviour
 			}
 			tabList.Reorder();
 			if (tabs.Count > 0 && Children(node, false).Count == 0)
-			{
 				currentNode = tabs[0];
-				ShowRows(tabs[0]);
-				return;
-			}
 		}
-		ShowRows(node);
+		if (showRows)
+			ShowRows(currentNode);
 	}
 
 	void ShowRows(syvelin.Eden.SceneGraph.Base node)
