@@ -165,7 +165,7 @@ public partial class remoteControlMVController
                 color = new Color32(i.color.r, i.color.g, i.color.b, i.color.a);
         }
         Switch s = node as Switch;
-        icon.Init(texture, size, offset, color, texture, size, offset, color, node.name, s != null, s != null && s.value == 1);
+        icon.Init(texture, size, offset, color, texture, size, offset, color, node.name, isSwitch: s != null, switchValue: s != null && s.value == 1);
         return icon;
     }
 
