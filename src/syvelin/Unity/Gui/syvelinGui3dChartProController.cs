@@ -12,7 +12,13 @@ public class syvelinGui3dChartProController : syvelinGui3dBaseProController, syv
 	string _data = string.Empty;
 	List<GameObject> _drawn = new List<GameObject>();
 
-	public Color color { get; set; } = Color.white;
+	Color _color = Color.white;
+
+	public Color color
+	{
+		get { return _color; }
+		set { _color = value; draw(); }
+	}
 
 	public syvelinGui3dChartProController(int layer)
 	{
@@ -30,12 +36,6 @@ public class syvelinGui3dChartProController : syvelinGui3dBaseProController, syv
 	{
 		_data = json ?? string.Empty;
 		draw();
-	}
-
-	public override void Update()
-	{
-		draw();
-		base.Update();
 	}
 
 	void draw()
