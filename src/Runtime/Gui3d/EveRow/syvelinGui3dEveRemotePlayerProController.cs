@@ -160,7 +160,11 @@ public class syvelinGui3dEveRemotePlayerProController : syvelinGui3dBaseProContr
     {
         _browseItems.Add(type == ERemotePlayerItemType.Folder || type == ERemotePlayerItemType.Device ? name + " >" : name);
         _browseEnabled.Add(enabled);
-        fill_list();
+        if (_list != null && _page == EPage.Browse)
+        {
+            browse_row(_browseItems.Count - 1);
+            update_presentation();
+        }
     }
 
     public void ClearItemsInPlayerList()
@@ -174,7 +178,11 @@ public class syvelinGui3dEveRemotePlayerProController : syvelinGui3dBaseProContr
     {
         _players.Add(name);
         _playersSelected.Add(selected);
-        fill_list();
+        if (_list != null && _page == EPage.Players)
+        {
+            player_row(_players.Count - 1);
+            update_presentation();
+        }
     }
 
     // the items the players play, the one at selected marked; a tap picks one
@@ -261,29 +269,11 @@ public class syvelinGui3dEveRemotePlayerProController : syvelinGui3dBaseProContr
         {
             case EPage.Browse:
                 for (int i = 0; i < _browseItems.Count; i++)
-                {
-                    int id = i;
-                    syvelinIGui3dButtonProController b = button(_list, "_browseRow" + i, _browseItems[i], () =>
-                    {
-                        if (onBrowseRowClicked != null)
-                            onBrowseRowClicked(id);
-                    });
-                    b.item.isInteractive = _browseEnabled[i];
-                }
+                    browse_row(i);
                 break;
             case EPage.Players:
                 for (int i = 0; i < _players.Count; i++)
-                {
-                    int id = i;
-                    button(_list, "_playerRow" + i, (_playersSelected[i] ? "[x] " : "[ ] ") + _players[i], () =>
-                    {
-                        _playersSelected[id] = !_playersSelected[id];
-                        if (onMediaControllerSelected != null)
-                            onMediaControllerSelected(id, _playersSelected[id]);
-                        raise(onRefreshPlayerSelectedChange);
-                        fill_list();
-                    });
-                }
+                    player_row(i);
                 break;
             case EPage.Player:
                 for (int i = 0; i < _mediaItems.Length; i++)
@@ -299,6 +289,28 @@ public class syvelinGui3dEveRemotePlayerProController : syvelinGui3dBaseProContr
                 break;
         }
         update_presentation();
+    }
+
+    private void browse_row(int id)
+    {
+        syvelinIGui3dButtonProController b = button(_list, "_browseRow" + id, _browseItems[id], () =>
+        {
+            if (onBrowseRowClicked != null)
+                onBrowseRowClicked(id);
+        });
+        b.item.isInteractive = _browseEnabled[id];
+    }
+
+    private void player_row(int id)
+    {
+        button(_list, "_playerRow" + id, (_playersSelected[id] ? "[x] " : "[ ] ") + _players[id], () =>
+        {
+            _playersSelected[id] = !_playersSelected[id];
+            if (onMediaControllerSelected != null)
+                onMediaControllerSelected(id, _playersSelected[id]);
+            raise(onRefreshPlayerSelectedChange);
+            fill_list();
+        });
     }
 
     private void update_player()
