@@ -275,6 +275,7 @@ public class syvelinGui3dEveTimerProController : syvelinIGui3dEveTimerProControl
         _days.maskDays = 1 << (((int)DateTime.Now.DayOfWeek + 6) % 7);
     }
 
+    // (called from onDayCallback and onDayRebuildCallback: the panel is laid out once they return)
     public syvelinIGui3dEveEventSummaryProController AddEvent(int maskDays, byte hours, byte minutes, bool disable)
     {
         syvelinIGui3dEveEventSummaryProController summary = new GameObject("_event").AddComponent<syvelinGui3dEventSummaryPro>().syvelinController;
@@ -297,7 +298,6 @@ public class syvelinGui3dEveTimerProController : syvelinIGui3dEveTimerProControl
         };
         _list.AddItem(summary);
         summary.Update();
-        update_presentation();
         return summary;
     }
 
@@ -380,9 +380,6 @@ public class syvelinGui3dEveTimerProController : syvelinIGui3dEveTimerProControl
         {
             if (_onEventEditCallback != null)
                 _onEventEditCallback(this, sender, _editing);
-            _editing.maskDays = sender.maskDays;
-            _editing.hours = sender.hours;
-            _editing.minutes = sender.minutes;
             _editing = null;
         }
         else
