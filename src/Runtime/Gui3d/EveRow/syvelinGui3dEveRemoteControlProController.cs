@@ -19,7 +19,6 @@ public class syvelinGui3dEveRemoteControlProController : syvelinGui3dBaseProCont
 
     // PUBLIC FUNCTIONS
     //
-    public syvelinGui3dEveRemoteControlProEvent onDeviceChanged { get; set; }
     public syvelinGui3dEveRemoteControlProKeyEvent onNavigationPadClick { get; set; }
     public syvelinGui3dEveRemoteControlProKeyEvent onKeyPadClick { get; set; }
 
@@ -37,12 +36,7 @@ public class syvelinGui3dEveRemoteControlProController : syvelinGui3dBaseProCont
         _devices = syvelin.Unity.Gui.System.CreateDropDown();
         _devices.item.name = "_devices";
         _devices.item.transform.parent = _item.transform;
-        _devices.onSelectionChangedCallback += (syvelinIGui3dDropDownProController sender) =>
-        {
-            fill_keys();
-            if (onDeviceChanged != null)
-                onDeviceChanged(this);
-        };
+        _devices.onSelectionChangedCallback += (syvelinIGui3dDropDownProController sender) => { fill_keys(); };
 
         _navigationPad = syvelin.Unity.Gui.System.CreateList();
         _navigationPad.item.name = "_navigationPad";

@@ -1,10 +1,8 @@
-public delegate void syvelinGui3dEveRemoteControlProEvent(syvelinIGui3dEveRemoteControlProController sender);
 public delegate void syvelinGui3dEveRemoteControlProKeyEvent(syvelinIGui3dEveRemoteControlProController sender, int index);
 
 public interface syvelinIGui3dEveRemoteControlProController : syvelinIGui3dBaseController
 {
     int selectedDevice { get; set; }
-    syvelinGui3dEveRemoteControlProEvent onDeviceChanged { get; set; }
     syvelinGui3dEveRemoteControlProKeyEvent onNavigationPadClick { get; set; }
     syvelinGui3dEveRemoteControlProKeyEvent onKeyPadClick { get; set; }
     void SetData(RemoteControllerModel model);
