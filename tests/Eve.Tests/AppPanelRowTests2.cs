@@ -117,7 +117,7 @@ namespace Eve.Tests
             }
         }
 
-        // the week timer calendar: a day picked on its calendar reaches its value (181)
+        // the week timer calendar: a day picked on its calendar reaches its value (181), and the server's answer ends the wait
         [Fact]
         public void CalendarDayPickedReachesTheServer()
         {
@@ -129,6 +129,7 @@ namespace Eve.Tests
                 host.Tap("_timer_Calendar/_calendarButton");
                 host.Tap("_timer_Calendar/_calendar/date15");
                 AppHost.FramesUntil(() => host.server.Value(181).Contains("/15/"), "the day at the server (" + host.server.Value(181) + ")");
+                AppHost.FramesUntil(() => AppHost.Find("_timer_Calendar/_titleBar/_feedbackBar") == null, "the feedback bar gone");
             }
         }
 

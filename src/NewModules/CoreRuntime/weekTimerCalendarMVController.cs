@@ -164,7 +164,12 @@ public class weekTimerCalendarMVController : IBaseMVController
                 break;
 
             case syvelin.Eden.SceneGraph.EChanger.Eve:
-                        break;
+                if (_timerGfx != null)
+                {
+                    _timerGfx.isFeedbackBarVisible = _calendarNode.isWaitingResponse;
+                    _timerGfx.selectedDateInCalendar = days(_calendarNode.value);
+                }
+                break;
         }
     }
 
