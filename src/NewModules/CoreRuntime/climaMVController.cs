@@ -208,7 +208,7 @@ public class climaMVController : IBaseMVController
         }
         if (_climaNode.temperature != null)
         {
-            _climaPopUp.temperature = _climaNode.temperature.TextFormat.Count > 0 ? msUtility.AsTextFormatString(_climaNode.temperature.value, msUtility.AsMSTextFormat(_climaNode.temperature.TextFormat)) : _climaNode.temperature.value;
+            _climaPopUp.temperature = msUtility.AsTextFormatString(_climaNode.temperature.value, msUtility.AsMSTextFormat(_climaNode.temperature.TextFormat));
         }
         if (_climaNode.setPoint != null)
         {

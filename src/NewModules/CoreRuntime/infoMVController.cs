@@ -76,11 +76,7 @@ public class infoMVController : IBaseMVController
     // the value as the node's text format writes it
     static string valueText(syvelin.Eden.SceneGraph.Info node)
     {
-        if (node.TextFormat.Count > 0)
-        {
-            return msUtility.AsTextFormatString(node.value, msUtility.AsMSTextFormat(node.TextFormat));
-        }
-        return node.value;
+        return msUtility.AsTextFormatString(node.value, msUtility.AsMSTextFormat(node.TextFormat));
     }
 
     void onGuiBehaviourChangeCallback(syvelin.Eden.SceneGraph.Base sender)

@@ -1,7 +1,7 @@
 using System.Linq;
 
 // Joins a Web node and its browser row: the row opens the node's address (the value the server sends) in the
-// app's shared web page (msUtility.WebPageManager()); a new address from the server loads into the open page.
+// app's shared web page (msUtility.WebPageManager()); a new address from the server is the one the next tap opens.
 public class webMVController : IBaseMVController
 {
     syvelin.Eden.SceneGraph.Web _webNode;
