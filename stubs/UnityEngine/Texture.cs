@@ -35,14 +35,21 @@ namespace UnityEngine
             _bytes = data;
             width = image.Width;
             height = image.Height;
-            _pixels = new Color32[width * height];
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                {
-                    int i = ((height - 1 - y) * width + x) * 4;
-                    _pixels[y * width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
-                }
+            _pixels = Pixels(image);
             return true;
+        }
+
+        // a decoded image's pixels, bottom row first (the web camera's frames too)
+        internal static Color32[] Pixels(ImageResult image)
+        {
+            Color32[] pixels = new Color32[image.Width * image.Height];
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                {
+                    int i = ((image.Height - 1 - y) * image.Width + x) * 4;
+                    pixels[y * image.Width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
+                }
+            return pixels;
         }
 
         // the PNG bytes it was loaded from, or its pixels written as an RGBA PNG

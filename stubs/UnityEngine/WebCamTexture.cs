@@ -27,14 +27,7 @@ namespace UnityEngine
             ImageResult image = ImageResult.FromMemory(File.ReadAllBytes(file), ColorComponents.RedGreenBlueAlpha);
             width = image.Width;
             height = image.Height;
-            // Unity's rows go from the bottom up
-            _frame = new Color32[width * height];
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                {
-                    int i = ((height - 1 - y) * width + x) * 4;
-                    _frame[y * width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
-                }
+            _frame = Texture2D.Pixels(image);
         }
 
         public void Stop() { isPlaying = false; }
