@@ -72,12 +72,16 @@ namespace UTNotifications
 
         private void Update()
         {
+            if (!_initialized || !_enabled)
+            {
+                return;
+            }
             string file = Environment.GetEnvironmentVariable("EVE_NOTIFICATIONS");
             if (string.IsNullOrEmpty(file))
             {
                 file = Path.Combine(Application.persistentDataPath, "notifications.txt");
             }
-            if (!_initialized || !_enabled || !File.Exists(file))
+            if (!File.Exists(file))
             {
                 return;
             }
