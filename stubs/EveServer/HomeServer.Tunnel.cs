@@ -189,9 +189,8 @@ namespace EveServer
         {
             foreach (KeyValuePair<uint, string> item in m_energyMeters)
             {
-                Frame value;
-                lock (m_values) m_values.TryGetValue(item.Key, out value);
-                if (item.Value == meter && value != null) return value.GetAsString();
+                string value = item.Value == meter ? Value(item.Key) : null;
+                if (value != null) return value;
             }
             return "0";
         }

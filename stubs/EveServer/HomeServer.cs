@@ -171,15 +171,16 @@ namespace EveServer
             load_tunnel(house);
             m_charts = new HouseCharts(house["project"]);
             foreach (uint chart in m_charts.charts) m_values[chart] = chart_frame(chart);
-            m_eden = build_eden(fastJSON.JSON.ToJSON(house["project"]));
+            m_eden = build_eden(house["project"]);
             m_edenMd5 = Convert.ToHexStringLower(MD5.HashData(m_eden));
         }
 
         // the .eden: project.json and a blank image for every image the project names
-        private static byte[] build_eden(string projectJson)
+        private static byte[] build_eden(object project)
         {
+            string projectJson = fastJSON.JSON.ToJSON(project);
             SortedSet<string> images = new SortedSet<string>(StringComparer.Ordinal);
-            collect_images(syvelinJson.Parse(projectJson), images);
+            collect_images(project, images);
 
             using (MemoryStream memory = new MemoryStream())
             {
@@ -382,11 +383,7 @@ namespace EveServer
 
         private Frame chart_frame(uint chart)
         {
-            return Frame.FromString(chart, EProtocolDataFrameScope.Physical, m_charts.Draw(chart, delegate (uint pid) {
-                Frame value;
-                lock (m_values) { m_values.TryGetValue(pid, out value); }
-                return value == null ? null : value.GetAsString();
-            }));
+            return Frame.FromString(chart, EProtocolDataFrameScope.Physical, m_charts.Draw(chart, Value));
         }
 
         private void download(Client client)
