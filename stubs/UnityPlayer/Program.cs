@@ -162,7 +162,6 @@ static class Program
     }
 
     // one line per active object: its name and what its text meshes read
-    static readonly MethodInfo _findItem = Assembly.Load("Eve").GetType("syvelinGui3dItem")?.GetMethod("Find");
 
     static void dump(GameObject go, int depth)
     {
@@ -171,13 +170,9 @@ static class Program
         foreach (TextMesh text in go.GetComponents<TextMesh>())
             if (!string.IsNullOrEmpty(text.text)) line += "  \"" + text.text.Replace("\n", "\\n") + "\"";
         // an image's texture size (a camera row's frames): the GUI item of this object, by its own lookup
-        object item = _findItem?.Invoke(null, new object[] { go });
-        if (item != null && item.GetType().GetProperty("gameObject").GetValue(item) == go)
-        {
-            object mesh = item.GetType().GetProperty("mesh").GetValue(item);
-            Texture2D image = mesh.GetType().GetProperty("texture").GetValue(mesh) as Texture2D;
-            if (image != null) line += "  [" + image.width + "x" + image.height + "]";
-        }
+        syvelinGui3dItem item = syvelinGui3dItem.Find(go);
+        if (item != null && item.gameObject == go && item.mesh.texture is Texture2D image)
+            line += "  [" + image.width + "x" + image.height + "]";
         System.Console.WriteLine(line);
         foreach (Transform child in go.transform) dump(child.gameObject, depth + 1);
     }
