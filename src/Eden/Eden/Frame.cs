@@ -159,7 +159,7 @@ namespace syvelin.Eden
         public static Frame Read(Stream stream)
         {
             byte[] header = new byte[4];
-            if (!read_all(stream, header))
+            if (stream.ReadAtLeast(header, header.Length, false) < header.Length)
             {
                 return null;
             }
@@ -171,7 +171,7 @@ namespace syvelin.Eden
             }
 
             byte[] body = new byte[length];
-            if (!read_all(stream, body))
+            if (stream.ReadAtLeast(body, body.Length, false) < body.Length)
             {
                 return null;
             }
@@ -179,21 +179,6 @@ namespace syvelin.Eden
             byte[] value = new byte[length - 6];
             Buffer.BlockCopy(body, 6, value, 0, value.Length);
             return new Frame(BitConverter.ToUInt32(body, 0), (EProtocolDataFrameScope)body[4], (EValue)body[5], value);
-        }
-
-        private static bool read_all(Stream stream, byte[] buffer)
-        {
-            int offset = 0;
-            while (offset < buffer.Length)
-            {
-                int read = stream.Read(buffer, offset, buffer.Length - offset);
-                if (read <= 0)
-                {
-                    return false;
-                }
-                offset += read;
-            }
-            return true;
         }
     }
 }
