@@ -41,8 +41,7 @@ namespace Eve.Tests
         static void Type(string path, string value)
         {
             GuiPlayer.Tap(AppHost.FramesUntil(() => AppHost.Find(path), path).gameObject);
-            TouchScreenKeyboard.current.Type(value);
-            AppHost.FramesUntil(() => !syvelin.Unity.Gui.System.keyboard.isOpen, "the keyboard closed");
+            GuiPlayer.Type(value);
         }
 
         // the check-in's users come through the tunnel; a user added reaches the server's get_users

@@ -60,13 +60,6 @@ namespace Eve.Tests
             }
         }
 
-        static void Type(string text)
-        {
-            AppHost.FramesUntil(() => TouchScreenKeyboard.current, "the keyboard");
-            TouchScreenKeyboard.current.Type(text);
-            AppHost.FramesUntil(() => !syvelin.Unity.Gui.System.keyboard.isOpen, "the keyboard closed");
-        }
-
         [Fact]
         public void LockOpensOnlyWithItsPassword()
         {
@@ -75,10 +68,10 @@ namespace Eve.Tests
                 syvelinIGui3dEveRowLockProController door = Row<syvelinGui3dPro<syvelinGui3dEveRowLockProController>>("Door").syvelinController;
                 AppHost.FramesUntil(() => door.GetValue(), "the door locked at the start");
                 host.Tap("app/_rowList/Door/_lock");
-                Type("0000");
+                GuiPlayer.Type("0000");
                 Assert.True(door.GetValue());
                 host.Tap("app/_rowList/Door/_lock");
-                Type("1234");
+                GuiPlayer.Type("1234");
                 host.ServerHas(102, "0");
                 host.server.Set(102, "UChar:1");
                 AppHost.FramesUntil(() => door.GetValue(), "the door locked");

@@ -51,16 +51,6 @@ namespace Eve.Tests
             Object.Destroy(row.item.gameObject);
         }
 
-        // the person types into the open keyboard and is done
-        static void Type(string value)
-        {
-            Assert.NotNull(TouchScreenKeyboard.current);
-            TouchScreenKeyboard.current.Type(value);
-            for (int i = 0; i < 100 && syvelin.Unity.Gui.System.keyboard.isOpen; i++)
-                PlayerLoop.Frame();
-            Assert.False(syvelin.Unity.Gui.System.keyboard.isOpen);
-        }
-
         [Fact]
         public void LockChangesOnlyWithTheRightPassword()
         {
@@ -72,12 +62,12 @@ namespace Eve.Tests
             row.onValueChangeCallback += (syvelinIGui3dEveRowLockProController sender) => { raised.Add(sender.GetValue()); };
 
             GuiPlayer.Tap(row.item.transform, "_lock");
-            Type("0000");
+            GuiPlayer.Type("0000");
             Assert.Empty(raised);
             Assert.False(row.GetValue());
 
             GuiPlayer.Tap(row.item.transform, "_lock");
-            Type("0412");
+            GuiPlayer.Type("0412");
             Assert.Equal(new[] { true }, raised);
 
             // asked only to lock: unlocking goes without the password

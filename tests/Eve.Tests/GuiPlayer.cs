@@ -38,6 +38,14 @@ namespace Eve.Tests
             PlayerLoop.Frame();
         }
 
+        // the person types into the open keyboard and is done (the keyboard closes)
+        public static void Type(string text)
+        {
+            Assert.NotNull(TouchScreenKeyboard.current);
+            TouchScreenKeyboard.current.Type(text);
+            AppHost.FramesUntil(() => !syvelin.Unity.Gui.System.keyboard.isOpen, "the keyboard closed");
+        }
+
         public static void Tap(Transform root, string path)
         {
             Transform t = root.Find(path);

@@ -54,11 +54,7 @@ namespace Eve.Tests
         static void Type(Transform panel, string row, string value)
         {
             GuiPlayer.Tap(panel, "List/" + row + "/_inputText");
-            Assert.NotNull(TouchScreenKeyboard.current);
-            TouchScreenKeyboard.current.Type(value);
-            for (int i = 0; i < 100 && syvelin.Unity.Gui.System.keyboard.isOpen; i++)
-                PlayerLoop.Frame();
-            Assert.False(syvelin.Unity.Gui.System.keyboard.isOpen);
+            GuiPlayer.Type(value);
         }
 
         [Fact]

@@ -43,10 +43,7 @@ namespace Eve.Tests
         static void Type(string row, string value)
         {
             GuiPlayer.Tap(EditPage(), "_list/editLogin/list/" + row + "/_inputText");
-            Assert.NotNull(TouchScreenKeyboard.current);
-            TouchScreenKeyboard.current.Type(value);
-            for (int i = 0; i < 100 && syvelin.Unity.Gui.System.keyboard.isOpen; i++)
-                PlayerLoop.Frame();
+            GuiPlayer.Type(value);
         }
 
         static void Back()
