@@ -16,15 +16,6 @@ namespace Eve.Tests
             GuiPlayer.Start();
         }
 
-        static void frames_until(Func<bool> condition, string what)
-        {
-            for (DateTime limit = DateTime.Now.AddSeconds(30); !condition(); Thread.Sleep(10))
-            {
-                Assert.True(DateTime.Now < limit, "no " + what);
-                PlayerLoop.Frame();
-            }
-        }
-
         [Fact]
         public void QrLinkTurnsTheCameraOnAndItsCodeLoadsThePage()
         {
@@ -42,14 +33,14 @@ namespace Eve.Tests
             try
             {
                 Transform view = null;
-                frames_until(() => (view = app.transform.Find("webView")) != null && view.gameObject.GetComponent<TextMesh>()?.text == "IoT login", "start page");
+                AppHost.FramesUntil(() => (view = app.transform.Find("webView")) != null && view.gameObject.GetComponent<TextMesh>()?.text == "IoT login", "start page");
 
                 GuiPlayer.Tap(view, "Scan QR code");
                 msQRCode reader = app.GetComponent<msQRCode>();
                 Assert.True(reader.enabled && reader.camController.isInPlay);
                 Assert.False(view.gameObject.activeSelf);
 
-                frames_until(() => view.gameObject.activeSelf && view.gameObject.GetComponent<TextMesh>().text == "IoT device", "device page");
+                AppHost.FramesUntil(() => view.gameObject.activeSelf && view.gameObject.GetComponent<TextMesh>().text == "IoT device", "device page");
                 Assert.NotNull(view.Find("Back"));
                 Assert.False(reader.enabled || reader.camController.isInPlay);
             }

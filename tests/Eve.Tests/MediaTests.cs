@@ -39,13 +39,7 @@ namespace Eve.Tests
         {
             syvelinIGui3dEveIPCameraProController row = msFactory.CreateIPCamera("Camera");
             MediaStreamManager.AddStreaming("http://127.0.0.1:" + m_web.port + path, format, row);
-            DateTime limit = DateTime.Now.AddSeconds(30);
-            while (row.cameraTexture == null || row.cameraTexture.width <= 16)
-            {
-                Assert.True(DateTime.Now < limit, "timed out waiting for a frame of " + path);
-                PlayerLoop.Frame();
-                Thread.Sleep(10);
-            }
+            AppHost.FramesUntil(() => row.cameraTexture != null && row.cameraTexture.width > 16, "frame of " + path);
             // the stand-in's frames are 64 x 48 JPEGs, decoded into the row's texture
             Assert.Equal(64, row.cameraTexture.width);
             Assert.Equal(48, row.cameraTexture.height);
@@ -83,14 +77,7 @@ namespace Eve.Tests
             type.GetMethod("Init").Invoke(manager, new object[] { null });
 
             File.WriteAllText(file, "Alarm|Window open|reference_component=117|users=[\"map\"]\n");
-            GameObject viewer = null;
-            DateTime limit = DateTime.Now.AddSeconds(30);
-            while (viewer == null)
-            {
-                Assert.True(DateTime.Now < limit, "timed out waiting for the viewer");
-                PlayerLoop.Frame();
-                viewer = GameObject.Roots().Find(root => root.name == "_notificationViewer");
-            }
+            GameObject viewer = AppHost.FramesUntil(() => GameObject.Roots().Find(root => root.name == "_notificationViewer"), "notification viewer");
             Assert.Contains(viewer.GetComponentsInChildren<TextMesh>(), mesh => mesh.text == "Alarm\nWindow open");
             Assert.False(File.Exists(file));
 
