@@ -38,7 +38,7 @@ namespace Eve.Tests
             PlayerPrefs.SetString("servicesURL", "http://127.0.0.1:" + web.port + "/services/");
         }
 
-        static int free_udp_port()
+        internal static int free_udp_port()
         {
             using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
                 return ((IPEndPoint)udp.Client.LocalEndPoint).Port;

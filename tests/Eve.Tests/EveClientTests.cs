@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using EveServer;
 using syvelin.Eden;
 using Xunit;
 
@@ -12,48 +9,12 @@ namespace Eve.Tests
 {
     // The Eden client stack against the home-server stand-in, started here on a free loopback port.
     [Collection("EveServer")]
-    public class EveClientTests : IDisposable
+    public class EveClientTests : ServerTests
     {
-        private readonly HomeServer m_server;
-        private readonly string m_data;
-
-        public EveClientTests()
-        {
-            m_data = Path.Combine(Path.GetTempPath(), "eve-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_data);
-            Environment.SetEnvironmentVariable("EVE_DATA", m_data);
-            m_server = new HomeServer(Path.Combine(AppContext.BaseDirectory, "house.json"), 0, free_udp_port(), free_udp_port());
-            m_server.Start();
-        }
-
-        public void Dispose()
-        {
-            m_server.Stop();
-            try { Directory.Delete(m_data, true); } catch (IOException) { }
-        }
-
-        private static int free_udp_port()
-        {
-            using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            {
-                return ((IPEndPoint)udp.Client.LocalEndPoint).Port;
-            }
-        }
-
         // no SynchronizationContext where the client starts: its callbacks run on the reading thread, in order
         private static void no_context()
         {
             SynchronizationContext.SetSynchronizationContext(null);
-        }
-
-        private static void wait_for(Func<bool> condition, string what)
-        {
-            DateTime limit = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < limit, "timed out waiting for " + what);
-                Thread.Sleep(20);
-            }
         }
 
         // the main thread's context, as the engine has one: posted callbacks wait for Pump
@@ -75,17 +36,6 @@ namespace Eve.Tests
                     action();
                 }
             }
-        }
-
-        private EveClient connect(string user, string password)
-        {
-            EveClient client = new EveClient();
-            bool ready = false;
-            client.onSceneReadyCallback = sender => ready = true;
-            no_context();
-            client.Start("127.0.0.1", (ushort)m_server.port, user, password);
-            wait_for(() => ready, "the scene of " + user);
-            return client;
         }
 
         [Fact]

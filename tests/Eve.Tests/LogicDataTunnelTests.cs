@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Threading;
-using EveServer;
 using syvelin.Eden;
 using Xunit;
 
@@ -12,28 +10,15 @@ namespace Eve.Tests
     // The logic data tunnel, joined as the app joins it (msUtility.JoinLogicDataTunnel on the scene's
     // tunnel node), against the home-server stand-in; answers are read as the MVControllers read them.
     [Collection("EveServer")]
-    public class LogicDataTunnelTests : IDisposable
+    public class LogicDataTunnelTests : ServerTests
     {
-        private readonly HomeServer m_server;
-        private readonly string m_data;
         private readonly EveClient m_client;
         private readonly LogicDataTunnelManager m_manager;
         private readonly List<LogicDataTunnelProtocol> m_answers = new List<LogicDataTunnelProtocol>();
 
         public LogicDataTunnelTests()
         {
-            m_data = Path.Combine(Path.GetTempPath(), "eve-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_data);
-            Environment.SetEnvironmentVariable("EVE_DATA", m_data);
-            m_server = new HomeServer(Path.Combine(AppContext.BaseDirectory, "house.json"), 0, 0, 0);
-            m_server.Start();
-
-            m_client = new EveClient();
-            bool ready = false;
-            m_client.onSceneReadyCallback = sender => ready = true;
-            SynchronizationContext.SetSynchronizationContext(null);
-            m_client.Start("127.0.0.1", (ushort)m_server.port, "map", "map");
-            wait_for(() => ready, "the scene");
+            m_client = connect("map", "map");
 
             m_manager = msUtility.JoinLogicDataTunnel(m_client.scene.logicDataTunnel, m_client);
             m_client.scene.logicDataTunnel.onValueChangeCallback += (sender, eChanger) =>
@@ -44,21 +29,10 @@ namespace Eve.Tests
             };
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             m_client.Stop();
-            m_server.Stop();
-            try { Directory.Delete(m_data, true); } catch (IOException) { }
-        }
-
-        private static void wait_for(Func<bool> condition, string what)
-        {
-            DateTime limit = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < limit, "timed out waiting for " + what);
-                Thread.Sleep(20);
-            }
+            base.Dispose();
         }
 
         private void request(ELogicDataTunnelPluginType plugin, string component, string key, string value)

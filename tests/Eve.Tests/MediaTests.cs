@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using EveServer;
 using syvelin.Eden;
 using UnityEngine;
@@ -91,50 +88,22 @@ namespace Eve.Tests
     // IBeacon nodes, and the Status switch goes to the home-server stand-in. It shares EVE_DATA
     // with the client tests: they run one at a time.
     [Collection("EveServer")]
-    public class BeaconTests : IDisposable
+    public class BeaconTests : ServerTests
     {
         private const string UUID = "f7826da6-4fa2-4e98-8024-bc5b71e0893e";
 
-        private readonly HomeServer m_server;
-        private readonly string m_data;
         private readonly string m_beacons;
 
         public BeaconTests()
         {
-            m_data = Path.Combine(Path.GetTempPath(), "eve-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(m_data);
-            Environment.SetEnvironmentVariable("EVE_DATA", m_data);
             m_beacons = Path.Combine(m_data, "beacons.txt");
             Environment.SetEnvironmentVariable("EVE_BEACONS", m_beacons);
-            m_server = new HomeServer(Path.Combine(AppContext.BaseDirectory, "house.json"), 0, 0, 0);
-            m_server.Start();
-        }
-
-        public void Dispose()
-        {
-            m_server.Stop();
-            try { Directory.Delete(m_data, true); } catch (IOException) { }
-        }
-
-        private static void wait_for(Func<bool> condition, string what)
-        {
-            DateTime limit = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < limit, "timed out waiting for " + what);
-                Thread.Sleep(20);
-            }
         }
 
         [Fact]
         public void ABeaconReportedByTheBridgeSetsItsNodeAndStatus()
         {
-            SynchronizationContext.SetSynchronizationContext(null);
-            EveClient client = new EveClient();
-            bool ready = false;
-            client.onSceneReadyCallback = sender => ready = true;
-            client.Start("127.0.0.1", (ushort)m_server.port, "map", "map");
-            wait_for(() => ready, "the scene");
+            EveClient client = connect("map", "map");
             SceneGraph.IBeacon node = client.scene.iBeacons[0];
             List<string> uuids = new List<string>();
             foreach (SceneGraph.IBeacon beacon in client.scene.iBeacons) uuids.Add(beacon.UUID);
