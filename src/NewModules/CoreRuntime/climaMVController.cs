@@ -38,7 +38,7 @@ public class climaMVController : IBaseMVController
             _climaNode.onValueChangeCallback += onValueChangeCallback;
             foreach (Base node in linkedNodes())
             {
-                node.onValueChangeCallback += onLinkedValueChangeCallback;
+                node.onValueChangeCallback += onValueChangeCallback;
             }
             _climaRow.onClickComponentCallback += onBuildOptions;
             _climaRow.onClimaPopUpClick += delegate (syvelinIGui3dEveRowClimaProController sender)
@@ -77,7 +77,7 @@ public class climaMVController : IBaseMVController
             _climaNode.onValueChangeCallback -= onValueChangeCallback;
             foreach (Base node in linkedNodes())
             {
-                node.onValueChangeCallback -= onLinkedValueChangeCallback;
+                node.onValueChangeCallback -= onValueChangeCallback;
             }
         }
         if (_popUpGfx != null)
@@ -225,25 +225,8 @@ public class climaMVController : IBaseMVController
         _climaPopUp.Update();
     }
 
+    // the clima's and its linked nodes' changes: a person's go to the server, the server's show in the open panel
     void onValueChangeCallback(syvelin.Eden.SceneGraph.Base sender, EChanger eChanger)
-    {
-        if (!isValid())
-        {
-            return;
-        }
-
-        switch (eChanger)
-        {
-            case EChanger.Model:
-                _eve.DispatchNodeValue(sender);
-                break;
-
-            case EChanger.Eve:
-                break;
-        }
-    }
-
-    void onLinkedValueChangeCallback(syvelin.Eden.SceneGraph.Base sender, EChanger eChanger)
     {
         if (!isValid())
         {
