@@ -9,7 +9,6 @@ public class syvelinGui3dTimingSchedulerProController : syvelinIGui3dTimingSched
     //
     private syvelinGui3dEvePopUpProController _base = new syvelinGui3dEvePopUpProController();
     private List<syvelinIGui3dButtonProController> _options = new List<syvelinIGui3dButtonProController>();
-    private List<IconModel> _optionsIcons = new List<IconModel>();
     private syvelinIGui3dDaysProController _days;
     private bool _enableDays = true;
     private int _optionsSelected = -1;
@@ -131,11 +130,10 @@ public class syvelinGui3dTimingSchedulerProController : syvelinIGui3dTimingSched
         foreach (syvelinIGui3dButtonProController b in _options)
             Object.Destroy(b.item.gameObject);
         _options.Clear();
-        _optionsIcons = new List<IconModel>(icons);
-        for (int i = 0; i < _optionsIcons.Count; i++)
+        for (int i = 0; i < icons.Count; i++)
         {
             int index = i;
-            IconModel icon = _optionsIcons[i];
+            IconModel icon = icons[i];
             syvelinIGui3dButtonProController b = syvelin.Unity.Gui.System.CreateButton();
             b.item.name = "_option" + i;
             b.item.transform.parent = item.transform;
