@@ -146,8 +146,9 @@ public class syvelinGui3dEveRGBProController : syvelinGui3dBaseProController, sy
         for (int i = 0; i < _presets.Count; i++)
             place(_presets[i], (i % 6) * cell, -(2 + i / 6) * cell - cell * 0.2f, cell);
         place(_current, 0, -4.4f * cell, cell);
-        _current.item.mesh.color = picked();
-        Color32 shown = picked();
+        Color color = picked();
+        _current.item.mesh.color = color;
+        Color32 shown = color;
         _current.text.text = string.Format("#{0:X2}{1:X2}{2:X2}", shown.r, shown.g, shown.b);
         _current.text.Update();
         _current.item.mesh.Update();
