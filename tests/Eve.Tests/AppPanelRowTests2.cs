@@ -152,7 +152,7 @@ namespace Eve.Tests
             }
         }
 
-        // the remote scenario: its play reaches the server, and its list (a long press) shows the server's records
+        // the remote scenario: its play reaches the server, and its list (a long press) shows the server's records, one under the other
         [Fact]
         public void RemoteScenarioPlaysAtTheServerAndListsItsRecords()
         {
@@ -164,8 +164,10 @@ namespace Eve.Tests
                 AppHost.FramesUntil(() => AppHost.Find("_timingScheduler"), "the recorder's list");
                 Input.Release();
                 PlayerLoop.Frame();
-                AppHost.FramesUntil(() => AppHost.Find("_timingScheduler/_list/event_summary_Volume"), "the server's record of the volume");
-                Assert.NotNull(AppHost.Find("_timingScheduler/_list/event_summary_Lamp"));
+                Transform volume = AppHost.FramesUntil(() => AppHost.Find("_timingScheduler/_list/event_summary_Volume"), "the server's record of the volume");
+                Transform lamp = AppHost.Find("_timingScheduler/_list/event_summary_Lamp");
+                Assert.NotNull(lamp);
+                Assert.NotEqual(volume.localPosition.y, lamp.localPosition.y);   // one record under the other
             }
         }
     }

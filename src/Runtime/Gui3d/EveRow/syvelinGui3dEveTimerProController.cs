@@ -449,6 +449,7 @@ public class syvelinGui3dEveTimerProController : syvelinIGui3dEveTimerProControl
         _calendar.item.transform.localPosition = _list.item.transform.localPosition = new Vector3(0, -heightRow * 3f, _zHeight);
         foreach (syvelinIGui3dBaseController child in _list.children)
             child.item.size = new Vector3(size.x, heightRow);
+        _list.Reorder();
         _list.Update();
         _calendar.Update();
     }

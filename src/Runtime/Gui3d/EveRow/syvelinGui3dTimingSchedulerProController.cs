@@ -219,6 +219,7 @@ public class syvelinGui3dTimingSchedulerProController : syvelinIGui3dTimingSched
         list.item.transform.localPosition = new Vector3(0, -y, -0.002f);
         foreach (syvelinIGui3dBaseController child in list.children)
             child.item.size = new Vector3(size.x, heightRow);
+        list.Reorder();
         list.Update();
     }
     //
