@@ -2754,7 +2754,7 @@ namespace syvelin.Eden
 													<string, object>	componentNode2
 													= m_jsonComponents
 														[widget_dimmer.intensity.reference];
-												widget_dimmer.power.name = syvelinJson.GetValueAsString(componentNode2	["name"]);
+												widget_dimmer.intensity.name = syvelinJson.GetValueAsString(componentNode2	["name"]);
 												System.Collections.Generic.List<object> icons = syvelinJson.GetArray(componentNode2	["icons"]);
 												for ( int i	= 0
 													; i		< icons.Count
@@ -2794,7 +2794,7 @@ namespace syvelin.Eden
 			}	catch( System.Exception e )	{
 				System.Console.WriteLine	(e);
 			}
-			if	(	(	jsonRefComponet	!= null)	&&
+			if	(	(	jsonRefComponet	!= null)	&&	(	child	!= null)	&&
 					jsonRefComponet.ContainsKey( "usertitle" )
 				)	{	/* var */ string _call_usertitle	=
 							syvelinJson.GetValueAsString( jsonRefComponet
