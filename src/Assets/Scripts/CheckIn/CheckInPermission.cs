@@ -32,7 +32,7 @@ public class CheckInPermission
         _end = end;
         _dayMask = dayMask;
         _isDailyInterval = isDailyInterval;
-        _gates = gates;
+        _gates = gates ?? new List<CheckInGate>();
     }
 
     public CheckInPermission()
