@@ -38,17 +38,30 @@ public class CheckInUser
     public static string ToJSON(CheckInUser user)
     {
         string json_result = "{";
-        json_result += "\"id\":\"" + user.ID + "\",\"name\":\"" + user.name + "\",\"surname\":\"" + user.surname +
-                        "\",\"phone\":\"" + user.phone + "\",\"email\":\"" + user.email + "\",\"accessCodes\":[";
+        json_result += "\"id\":\"" + EscapeJson(user.ID) + "\",\"name\":\"" + EscapeJson(user.name) + "\",\"surname\":\"" + EscapeJson(user.surname) +
+                        "\",\"phone\":\"" + EscapeJson(user.phone) + "\",\"email\":\"" + EscapeJson(user.email) + "\",\"accessCodes\":[";
         if (user.accessCodes != null)
         {
             for (int i = 0; i < user.accessCodes.Count; i++)
             {
-                json_result += (i > 0 ? "," : "") + "\"" + user.accessCodes[i] + "\"";
+                json_result += (i > 0 ? "," : "") + "\"" + EscapeJson(user.accessCodes[i]) + "\"";
             }
         }
         json_result += "]}";
         return json_result;
+    }
+    private static string EscapeJson(string value)
+    {
+        if (value == null) return string.Empty;
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        foreach (char c in value)
+        {
+            if (c == '"') sb.Append("\\\"");
+            else if (c == '\\') sb.Append("\\\\");
+            else if (c < ' ') sb.Append("\\u" + ((int)c).ToString("x4"));
+            else sb.Append(c);
+        }
+        return sb.ToString();
     }
     public static List<CheckInUser> ToCheckInUsers(string json)
     {
