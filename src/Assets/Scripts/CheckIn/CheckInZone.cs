@@ -21,7 +21,7 @@ public class CheckInZone
     {
         _eve_id = eve_id;
         _name = name;
-        _gates = gates;
+        _gates = gates ?? new List<CheckInGate>();
     }
     public CheckInZone()
     {
