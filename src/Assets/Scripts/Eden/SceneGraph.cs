@@ -668,6 +668,7 @@ namespace syvelin.Eden
 				}
 			} catch ( Exception e ) {
 				Console.WriteLine( e );
+				throw;
 			}
 		}
 
@@ -727,6 +728,7 @@ namespace syvelin.Eden
 				
 			} catch ( Exception e ) {
 				Console.WriteLine( e );
+				throw;
 			}
 			
 			
