@@ -201,6 +201,7 @@ public class scenarioMVController : IBaseMVController
 
     if (_timerGfx != null)
     {
+      _scenarioNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
       GameObject.Destroy(_timerGfx.item.gameObject);
       _timerGfx = null;
     }
