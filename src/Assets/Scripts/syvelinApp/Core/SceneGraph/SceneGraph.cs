@@ -176,8 +176,8 @@ namespace syvelin.Eden
                 TextureTransform out_value = new TextureTransform();
                 out_value.Init();
 
-                out_value.size = size;
-                out_value.offset = offset;
+                out_value.size = (float[])size.Clone();
+                out_value.offset = (float[])offset.Clone();
                 out_value.pixelPosition = pixelPosition.Clone();
                 out_value.pixelSize = pixelSize.Clone();
 
