@@ -125,6 +125,7 @@ public class timerEditorMVController : IBaseMVController
 		{
 			_timerEditorNode.onValueChangeCallback 			-= onValueChangeCallback;
 			_timerEditorNode.onGuiBehaviourChangeCallback	-= onGuiBehaviourChangeCallback;
+			_timerEditorNode.scene.logicDataTunnel.onValueChangeCallback	-= onCalendarDaysLogicDataMessage;
 
 			if(_timerEditorNode.componentToEdit != null)
 			{
@@ -420,9 +421,9 @@ public class timerEditorMVController : IBaseMVController
 							Slider sliderNode = _timerEditorNode.componentToEdit as Slider;
 							syvelinIGui3dEveRowSliderProController sliderSummary = CloneComponentSlider(sliderNode);		
 							
-							float sliderValue = float.Parse(events_entry.value);
+							float sliderValue = float.Parse(events_entry.value, System.Globalization.CultureInfo.InvariantCulture);
 
-							sliderSummary.SetValue(sliderValue * sliderSummary.max);
+							sliderSummary.SetValue(Mathf.Lerp(sliderSummary.min, sliderSummary.max, sliderValue));
 							summary.AddComponent(sliderSummary);
 							break;	
 							
