@@ -82,6 +82,17 @@ namespace Eve.Tests
             Assert.Equal("ada@example.org", added.email);
             Assert.Equal(ECheckInState.FirstPage, panel.state);
 
+            // a new user deleted before going back is not added
+            added = null;
+            GuiPlayer.TapText(panel.item.transform, "Users");
+            panel.AddNewUser();
+            Type(panel.item.transform, "_userName", "Bea");
+            Type(panel.item.transform, "_userSurname", "Neri");
+            GuiPlayer.Tap(panel.item.transform, "List/_userDelete/_componentIcon");
+            GuiPlayer.Tap(AppHost.Find("_messageBox/_messageButton0").gameObject);
+            Assert.Null(added);
+            Assert.Equal(ECheckInState.FirstPage, panel.state);
+
             Object.Destroy(panel.item.gameObject);
         }
     }

@@ -800,6 +800,8 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
 
                         _currentUser = null;
 
+                        if (isNewUser) _newUser = null;
+
                         _users.Remove(user);
 
                         Back();
@@ -1107,10 +1109,12 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
                 cnt.isOnlyText = false;
                 cnt.flag = false;
                 cnt.setText(accessCode, "code", TextAnchor.MiddleCenter);
+                var currentCode = accessCode;
                 cnt.onTextChange += (syvelinIGui3dEveCustomRowProController sender, string value) =>
                     {
-                        user.accessCodes.Remove(accessCode);
+                        user.accessCodes.Remove(currentCode);
                         user.accessCodes.Add(value);
+                        currentCode = value;
                     };
                     
                 cnt.text.Update();
@@ -1355,6 +1359,7 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
             var permission = new CheckInPermission(_currentUser, row.startDateTime, row.endDateTime, row.dayMask, row.isDailyInterval, new List<CheckInGate>());
 
             _permissions.Add(permission);
+            _newPermissions.Add(permission);
 
             row.onOptionButtonCallback += (syvelinIGui3dEveRowSchedulerProController sender) =>
             {
@@ -1458,6 +1463,8 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
                                 }
                             }
 
+                            permission.Gates = permission.Gates.GroupBy(x => x.eve_id).Select(y => y.First()).ToList();
+
                             string dumpGates = string.Empty;
 
                             permission.Gates.ForEach(x => { dumpGates += "|" + x.eve_id; });
@@ -1526,6 +1533,7 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
             {
                 _schedulerPopUp.list.RemoveItem(sender);
                 _permissions.Remove(permission);
+                _newPermissions.Remove(permission);
                 update_presentation();
             };
             row.onDailyIntervalValueChangeCallback += (syvelinIGui3dEveRowSchedulerProController sender) =>
@@ -2027,6 +2035,8 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
                         {
                             _users.Remove(_newUser);
                         }
+
+                        _newUser = null;
                     }
                     else
                     {
@@ -2037,7 +2047,7 @@ public class syvelinGui3dEveCheckInProController : syvelinIGui3dEveCheckInProCon
 
                         if (_currentUser != null)
                         {
-                            var permissions = GetAllUserPermissions(_currentUser, _permissions);
+                            var permissions = GetAllUserPermissions(_currentUser, _permissions).Where(x => _newPermissions.Contains(x) == false).ToList();
 
                             if (_onUpdatePermission != null && permissions != null && permissions.Count > 0)
                             {
