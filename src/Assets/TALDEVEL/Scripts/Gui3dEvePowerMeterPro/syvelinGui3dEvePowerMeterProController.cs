@@ -236,7 +236,7 @@ public class syvelinGui3dEvePowerMeterProController : syvelinIGui3dEvePowerMeter
         if (_isDisable)
         {
             float c = (1.0f - transparency) * (1.0f - syvelin.Unity.Gui.System.skin.disableFactor);
-            _powerText.item.transparency = _energyText.item.transparency = _powerChart.item.transparency = _energyChart.item.transparency = _barGraph.item.transparency = _baseItem.item.transparency =  c;
+            _powerText.item.transparency = _energyText.item.transparency = _powerChart.item.transparency = _energyChart.item.transparency = _barGraph.item.transparency = c;
         }
         else
         {
