@@ -76,6 +76,12 @@ public class chronothermostatMVController : IBaseMVController {
             if (_popupGfx != null)
             {
                 MonoBehaviour.Destroy(_popupGfx.item.gameObject);
+                if (_chronothermostatNode != null)
+                {
+                    _chronothermostatNode.onValueChangeCallback -= onPopUpValueChangeCallback;
+                }
+                _chronothermostatGfxPopUp = null;
+                _popupGfx = null;
             }
         };
         if (_chronothermostatNode != null && _chronothermostatGfx != null) {
@@ -308,6 +314,7 @@ public class chronothermostatMVController : IBaseMVController {
         }
 
         if (_timerGfx != null) {
+            _chronothermostatNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
             MonoBehaviour.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
