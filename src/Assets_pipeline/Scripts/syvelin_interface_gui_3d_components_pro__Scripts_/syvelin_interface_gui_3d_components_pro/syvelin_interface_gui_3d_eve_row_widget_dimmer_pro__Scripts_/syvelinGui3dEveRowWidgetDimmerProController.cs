@@ -582,15 +582,6 @@ public class syvelinGui3dEveRowWidgetDimmerProController : syvelinIGui3dEveRowWi
 					{
 						_switch.item.isActive = true;
 					}
-					
-					item.eVisualStyle = syvelinGui3dItem.EVisualStyle.IconStyle;
-					
-					
-					update_presentation();
-					
-					_editMode = false;
-					item.layer = syvelin.Unity.Gui.System.mainLayerID;
-					syvelin.Unity.Gui.System.ShowOverlayCamera(false, false);
 				}
 				
 				if(_numericPad != null)
