@@ -46,8 +46,6 @@ public class syvelinGui3dSkin
 	public Texture2D eveRemoteTexture = Named("eveRemote");
 	public Texture2D eveProfileTexture = Named("eveProfile");
 	public Texture2D eveScreenOrientationTexture = Named("eveScreenOrientation");
-	public Texture2D eveCheckmarkOnTexture = Named("eveCheckmarkOn");
-	public Texture2D eveCheckmarkOffTexture = Named("eveCheckmarkOff");
 
 	public syvelinGui3dSkin(syvelinEGui3dSkinPro skin)
 	{

@@ -90,7 +90,9 @@ public class syvelinGui3dEveCheckBoxSquareProController : syvelinIGui3dEveCheckB
 			_base.selected = value;
 			if (_base.selected)
 			{
-				_checkmark.image = syvelin.Unity.Gui.System.skin.eveCheckmarkOnTexture;
+				_checkmark.image = IconModel.SwitchOnIcon.IconSelected;
+				_checkmark.imageTextureSize = IconModel.SwitchOnIcon.IconSelectedTextureSize;
+				_checkmark.imageTextureOffset = IconModel.SwitchOnIcon.IconSelectedTextureOffset;
 				if (_onFlagValueChange != null)
 				{
 					_onFlagValueChange(this);
@@ -98,7 +100,9 @@ public class syvelinGui3dEveCheckBoxSquareProController : syvelinIGui3dEveCheckB
 			}
 			else
 			{
-				_checkmark.image = syvelin.Unity.Gui.System.skin.eveCheckmarkOffTexture;
+				_checkmark.image = IconModel.SwitchOnIcon.Icon;
+				_checkmark.imageTextureSize = IconModel.SwitchOnIcon.IconTextureSize;
+				_checkmark.imageTextureOffset = IconModel.SwitchOnIcon.IconTextureOffset;
 				if (_onFlagValueChange != null)
 				{
 					_onFlagValueChange(this);
