@@ -32,6 +32,7 @@ namespace syvelin.Eden
         IPEndPoint m_remoteep;
         Thread m_threadSend;
         Thread m_threadReceive;
+        IAsyncResult m_pendingReceive;
 
         ManualResetEvent m_exitSend;
         ManualResetEvent m_exitReceive;
@@ -175,6 +176,7 @@ namespace syvelin.Eden
                 m_remoteep = null;
                 m_threadSend = null;
                 m_threadReceive = null;
+                m_pendingReceive = null;
                 m_exitSend = null;
                 m_exitReceive = null;
 
@@ -204,10 +206,12 @@ namespace syvelin.Eden
         {
             try
             {
-                IAsyncResult ires = m_server.BeginReceive(null, null);
+                if (m_pendingReceive == null) m_pendingReceive = m_server.BeginReceive(null, null);
+                IAsyncResult ires = m_pendingReceive;
                 ires.AsyncWaitHandle.WaitOne(m_msSearchTime);
                 if (ires.IsCompleted == true)
                 {
+                    m_pendingReceive = null;
                     byte[] reseive = m_server.EndReceive(ires, ref m_localep);
                     string[] info = Encoding.UTF8.GetString(reseive).Split('|');
                     string sType = string.Empty, sLicenseID = string.Empty;
