@@ -128,6 +128,7 @@ public class switchMVController : IBaseMVController
             }
             if(_timerGfx!=null)
             {
+                _switchNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
                 GameObject.Destroy(_timerGfx.item.gameObject);
                 _timerGfx = null;
             }
