@@ -248,6 +248,7 @@ public class rgbLightMVController : IBaseMVController {
      
 
         if (_timerGfx != null) {
+            _rgbLightNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
             UnityEngine.Object.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
