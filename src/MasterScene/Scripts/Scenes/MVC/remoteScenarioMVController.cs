@@ -306,6 +306,8 @@ public class remoteScenarioMVController : IBaseMVController {
 
         if( _timerGfx != null)
         {
+            _remoteScenarioNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
+
             GameObject.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
