@@ -273,9 +273,12 @@ public partial class msSceneController : MonoBehaviour
 		iconIDMainList = 0;
 		foreach (syvelin.Eden.SceneGraph.Base node in Children(scene, false))
 		{
+			int count = mvcListRowList.Count;
 			syvelinIGui3dBaseController gfx = CreateGfxComponent(node, resourceManager);
 			if (gfx != null)
 				MainList.AddItem(gfx, node);
+			mvcListMainBar.AddRange(mvcListRowList.GetRange(count, mvcListRowList.Count - count));
+			mvcListRowList.RemoveRange(count, mvcListRowList.Count - count);
 		}
 		MainList.Reorder();
 		if (scene.isGuiMapStyle)
