@@ -577,7 +577,7 @@ namespace syvelin.Eden
 
 			public float GetIntensityValue()
 			{
-				if (this.m_intensity_value == 0f && this.intensity != null)
+				if (this.m_intensity_value == float.MinValue && this.intensity != null)
 				{
 					this.m_intensity_value = this.intensity.value;
 				}
@@ -902,6 +902,7 @@ namespace syvelin.Eden
 					this.virtualPower = hueLight.virtualPower;
 					this.intensity = hueLight.intensity;
 					this.color = hueLight.color;
+					this.lightType = hueLight.lightType;
 				}
 			}
 
