@@ -128,7 +128,7 @@ namespace syvelin.Eden
 				}
 			}
 			string str = text;
-			text = str + ",{\"playMode\":\"" + (int)this.m_playMode + "\"}";
+			text = str + (this.m_records.Count > 0 ? "," : "") + "{\"playMode\":\"" + (int)this.m_playMode + "\"}";
 			return text + "]}";
 		}
 
