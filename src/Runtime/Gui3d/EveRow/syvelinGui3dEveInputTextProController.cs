@@ -177,12 +177,12 @@ public class syvelinGui3dEveInputTextProController : syvelinIGui3dEveInputTextPr
                         _baseItem.item.eVisualStyle = syvelinGui3dItem.EVisualStyle.IconStyle;
                         update_presentation();
                     }
-                    if(_onValueChange != null)
-                        if (_actualValue != _inputText.text.text)
-                        {
-                            _actualValue = _inputText.text.text;
+                    if (_actualValue != _inputText.text.text)
+                    {
+                        _actualValue = _inputText.text.text;
+                        if(_onValueChange != null)
                             _onValueChange(this);
-                        }
+                    }
                 }
             }
         };
@@ -213,7 +213,7 @@ public class syvelinGui3dEveInputTextProController : syvelinIGui3dEveInputTextPr
                     _onClickComponentCallback.Invoke();
             }
             else
-                if (_baseItem.item.eVisualStyle == syvelinGui3dItem.EVisualStyle.RowStyle && _baseItem.isMapStyle)
+                if (_baseItem.item.eVisualStyle == syvelinGui3dItem.EVisualStyle.IconStyle && _baseItem.isMapStyle)
                 {
                     _icon.item.isActive = false;
                     _inputText.item.isActive = true;
@@ -332,9 +332,14 @@ public class syvelinGui3dEveInputTextProController : syvelinIGui3dEveInputTextPr
 
                         syvelinGui3dSystem.HideKeyboardWithoutDone();
 
+                        Vector3 tmpPosition = _baseItem.item.transform.position;
+                        tmpPosition = new Vector3(tmpPosition.x + ((_baseItem.item.size.x / 2) * _baseItem.item.transform.lossyScale.x), tmpPosition.y - ((_baseItem.item.size.y / 2) * _baseItem.item.transform.lossyScale.y), 0);
+                        _baseItem.item.size = new Vector3(_baseItem.item.size.x / 3, _baseItem.item.size.y);
+                        _baseItem.item.transform.position = new Vector3((tmpPosition.x - (_baseItem.item.size.x / 2) * _baseItem.item.transform.lossyScale.x), (tmpPosition.y + (_baseItem.item.size.y / 2) * _baseItem.item.transform.lossyScale.y), _baseItem.item.transform.position.z + .1f);
 
                         _icon.item.isActive = true;
                         _inputText.item.isActive = false;
+                        return;
                     }
 
                     _icon.item.isActive = false;
