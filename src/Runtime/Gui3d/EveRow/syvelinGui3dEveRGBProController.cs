@@ -75,8 +75,10 @@ public class syvelinGui3dEveRGBProController : syvelinGui3dBaseProController, sy
                 _brightness = _presets[id].shadeAlpha;
                 _brightnessSlider.SetValue(_brightness);
                 Update();
+                // the preset's colour: its hue at the brightness it was kept with
+                Color kept = _presets[id].color * _presets[id].shadeAlpha;
                 if (onColorPresetClickCallback != null)
-                    onColorPresetClickCallback(this, id, _presets[id].color);
+                    onColorPresetClickCallback(this, id, new Color(kept.r, kept.g, kept.b, 1f));
             };
             p.onLongDownPreset = (int id) =>
             {
@@ -125,7 +127,12 @@ public class syvelinGui3dEveRGBProController : syvelinGui3dBaseProController, sy
     public void SetPresetColor(int id, Color color)
     {
         if (id >= 0 && id < _presets.Count)
-            _presets[id].SetColor(color);
+        {
+            float max = Mathf.Max(color.r, Mathf.Max(color.g, color.b));
+            _presets[id].SetColor(max > 0 ? new Color(color.r / max, color.g / max, color.b / max, 1f) : color);
+            if (max > 0)
+                _presets[id].shadeAlpha = max;
+        }
     }
 
     public syvelinGui3dEveRGBPresetProController GetPresetButton(int id)
