@@ -19,6 +19,8 @@ public abstract class syvelinGui3dEveRowLightProController : syvelinGui3dEveRowI
         _colorButton = CreateButton("_color");
         _colorButton.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
         {
+            if (IsDisable)
+                return;
             if (_isTimerMode)
                 raiseClickComponent();
             else
@@ -31,6 +33,11 @@ public abstract class syvelinGui3dEveRowLightProController : syvelinGui3dEveRowI
         _brightnessSlider.SetValue(_brightness);
         _brightnessSlider.handler.onUpCallback += (syvelinIGui3dButtonProController sender) =>
         {
+            if (IsDisable)
+            {
+                _brightnessSlider.SetValue(_brightness);
+                return;
+            }
             if (_isTimerMode)
                 return;
             _brightness = _brightnessSlider.value;
