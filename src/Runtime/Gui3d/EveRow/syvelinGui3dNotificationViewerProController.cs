@@ -92,6 +92,10 @@ public class syvelinGui3dNotificationViewerProController : syvelinIGui3dNotifica
             image.item.mesh.color = icon.IconTextureColor;
             image.item.mesh.textureSize = icon.IconTextureSize;
             image.item.mesh.textureOffset = icon.IconTextureOffset;
+            float iconSide = msUtility.CalculateHeightRow() * 1.5f;
+            image.item.size = new Vector3(iconSide, iconSide, 0);
+            image.item.transform.localPosition = new Vector3(0, 0, -0.001f);
+            image.Update();
         }
         row.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
         {
