@@ -134,6 +134,8 @@ public class tunerMVController : IBaseMVController
 
         if (_timerGfx != null)
         {
+            _tunerNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
+
             GameObject.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
@@ -236,7 +238,7 @@ public class tunerMVController : IBaseMVController
 
                                 sender.SetEventUserData(eventSummary, item);
 
-                                double val = double.Parse(item.value);
+                                double val = double.Parse(item.value, CultureInfo.InvariantCulture);
                                 var gfx = CloneComponent();
                                 gfx.SetValue(val);
                                 eventSummary.AddComponent(gfx);
@@ -314,7 +316,7 @@ public class tunerMVController : IBaseMVController
 
                                 timer.RemoveEvent(evt);
 
-                                var evt2 = timer.AddEvent(hour, minutes, 0, maskDays, summary.GetValue());
+                                var evt2 = timer.AddEvent(hour, minutes, 0, maskDays, double.Parse(summary.GetValue()).ToString(CultureInfo.InvariantCulture));
                                 sender.SetEventUserData(summary, evt2);
                                 _tunerNode.SetTimer(timer);
                             }
