@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input, Touch and TouchPhase, fed by the player's tap and hold.
+// Stand-in for Unity's UnityEngine.Input, Touch, TouchPhase and KeyCode, fed by the player's tap and hold
+// (the player has no keys: no key goes down).
 //
 // The touch contract: the GUI framework's selection manager (src/syvelin/Unity/Gui/
 // syvelinSelectionManager.cs) polls exactly these. On the frame N of the touch
@@ -11,6 +12,8 @@
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
@@ -58,6 +61,8 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && _held && _downFrame == Time.frameCount; }
         public static bool GetMouseButton(int button) { return button == 0 && _held && Time.frameCount >= _downFrame; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && _upFrame == Time.frameCount; }
+
+        public static bool GetKeyDown(KeyCode key) { return false; }
 
         public static int touchCount { get { return touching ? 1 : 0; } }
 

@@ -420,12 +420,8 @@ public class syvelinGui3dEveRowSliderProController : syvelinIGui3dEveRowSliderPr
 				oSlider.item.isActive = true;
 			oSlider.item.size = _baseItem.item.size;
 			oSlider.item.transform.localPosition = new Vector3(0, 0, -0.002f);
-			if (_editMode) {//leave edit mode if back button is pressed
-				item.eVisualStyle = syvelinGui3dItem.EVisualStyle.IconStyle;
-				update_presentation();
-				_editMode = false;
-				item.layer = syvelin.Unity.Gui.System.mainLayerID;//return all to orginal layer
-				syvelin.Unity.Gui.System.ShowOverlayCamera(false, false, null);
+			if (_editMode && Input.GetKeyDown(KeyCode.Escape)) {//leave edit mode if back button is pressed
+				_onCloseSliderMode();
 			}
 			if (_numericPad != null) {
 				_numericPad.item.size = new Vector3(msScreen.AppWidth, msScreen.AppHeight);
