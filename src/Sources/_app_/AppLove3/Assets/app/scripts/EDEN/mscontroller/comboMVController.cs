@@ -77,7 +77,7 @@ public class comboMVController : IBaseMVController
                         if (_comboNode.viewMode == syvelin.Eden.SceneGraph.EComponentGuiViewMode.TextOnly)
                         {
                             _comboGfx.DisableDropDownArrow(false);
-                            _comboGfx.AddItem(string.Empty, color, icon, msUtility.textureTransform(comboNode.icons[i].textureTransform.size, comboNode.icons[i].textureTransform.offset));
+                            _comboGfx.AddItem(comboNode.descriptions[i], color, icon, msUtility.textureTransform(comboNode.icons[i].textureTransform.size, comboNode.icons[i].textureTransform.offset));
                         }
                         else
                         {
@@ -173,6 +173,7 @@ public class comboMVController : IBaseMVController
         }
         if (_timerGfx != null)
         {
+            _comboNode.scene.logicDataTunnel.onValueChangeCallback -= new syvelin.Eden.SceneGraph.Base.PtrOnValueChangeCallback(onCalendarDaysLogicDataMessage);
             GameObject.Destroy(_timerGfx.item.gameObject); 
             _timerGfx = null;
         }
