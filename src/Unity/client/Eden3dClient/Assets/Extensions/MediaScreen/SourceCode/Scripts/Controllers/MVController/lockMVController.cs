@@ -48,6 +48,8 @@ public class lockMVController : IBaseMVController {
                 _lockGfx.password = _lockNode.dynamicPassword.infoValue.value;
             }
             else {
+                if (_lockNode.dynamicPassword.infoValue != null)
+                    _lockNode.dynamicPassword.infoValue.onValueChangeCallback += onPasswordChange;
                 _lockGfx.password = msUtility.CalculateMD5Hash( "0000" );
             }
 			_lockGfx.onValueChangeCallback += (syvelinIGui3dEveRowLockProController sender) => {
@@ -119,6 +121,7 @@ public class lockMVController : IBaseMVController {
                 _lockNode.dynamicPassword.infoValue.onValueChangeCallback -= onPasswordChange;
         }
         if (_timerGfx != null) {
+            _lockNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
             UnityEngine.Object.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
