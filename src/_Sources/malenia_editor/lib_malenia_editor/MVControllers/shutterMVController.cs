@@ -169,6 +169,7 @@ public class shutterMVController : IBaseMVController
 
 		if (_timerGfx != null)
 		{
+			_shutterNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
 			UnityEngine.Object.Destroy(_timerGfx.item.gameObject);
 			_timerGfx = null;
 		}
