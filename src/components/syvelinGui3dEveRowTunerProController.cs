@@ -31,8 +31,8 @@ public class syvelinGui3dEveRowTunerProController : syvelinIGui3dEveRowTunerProC
         set { _zHeigthNumericPad = value; update_presentation(); }
     }
 
-    private float _maxValue = 5;
-    private float _minValue = 30;
+    private float _maxValue = 30;
+    private float _minValue = 5;
     private float _increment = 0.1f;
     private int _numberOfDigit = 1;
     private float _zHeight = 0;
