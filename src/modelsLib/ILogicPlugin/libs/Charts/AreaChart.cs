@@ -40,7 +40,7 @@ namespace ILogicPlugin.libs.Charts
             {
                 double val = dati[i];
                 AddPoint(perc, val);
-                perc = (i) * (1.0f / dati.Count);
+                perc = (i + 1) * (1.0f / dati.Count);
 
                 //distribuito 0 / 1.0
             }
