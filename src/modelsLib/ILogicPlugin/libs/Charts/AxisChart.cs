@@ -150,7 +150,16 @@ namespace ILogicPlugin.libs.Charts
         {
             CultureInfo newCX = (CultureInfo)Thread.CurrentThread.CurrentCulture.Clone();
             newCX.NumberFormat.NumberDecimalSeparator = ".";
-            return texts.toJSONText();
+            CultureInfo oldCX = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = newCX;
+            try
+            {
+                return texts.toJSONText();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = oldCX;
+            }
         }
 
     }
