@@ -24,10 +24,11 @@ public class iot_sol_main : MonoBehaviour
 	// Consts
 	private int frameRate = 60;
 	private syvelinEGui3dSkinPro skin = syvelinEGui3dSkinPro.TecnoSpa;
-	private string _defaultUrl = PlayerPrefs.GetString("iotUrl", "https://203.0.113.10/login");
+	private string _defaultUrl;
 
 	void Awake()
 	{
+		_defaultUrl = PlayerPrefs.GetString("iotUrl", "https://203.0.113.10/login");
 		syvelin.Console.ForwardTo(PlayerPrefs.GetString("debugIP", "10.0.0.211"), (ushort)PlayerPrefs.GetInt("debugPort", 10000));
 
 		FX |= 1;
