@@ -200,6 +200,7 @@ public class VideoStreaming
                         }
                         else
                         {
+                            UnityEngine.Object.Destroy(this.texture);
                             this.texture = null;
                         }
 
@@ -235,6 +236,7 @@ public class VideoStreaming
                         }
                         else
                         {
+                            UnityEngine.Object.Destroy(this.texture);
                             this.texture = null;
                         }
                         data = null;
