@@ -132,6 +132,7 @@ public class sliderMVController : IBaseMVController
 
         if (_timerGfx != null)
         {
+            _sliderNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
             MonoBehaviour.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
@@ -236,9 +237,9 @@ public class sliderMVController : IBaseMVController
                             SceneWeekTimer.Event evt = events[i];
                             syvelinIGui3dEveEventSummaryProController summary = sender.AddEvent(evt.daysMask, evt.hour, evt.minutes, ((evt.daysMask & 128) == 128 ? false : true));
                             sender.SetEventUserData(summary, evt);
-                            float sliderval = float.Parse(evt.value);
+                            float sliderval = float.Parse(evt.value, System.Globalization.CultureInfo.InvariantCulture);
                             syvelinIGui3dEveRowSliderProController comp = CloneComponent();
-                            comp.SetValue(sliderval * comp.max);
+                            comp.SetValue(Mathf.Lerp(comp.min, comp.max, sliderval));
                             summary.AddComponent(comp);
                             summary.Update();
                         }
@@ -318,7 +319,7 @@ public class sliderMVController : IBaseMVController
                             byte maskDays = evt.daysMask;
                             timer.RemoveEvent(evt);
 
-                            String valuetoadd = ((float.Parse(summary.GetValue()) / _sliderNode.max).ToString());
+                            String valuetoadd = (syvelinMathUtility.NormalizedValueInRange(float.Parse(summary.GetValue()), _sliderNode.min, _sliderNode.max).ToString(System.Globalization.CultureInfo.InvariantCulture));
                             SceneWeekTimer.Event evtadd = timer.AddEvent(hours, minutes, 0, maskDays, valuetoadd);
                             sender.SetEventUserData(summary, evtadd);
                             _sliderNode.SetTimer(timer);
