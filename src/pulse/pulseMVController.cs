@@ -110,6 +110,8 @@ public class pulseMVController : IBaseMVController
 
         if (_timerGfx != null)
         {
+            _pulseNode.scene.logicDataTunnel.onValueChangeCallback -= onCalendarDaysLogicDataMessage;
+
             UnityEngine.Object.Destroy(_timerGfx.item.gameObject);
             _timerGfx = null;
         }
