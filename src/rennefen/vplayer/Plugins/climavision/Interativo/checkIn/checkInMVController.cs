@@ -224,6 +224,7 @@ public class checkInMVController : IBaseMVController
                     msUtility.logicDataTunnelManager().SendMessage(req);
                 };
 
+                _checkInRow.onClickComponentCallback -= onBuildOptions;
                 _checkInRow.onClickComponentCallback += onBuildOptions;
 
                 syvelin.Unity.Gui.System.ShowLayerPopUp(_popUpGfx);
