@@ -87,6 +87,8 @@ public class syvelinGui3dDropDownProController : syvelinGui3dBaseProController, 
 			b.item.size = _item.size;
 			b.text.text = _items[i].name;
 			b.item.mesh.texture = _items[i].texture;
+			b.item.mesh.textureOffset = new Vector2(_items[i].textureTransform.x, _items[i].textureTransform.y);
+			b.item.mesh.textureSize = new Vector2(_items[i].textureTransform.z, _items[i].textureTransform.w);
 			b.Update();
 			b.onClickedCallback += (syvelinIGui3dButtonProController sender) =>
 			{
