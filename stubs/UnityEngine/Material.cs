@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Material: it keeps its textures by property name.
+// Stand-in for Unity's UnityEngine.Material and Shader: a material keeps its shader and its textures
+// by property name; Shader.Find gives the shader of that name.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,6 +8,15 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
 
+        public Material(Shader shader) { this.shader = shader; }
+
+        public Shader shader { get; private set; }
+
         public void SetTexture(string name, Texture value) { _textures[name] = value; }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 }

@@ -46,7 +46,7 @@ public class syvelinGui3dItem : syvelinIGui3dItem
 		_items[obj] = this;
 		// the renderer that would draw the mesh: its material keeps the textures it is given
 		if (obj.GetComponent<MeshRenderer>() == null)
-			obj.AddComponent<MeshRenderer>().material = new Material();
+			obj.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
 		if (_collider != null)
 			_collider.size = _size;
 	}
