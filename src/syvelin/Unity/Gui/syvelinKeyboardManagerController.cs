@@ -37,7 +37,7 @@ public class syvelinKeyboardManagerController : MonoBehaviour, syvelinIKeyboardM
 	{
 		if (_keyboard == null)
 			return;
-		if (_keyboard.done)
+		if (_keyboard.done && !_keyboard.wasCanceled)
 		{
 			string value = _keyboard.text;
 			_keyboard = null;
