@@ -55,6 +55,7 @@ public class mediaControllerMVController : IBaseMVController
 		global::msSceneController.onReloadScene += delegate {
 			if (_popUpGfx != null) {
 		 		MonoBehaviour.Destroy( _popUpGfx.item.gameObject);
+		 		_popUpGfx = null;
 	 		}
 		};
 

@@ -59,12 +59,14 @@ class powerMeterMVController : IBaseMVController
             if (_powerPopupGfx != null)
             {
                 UnityEngine.GameObject.Destroy(_powerPopupGfx.item.gameObject);
+                _powerPopupGfx = null;
             }
 
             //Energy Chart
             if (_energyPopupGfx != null)
             {
                 UnityEngine.GameObject.Destroy(_energyPopupGfx.item.gameObject);
+                _energyPopupGfx = null;
             }
 
             if (_node != null)
