@@ -22,7 +22,7 @@ namespace Assets.ms.Models.EveTimer
 
         private void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // GUIDE decision 2: the callback runs on the thread that started the timer
+            // the callback runs on the thread that started the timer (a network or timer thread never touches nodes or widgets)
             if (_context != null && System.Threading.SynchronizationContext.Current != _context)
             {
                 _context.Post(delegate { _timer_Elapsed(sender, e); }, null);
