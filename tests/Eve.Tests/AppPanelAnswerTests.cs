@@ -8,7 +8,7 @@ namespace Eve.Tests
     // media, remote control, remote scenario, week timer calendar, favorites; a person's change
     // reaches the server stand-in and the server's answer reaches the panel.
     [Collection("Gui")]
-    public class AppPanelRowTests2
+    public class AppPanelAnswerTests
     {
         static void Shows(string text)
         {
