@@ -64,8 +64,10 @@ namespace Eve.Tests
             using (AppHost host = MapHouse("_EditUI"))
             {
                 host.Tap("app/_rowList/Lamp/_switch");
+                Assert.Equal(syvelin.Unity.Gui.System.popUpLayerID, AppHost.Find("popUp").gameObject.layer);
                 host.Tap("Remove");
                 AppHost.FramesUntil(() => AppHost.Find("app/_rowList/Lamp") == null && AppHost.Find("app/_rowList/Bell") != null, "the page without the lamp");
+                Assert.Equal(0, syvelin.Unity.Gui.System.popUpCount);
             }
         }
 

@@ -29,6 +29,10 @@ public class editUIMVController
 			_popUp.ClosePopUp();
 		};
 		_popUp.list.AddItem(remove);
+		_popUp.onClosePopUp = delegate (syvelinIGui3dEvePopUpProController sender) {
+			syvelin.Unity.Gui.System.HideLayerPopUp();
+		};
 		_popUp.Update();
+		syvelin.Unity.Gui.System.ShowLayerPopUp(_popUp);
 	}
 }
